@@ -10,23 +10,23 @@ internal unsafe partial class Module1
     {
         // Base numeric data is serialized first, so the fields of this class always follow it in
         // the archive. Reading must use the same order as writing.
-        ded((CXAMLDrawNumeric*)((nint)a - 40 + 40), ar);
+        ded((CXAMLDrawNumeric*)a, ar);
         // Storing and loading go through the same six fields in the same order: a double, a uint,
         // three flags and a string. Any change must be made on both sides.
         if (cjq(ar) != 0) {
-            cjr(ar, *(double*)((nint)a - 40 + 1136));
-            cjr(ar, (uint)(*(int*)((nint)a - 40 + 1132)));
-            cjr(ar, *(byte*)((nint)a - 40 + 1160) != 0);
-            cjr(ar, *(byte*)((nint)a - 40 + 1161) != 0);
-            cjr(ar, *(byte*)((nint)a - 40 + 1168) != 0);
-            cqp(ar, (ATL.bh*)((nint)a - 40 + 1164));
+            cjr(ar, *(double*)((nint)a + 1136));
+            cjr(ar, (uint)(*(int*)((nint)a + 1132)));
+            cjr(ar, *(byte*)((nint)a + 1160) != 0);
+            cjr(ar, *(byte*)((nint)a + 1161) != 0);
+            cjr(ar, *(byte*)((nint)a + 1168) != 0);
+            cqp(ar, (ATL.bh*)((nint)a + 1164));
         } else {
-            cjs(ar, (double*)((nint)a - 40 + 1136));
-            cjs(ar, (uint*)((nint)a - 40 + 1132));
-            cjs(ar, (bool*)((nint)a - 40 + 1160));
-            cjs(ar, (bool*)((nint)a - 40 + 1161));
-            cjs(ar, (bool*)((nint)a - 40 + 1168));
-            cqo(ar, (ATL.bh*)((nint)a - 40 + 1164));
+            cjs(ar, (double*)((nint)a + 1136));
+            cjs(ar, (uint*)((nint)a + 1132));
+            cjs(ar, (bool*)((nint)a + 1160));
+            cjs(ar, (bool*)((nint)a + 1161));
+            cjs(ar, (bool*)((nint)a + 1168));
+            cqo(ar, (ATL.bh*)((nint)a + 1164));
         }
     }
 

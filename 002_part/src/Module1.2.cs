@@ -174,10 +174,7 @@ internal partial class Module1
 
     internal static unsafe void Serialize(CXAMLEditBox* editBox, CArchive* ar)
     {
-        // The fields are read and written through a pointer 12 bytes below the one received, while
-        // the base-class serializer on the next line is handed the original pointer. Keep both
-        // offsets exactly as they are.
-        CXAMLEditBox* self = (CXAMLEditBox*)((byte*)editBox - 12);
+        CXAMLEditBox* self = editBox;
 
         coj((CXAMLDrawNumeric*)editBox, ar);
         // One branch passes field values and the other passes field addresses. Both must list the
