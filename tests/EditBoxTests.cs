@@ -7,20 +7,18 @@ public unsafe class EditBoxTests
 
     private static tagPOINT Point(int x, int y) => new tagPOINT { x = x, y = y };
 
-    private static void Serialize(CXAMLEditBox* box, Stream stream, bool storing, bool with001)
-    {
-        CArchive* ar = Host.New<CArchive>();
-        CArchive.Open(ar, stream, storing);
-        if (with001)
+    private static void Serialize(CXAMLEditBox* box, Stream stream, bool storing, bool with001) =>
+        Host.Archive(stream, storing, ar =>
         {
-            Module1.dlj(box, ar);
-        }
-        else
-        {
-            Module1.Serialize(box, ar);
-        }
-        CArchive.Close(ar);
-    }
+            if (with001)
+            {
+                Module1.dlj(box, (CArchive*)ar);
+            }
+            else
+            {
+                Module1.Serialize(box, (CArchive*)ar);
+            }
+        });
 
     [Theory]
     [InlineData(true)]

@@ -1,5 +1,7 @@
 // What the tests need of the native host: zeroed native objects and CString text.
 using System;
+using System.IO;
+using System.Xml;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -16,4 +18,21 @@ internal static unsafe class Host
     }
 
     internal static string Text(ATL.bh* s) => new string(Module1.dgg((ATL.bn*)s));
+
+    /// <summary>Runs a job on an archive that stores to, or loads from, the stream.</summary>
+    internal static void Archive(Stream stream, bool storing, Action<IntPtr> job)
+    {
+        CArchive* ar = New<CArchive>();
+        CArchive.Open(ar, stream, storing);
+        job((IntPtr)ar);
+        CArchive.Close(ar);
+    }
+
+    internal static void Markup(XmlElement element, bool storing, Action<IntPtr> job)
+    {
+        markup.CMarkupArchive* ar = New<markup.CMarkupArchive>();
+        markup.CMarkupArchive.Open(ar, element, storing);
+        job((IntPtr)ar);
+        markup.CMarkupArchive.Close(ar);
+    }
 }

@@ -50,7 +50,8 @@ internal struct SExtra { }
 [StructLayout(LayoutKind.Explicit, Size = 6832)]
 internal struct SXAMLObjInfo { }
 
-[StructLayout(LayoutKind.Explicit, Size = 6848)]
+/// <summary>Every XAML object keeps its redraw flag at 15184.</summary>
+[StructLayout(LayoutKind.Explicit, Size = 15188)]
 internal struct CXAMLObject
 {
     [FieldOffset(4)] internal ex m_element;
