@@ -177,8 +177,9 @@ namespace Dundas.Gauges.Wizard
             CancelButton = cancel;
         }
 
-        internal GaugeContainer GaugeControl { get; private set; }
+        private GaugeContainer gaugeControl;
 
-        internal void SetGaugeControl(GaugeContainer gauge, bool bAdvanced) => GaugeControl = gauge;
+        /// <summary>The gauge that the wizard edits.</summary>
+        internal void SetGaugeControl(GaugeContainer gauge, bool option) => gaugeControl = gauge;
     }
 }

@@ -82,22 +82,25 @@ public unsafe class ObjectTests
         Assert.Equal(sizeof(CXAMLModernSlider), rc->m_nObjectSize);
 
         ((CDrawGaugeObj*)slider)->m_rect = new CRect { left = 1, top = 2, right = 30, bottom = 40 };
-        MemoryStream stream = new MemoryStream();
-        Host.Archive(stream, true, ar => Module1.SerializeModernSlider(slider, (CArchive*)ar));
-        XmlElement element = new XmlDocument().CreateElement("Slider");
-        Host.Markup(element, true, ar => Module1.SerializeModernSliderMarkup(slider, (markup.CMarkupArchive*)ar));
-        Assert.Equal("30", element.GetAttribute("right"));
+        RectSurvivesBothArchives(slider, (o, ar) => Module1.SerializeModernSlider((CXAMLModernSlider*)o, (CArchive*)ar),
+            (o, ar) => Module1.SerializeModernSliderMarkup((CXAMLModernSlider*)o, (markup.CMarkupArchive*)ar));
+    }
 
-        CXAMLModernSlider* loaded = Host.New<CXAMLModernSlider>();
-        CXAMLModernSlider* fromMarkup = Host.New<CXAMLModernSlider>();
+    /// <summary>Stores the rect at 40 through an archive and a markup archive and loads each into a fresh object.</summary>
+    private static void RectSurvivesBothArchives<T>(T* obj, Action<IntPtr, IntPtr> serialize, Action<IntPtr, IntPtr> serializeMarkup) where T : unmanaged
+    {
+        MemoryStream stream = new MemoryStream();
+        Host.Archive(stream, true, ar => serialize((IntPtr)obj, ar));
+        XmlElement element = new XmlDocument().CreateElement("Object");
+        Host.Markup(element, true, ar => serializeMarkup((IntPtr)obj, ar));
+        Assert.Equal(At<int>(obj, 48).ToString(), element.GetAttribute("right"));
+
+        T* loaded = Host.New<T>(), fromMarkup = Host.New<T>();
         stream.Position = 0;
-        Host.Archive(stream, false, ar => Module1.SerializeModernSlider(loaded, (CArchive*)ar));
-        Host.Markup(element, false, ar => Module1.SerializeModernSliderMarkup(fromMarkup, (markup.CMarkupArchive*)ar));
-        foreach (CXAMLModernSlider* copy in new[] { (IntPtr)loaded, (IntPtr)fromMarkup })
-        {
-            CRect r = ((CDrawGaugeObj*)copy)->m_rect;
-            Assert.Equal(new[] { 1, 2, 30, 40 }, new[] { r.left, r.top, r.right, r.bottom });
-        }
+        Host.Archive(stream, false, ar => serialize((IntPtr)loaded, ar));
+        Host.Markup(element, false, ar => serializeMarkup((IntPtr)fromMarkup, ar));
+        Assert.Equal(*(CRect*)((byte*)obj + 40), *(CRect*)((byte*)loaded + 40));
+        Assert.Equal(*(CRect*)((byte*)obj + 40), *(CRect*)((byte*)fromMarkup + 40));
     }
 
     [Fact]
@@ -142,21 +145,8 @@ public unsafe class ObjectTests
         ((CDrawButton*)button)->m_rect = new CRect { left = 10, top = 2, right = 35, bottom = 40 };
         Module1.UpdateButtonRectCache(button);
         Assert.Equal(25, At<int>(button, 1096));
-        MemoryStream stream = new MemoryStream();
-        Host.Archive(stream, true, ar => Module1.SerializeButton(button, (CArchive*)ar));
-        XmlElement element = new XmlDocument().CreateElement("Button");
-        Host.Markup(element, true, ar => Module1.SerializeButtonMarkup(button, (markup.CMarkupArchive*)ar));
-
-        CXAMLDrawButton* loaded = Host.New<CXAMLDrawButton>();
-        CXAMLDrawButton* fromMarkup = Host.New<CXAMLDrawButton>();
-        stream.Position = 0;
-        Host.Archive(stream, false, ar => Module1.SerializeButton(loaded, (CArchive*)ar));
-        Host.Markup(element, false, ar => Module1.SerializeButtonMarkup(fromMarkup, (markup.CMarkupArchive*)ar));
-        foreach (CXAMLDrawButton* copy in new[] { (IntPtr)loaded, (IntPtr)fromMarkup })
-        {
-            CRect r = ((CDrawButton*)copy)->m_rect;
-            Assert.Equal(new[] { 10, 2, 35, 40 }, new[] { r.left, r.top, r.right, r.bottom });
-        }
+        RectSurvivesBothArchives(button, (o, ar) => Module1.SerializeButton((CXAMLDrawButton*)o, (CArchive*)ar),
+            (o, ar) => Module1.SerializeButtonMarkup((CXAMLDrawButton*)o, (markup.CMarkupArchive*)ar));
     }
 
     [Fact]
