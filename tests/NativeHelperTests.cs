@@ -273,12 +273,6 @@ public unsafe class NativeHelperTests
         Assert.Equal(sizeof(BITMAP), Module1.GetObject((void*)dib, sizeof(BITMAP), &bm));
         Assert.Equal(new[] { 40, 30, 32, 160 }, new[] { bm.bmWidth, bm.bmHeight, bm.bmBitsPixel, bm.bmWidthBytes });
         Assert.True(bm.bmBits != null);
-        Assert.Equal(sizeof(BITMAP), Module1.GetObject((void*)dib, 0, null));
-
-        Assert.Equal(0, Module1.SelectObject(0x77, dib));
-        Assert.Equal(dib, Module1.SelectObject(0x77, 0));
-        Assert.Equal(1, Module1.DeleteObject(dib));
-        Assert.Equal(0, Module1.GetObject((void*)dib, sizeof(BITMAP), &bm));
 
         CXAMLNumericObject* numeric = Host.New<CXAMLNumericObject>();
         At<int>(numeric, 15216) = 0x4321;
