@@ -131,19 +131,22 @@ public unsafe class GaugeTests
         using (Form host = new Form())
         {
             host.Show();
+            Form shown = null;
             Action<Form> whileOpen = dialog =>
             {
+                shown = dialog;
                 Assert.Same(host, dialog.Owner);
                 Assert.True(gauge.Visible);
             };
             Assert.Equal(result, Click(() => Module1.ShowGaugeWizard(container, (HWND__*)host.Handle), button, whileOpen));
             Assert.False(gauge.Visible);
+            Assert.True(shown.IsDisposed);
 
-            PropertyGrid grid = null;
             Assert.Equal(result, Click(() => Module1.ShowGaugeProperties(container, (HWND__*)host.Handle), button,
-                dialog => { whileOpen(dialog); grid = dialog.Controls.OfType<PropertyGrid>().Single(); }));
-            Assert.Same(gauge, grid.SelectedObject);
+                dialog => { whileOpen(dialog); Assert.Same(gauge, dialog.Controls.OfType<PropertyGrid>().Single().SelectedObject); }));
             Assert.False(gauge.Visible);
+            Assert.True(shown.IsDisposed);
+            Assert.False(gauge.IsDisposed);
         }
     }
 }

@@ -241,6 +241,7 @@ internal partial class Module1
 				{
 					result = false;
 				}
+				((Form)dundasGaugeWizardForm).Dispose();
 			}
 			else
 			{
@@ -274,6 +275,7 @@ internal partial class Module1
 				{
 					result = false;
 				}
+				propertyWindow.Dispose();
 			}
 			else
 			{
