@@ -21,14 +21,14 @@ internal static unsafe class Program
 
         // A gauge container with a gauge control, and the layout file's text in a CString.
         CGaugeContainer* gauge = (CGaugeContainer*)Alloc(sizeof(CGaugeContainer));
-        Module1.InitGaugeHandle((dt*)gauge);
-        Module1.AssignGauge((dt*)gauge, new GaugeContainer());
-        ATL.bh* layout = (ATL.bh*)Alloc(sizeof(ATL.bh));
-        ATL.bh.Assign(layout, File.ReadAllText(args[0]));
-        bool loaded = Module1.LoadGauge(gauge, (ATL.bi*)layout);
+        Module1.InitGaugeHandle((GaugeHandle*)gauge);
+        Module1.AssignGauge((GaugeHandle*)gauge, new GaugeContainer());
+        ATL.CStringT* layout = (ATL.CStringT*)Alloc(sizeof(ATL.CStringT));
+        ATL.CStringT.Assign(layout, File.ReadAllText(args[0]));
+        bool loaded = Module1.LoadGauge(gauge, layout);
         Module1.SetGaugeRange(gauge, 10, 90);
         Module1.SetGaugeValue(gauge, 42);
-        GaugeContainer control = Module1.AccessGauge((dt*)gauge);
+        GaugeContainer control = Module1.AccessGauge((GaugeHandle*)gauge);
         Console.WriteLine($"gauge layout loaded: {loaded}, {control.CircularGauges.Count} circular, {control.LinearGauges.Count} linear, " +
             $"{control.NumericIndicators.Count} numeric, {control.StateIndicators.Count} state");
         foreach (GaugeBase g in control.CircularGauges)
@@ -39,7 +39,7 @@ internal static unsafe class Program
         {
             PrintGauge("linear", g);
         }
-        Module1.FreeGaugeHandle((dt*)gauge);
+        Module1.FreeGaugeHandle((GaugeHandle*)gauge);
 
         // An edit box stored through one part's serializer and loaded through the other's.
         CXAMLEditBox* box = (CXAMLEditBox*)Alloc(sizeof(CXAMLEditBox));
@@ -49,7 +49,7 @@ internal static unsafe class Program
         box->m_nGaugeShapeType = 2;
         box->m_bShowAA = true;
         box->m_bGradientControlLayer = true;
-        ATL.bh.Assign(&box->m_pGaugeData, "G1");
+        ATL.CStringT.Assign(&box->m_pGaugeData, "G1");
         MemoryStream stream = new MemoryStream();
         CArchive* ar = (CArchive*)Alloc(sizeof(CArchive));
         CArchive.Open(ar, stream, true);
@@ -64,7 +64,7 @@ internal static unsafe class Program
         CArchive.Close(ar);
         Console.WriteLine($"edit box loaded: size {copy->m_fSizeX} x {copy->m_fSizeY}, value {copy->m_dValue}, shape {copy->m_nGaugeShapeType}, " +
             $"anti-alias {copy->m_bShowAA}, edit box {copy->m_bIsEditbox}, gradient {copy->m_bGradientControlLayer}, " +
-            $"gauge data \"{new string(Module1.dgg((ATL.bn*)&copy->m_pGaugeData))}\"");
+            $"gauge data \"{new string(Module1.GetString((ATL.CSimpleStringT*)&copy->m_pGaugeData))}\"");
         return 0;
     }
 

@@ -7,7 +7,7 @@ namespace ATL
 {
     /// <summary>CAtlMap: bins, count, bin count, load factors, thresholds, lock count, plexes, free list.</summary>
     [StructLayout(LayoutKind.Explicit, Size = 48)]
-    internal unsafe struct bm
+    internal unsafe struct CAtlMap
     {
         [FieldOffset(0)] internal CNode** m_ppBins;
         [FieldOffset(4)] internal uint m_nElements;
@@ -26,7 +26,7 @@ namespace ATL
     }
 
     [StructLayout(LayoutKind.Explicit, Size = 48)]
-    internal struct bu
+    internal struct CAtlUIntMap
     {
         [StructLayout(LayoutKind.Explicit, Size = 16)]
         internal struct CNode { }
@@ -37,7 +37,7 @@ namespace ATL
 
     /// <summary>CAtlList: head, tail, count, plex blocks, free list and block size.</summary>
     [StructLayout(LayoutKind.Explicit, Size = 24)]
-    internal unsafe struct bl
+    internal unsafe struct CAtlList
     {
         [FieldOffset(0)] internal void* m_pHead;
         [FieldOffset(4)] internal void* m_pTail;
@@ -49,11 +49,11 @@ namespace ATL
 
     /// <summary>CAutoPtr of a CAtlList.</summary>
     [StructLayout(LayoutKind.Explicit, Size = 4)]
-    internal unsafe struct bt { [FieldOffset(0)] internal bl* m_p; }
+    internal unsafe struct CAutoPtr { [FieldOffset(0)] internal CAtlList* m_p; }
 
     /// <summary>A list of CStrings, each node allocated on its own.</summary>
     [StructLayout(LayoutKind.Explicit, Size = 12)]
-    internal unsafe struct bk
+    internal unsafe struct CStringList
     {
         [FieldOffset(0)] internal CNode* m_pHead;
         [FieldOffset(4)] internal CNode* m_pTail;
@@ -63,7 +63,7 @@ namespace ATL
         internal struct CNode
         {
             [FieldOffset(0)] internal CNode* m_pNext;
-            [FieldOffset(4)] internal bh m_data;
+            [FieldOffset(4)] internal CStringT m_data;
         }
     }
 
@@ -80,17 +80,17 @@ namespace ATL
 internal partial class Module1
 {
     /// <summary>AtlThrow: raises the HRESULT as an exception.</summary>
-    internal static void bvp(int hr) => throw new COMException("AtlThrow", hr);
+    internal static void AtlThrow(int hr) => throw new COMException("AtlThrow", hr);
 
     /// <summary>CAtlMap::Rehash: moves every node into a new array of bins by its stored hash.</summary>
-    internal static unsafe void cef(ATL.bm* a, uint nBins)
+    internal static unsafe void Rehash(ATL.CAtlMap* a, uint nBins)
     {
-        ATL.bm.CNode** bins = (ATL.bm.CNode**)@new(nBins * 4u);
+        ATL.CAtlMap.CNode** bins = (ATL.CAtlMap.CNode**)@new(nBins * 4u);
         memset(bins, 0, nBins * 4u);
         for (uint i = 0; a->m_ppBins != null && i < a->m_nBins; i++)
         {
-            ATL.bm.CNode* next;
-            for (ATL.bm.CNode* node = a->m_ppBins[i]; node != null; node = next)
+            ATL.CAtlMap.CNode* next;
+            for (ATL.CAtlMap.CNode* node = a->m_ppBins[i]; node != null; node = next)
             {
                 next = node->m_pNext;
                 node->m_pNext = bins[node->m_nHash % nBins];
@@ -104,7 +104,7 @@ internal partial class Module1
     }
 
     /// <summary>CAtlMap::PickSize: the smallest prime bin count that keeps the load at or under the optimal one.</summary>
-    internal static unsafe uint ceh(ATL.bm* a, uint nElements)
+    internal static unsafe uint PickSize(ATL.CAtlMap* a, uint nElements)
     {
         uint n = (uint)(nElements / a->m_fOptimalLoad) + 1;
         for (uint d = 2; d * d <= n; d++)
@@ -119,7 +119,7 @@ internal partial class Module1
     }
 
     /// <summary>CAtlPlex::FreeDataChain: each block starts with the pointer to the next.</summary>
-    internal static unsafe void bxz(void* pBlocks)
+    internal static unsafe void FreeDataChain(void* pBlocks)
     {
         while (pBlocks != null)
         {
@@ -130,61 +130,51 @@ internal partial class Module1
     }
 
     /// <summary>The destructor of a map's key-value pair of plain values: nothing to release.</summary>
-    internal static unsafe void ceq(ATL.bm.CPair* pair)
+    internal static unsafe void DestructPair(ATL.CAtlMap.CPair* pair)
     {
     }
 
-    internal static unsafe ATL.bl* cbu(ATL.bt* p) => p->m_p;
+    internal static unsafe ATL.CAtlList* AutoPtrValue(ATL.CAutoPtr* p) => p->m_p;
 
-    internal static unsafe ATL.bl* cbv(ATL.bt* p) => p->m_p;
+    internal static unsafe ATL.CAtlList* AutoPtrDereference(ATL.CAutoPtr* p) => p->m_p;
 
-    internal static unsafe void cbw(ATL.bt* p, ATL.bl* list) => p->m_p = list;
-
-    internal static unsafe ATL.bm* cqb(ATL.bt* p) => (ATL.bm*)cbu(p);
-
-    internal static unsafe ATL.bm* cqc(ATL.bt* p) => (ATL.bm*)cbv(p);
-
-    internal static unsafe void cqd(ATL.bt* p, ATL.bm* list) => cbw(p, (ATL.bl*)list);
+    internal static unsafe void AutoPtrAttach(ATL.CAutoPtr* p, ATL.CAtlList* list) => p->m_p = list;
 
     /// <summary>CAtlList constructor: empty, with the given number of nodes a plex block.</summary>
-    internal static unsafe ATL.bl* ccm(ATL.bl* a, uint nBlockSize)
+    internal static unsafe ATL.CAtlList* ConstructList(ATL.CAtlList* a, uint nBlockSize)
     {
-        memset(a, 0, (uint)sizeof(ATL.bl));
+        memset(a, 0, (uint)sizeof(ATL.CAtlList));
         a->m_nBlockSize = nBlockSize;
         return a;
     }
 
     /// <summary>CAtlList::RemoveAll: drops every node with the plex blocks that hold them.</summary>
-    internal static unsafe void ccn(ATL.bl* a)
+    internal static unsafe void ListRemoveAll(ATL.CAtlList* a)
     {
-        bxz(a->m_pBlocks);
+        FreeDataChain(a->m_pBlocks);
         a->m_pBlocks = null;
         a->m_pHead = a->m_pTail = a->m_pFree = null;
         a->m_nElements = 0;
     }
 
-    internal static unsafe ATL.bm* cqy(ATL.bm* a, uint nBlockSize) => (ATL.bm*)ccm((ATL.bl*)a, nBlockSize);
-
-    internal static unsafe void cqz(ATL.bm* a) => ccn((ATL.bl*)a);
-
     /// <summary>Find: the node holding an equal string after startAfter (null: from the head), or null.</summary>
-    internal static unsafe void* cqt(ATL.bk* list, ATL.bh* s, int startAfter)
+    internal static unsafe void* ListFind(ATL.CStringList* list, ATL.CStringT* s, int startAfter)
     {
-        ATL.bk.CNode* node = startAfter != 0 ? ((ATL.bk.CNode*)startAfter)->m_pNext : list->m_pHead;
-        string value = new string(dgg((ATL.bn*)s));
-        while (node != null && new string(dgg((ATL.bn*)&node->m_data)) != value)
+        ATL.CStringList.CNode* node = startAfter != 0 ? ((ATL.CStringList.CNode*)startAfter)->m_pNext : list->m_pHead;
+        string value = new string(GetString((ATL.CSimpleStringT*)s));
+        while (node != null && new string(GetString((ATL.CSimpleStringT*)&node->m_data)) != value)
         {
             node = node->m_pNext;
         }
         return node;
     }
 
-    internal static unsafe void* cqs(ATL.bk* list, ATL.bh* s)
+    internal static unsafe void* ListAddTail(ATL.CStringList* list, ATL.CStringT* s)
     {
-        ATL.bk.CNode* node = (ATL.bk.CNode*)@new((uint)sizeof(ATL.bk.CNode));
+        ATL.CStringList.CNode* node = (ATL.CStringList.CNode*)@new((uint)sizeof(ATL.CStringList.CNode));
         node->m_pNext = null;
         node->m_data.m_pszData = null;
-        ATL.bh.Assign(&node->m_data, new string(dgg((ATL.bn*)s)));
+        ATL.CStringT.Assign(&node->m_data, new string(GetString((ATL.CSimpleStringT*)s)));
         if (list->m_pTail != null)
         {
             list->m_pTail->m_pNext = node;

@@ -93,14 +93,14 @@ internal partial class Module1
 {
     private static readonly string[] RectAttributes = { "left", "top", "right", "bottom" };
 
-    internal static unsafe void dnc(CDrawObj* a, uint color) => a->m_crTransparent = color;
+    internal static unsafe void SetTransparentColor(CDrawObj* a, uint color) => a->m_crTransparent = color;
 
     /// <summary>HitTest: whether the point lies in the rectangle (right and bottom edges outside).</summary>
-    internal static unsafe int dok(CDrawObj* a, tagPOINT pt, CRect* rect) =>
+    internal static unsafe int HitTest(CDrawObj* a, tagPOINT pt, CRect* rect) =>
         pt.x >= rect->left && pt.x < rect->right && pt.y >= rect->top && pt.y < rect->bottom ? 1 : 0;
 
     /// <summary>Whether the properties changed since they were last saved; bSavePos saves them.</summary>
-    internal static unsafe int dje(CDrawObj* a, int bSavePos)
+    internal static unsafe int CheckChangeOfPropertyValues(CDrawObj* a, int bSavePos)
     {
         int changed = a->m_bChanged;
         if (bSavePos != 0)
@@ -110,7 +110,7 @@ internal partial class Module1
         return changed;
     }
 
-    internal static unsafe void dlj(CDrawObj* a, int nButton, int nShift, int x, int y)
+    internal static unsafe void OnLButtonDown(CDrawObj* a, int nButton, int nShift, int x, int y)
     {
         a->m_nButton = nButton;
         a->m_nShift = nShift;
@@ -119,31 +119,21 @@ internal partial class Module1
     }
 
     /// <summary>The base object has no title or category of its own: both come back empty.</summary>
-    internal static unsafe void eam(CDrawObj* a, ATL.bh* strTitle, ATL.bh* strCategory, int bIsEditing)
+    internal static unsafe void GetTitleAndCategory(CDrawObj* a, ATL.CStringT* strTitle, ATL.CStringT* strCategory, int bIsEditing)
     {
-        ATL.bh.Assign(strTitle, null);
-        ATL.bh.Assign(strCategory, null);
+        ATL.CStringT.Assign(strTitle, null);
+        ATL.CStringT.Assign(strCategory, null);
     }
 
     /// <summary>The base object holds no names of its own to add to the list.</summary>
-    internal static unsafe void ean(CDrawObj* a, ATL.bk* list)
+    internal static unsafe void CollectNames(CDrawObj* a, ATL.CStringList* list)
     {
     }
 
-    internal static unsafe void die(CDBVariablePlusBit* a, CPropertyBaseUpdater* updater, int nFlags) => a->m_pUpdater = updater;
-
-    internal static unsafe void ehb(CDrawObj* a, uint color) => dnc(a, color);
-
-    internal static unsafe int eit(CDrawObj* a, tagPOINT pt, CRect* rect) => dok(a, pt, rect);
-
-    internal static unsafe int ebm(CDrawObj* a, int bSavePos) => dje(a, bSavePos);
-
-    internal static unsafe void eex(CDrawObj* a, int nButton, int nShift, int x, int y) => dlj(a, nButton, nShift, x, y);
-
-    internal static unsafe void eaa(CDBVariablePlusBit* a, CPropertyBaseUpdater* updater, int nFlags) => die(a, updater, nFlags);
+    internal static unsafe void UpdateVariableBit(CDBVariablePlusBit* a, CPropertyBaseUpdater* updater, int nFlags) => a->m_pUpdater = updater;
 
     /// <summary>Finds the property whose data is the id; the stand-in's list has no sub-items.</summary>
-    internal static unsafe CBCGPProp* ecu(CBCGPPropList* list, uint dwData, int bSearchSubItems)
+    internal static unsafe CBCGPProp* FindItemByData(CBCGPPropList* list, uint dwData, int bSearchSubItems)
     {
         for (int i = 0; i < list->m_nCount; i++)
         {
@@ -155,29 +145,29 @@ internal partial class Module1
         return null;
     }
 
-    internal static unsafe void dzt(CBCGPProp* prop, int bEnable) => prop->m_bEnabled = bEnable;
+    internal static unsafe void Enable(CBCGPProp* prop, int bEnable) => prop->m_bEnabled = bEnable;
 
-    internal static unsafe int bwa(CRect* rect) => rect->right - rect->left;
+    internal static unsafe int Width(CRect* rect) => rect->right - rect->left;
 
-    internal static unsafe void dks(CDrawButton* a, CArchive* ar) => SerializeRect(&a->m_rect, ar);
+    internal static unsafe void Serialize(CDrawButton* a, CArchive* ar) => SerializeRect(&a->m_rect, ar);
 
-    internal static unsafe void dkt(CDrawButton* a, markup.CMarkupArchive* ar) => SerializeRect(&a->m_rect, ar);
+    internal static unsafe void Serialize(CDrawButton* a, markup.CMarkupArchive* ar) => SerializeRect(&a->m_rect, ar);
 
-    internal static unsafe void dlm(CDrawGaugeObj* a, CArchive* ar) => SerializeRect(&a->m_rect, ar);
+    internal static unsafe void Serialize(CDrawGaugeObj* a, CArchive* ar) => SerializeRect(&a->m_rect, ar);
 
-    internal static unsafe void dln(CDrawGaugeObj* a, markup.CMarkupArchive* ar) => SerializeRect(&a->m_rect, ar);
+    internal static unsafe void Serialize(CDrawGaugeObj* a, markup.CMarkupArchive* ar) => SerializeRect(&a->m_rect, ar);
 
     private static unsafe void SerializeRect(CRect* rect, CArchive* ar)
     {
         for (int i = 0; i < 4; i++)
         {
-            if (bwt(ar) != 0)
+            if (IsStoring(ar) != 0)
             {
-                bwu(ar, ((uint*)rect)[i]);
+                Store(ar, ((uint*)rect)[i]);
             }
             else
             {
-                bwv(ar, (uint*)rect + i);
+                Load(ar, (uint*)rect + i);
             }
         }
     }
@@ -194,14 +184,14 @@ internal partial class Module1
             {
                 fixed (char* name = RectAttributes[i])
                 {
-                    ctx(ar, name, (uint*)rect + i);
+                    ReadUIntAttribute(ar, name, (uint*)rect + i);
                 }
             }
         }
     }
 
     /// <summary>Reads a uint attribute of the archive's element; a missing one leaves the value as it was.</summary>
-    internal static unsafe int ctx(markup.CMarkupArchive* ar, char* szAttrib, uint* v)
+    internal static unsafe int ReadUIntAttribute(markup.CMarkupArchive* ar, char* szAttrib, uint* v)
     {
         XmlElement element = markup.CMarkupArchive.Element(ar);
         string name = new string(szAttrib);

@@ -1,6 +1,6 @@
 // Stand-in for the parts of MFC that the module calls: CArchive (storing or loading over a .NET
-// stream that the host opens), the CString views (ATL.bh, bi, bn, bp) with a string table that the
-// host fills, the string manager, CRuntimeClass, CDC, CRect and CWin32Window.
+// stream that the host opens), CString (ATL.CStringT and its base view ATL.CSimpleStringT) with a
+// string table that the host fills, the string manager, CRuntimeClass, CDC, CRect and CWin32Window.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -65,25 +65,20 @@ namespace ATL
 {
     /// <summary>A CString: a pointer to its UTF-16 characters, null when empty.</summary>
     [StructLayout(LayoutKind.Explicit, Size = 4)]
-    internal unsafe struct bh
+    internal unsafe struct CStringT
     {
         [FieldOffset(0)] internal char* m_pszData;
 
-        internal static void Assign(bh* s, string value)
+        internal static void Assign(CStringT* s, string value)
         {
             Module1.delete(s->m_pszData);
             s->m_pszData = string.IsNullOrEmpty(value) ? null : (char*)Marshal.StringToHGlobalUni(value);
         }
     }
 
+    /// <summary>The base class view of a CString.</summary>
     [StructLayout(LayoutKind.Explicit, Size = 4)]
-    internal struct bi { }
-
-    [StructLayout(LayoutKind.Explicit, Size = 4)]
-    internal struct bn { }
-
-    [StructLayout(LayoutKind.Explicit, Size = 4)]
-    internal struct bp { }
+    internal struct CSimpleStringT { }
 
     [StructLayout(LayoutKind.Explicit, Size = 4)]
     internal struct IAtlStringMgr { }
@@ -108,59 +103,41 @@ internal partial class Module1
     /// <summary>The string table of the host's resources, by id.</summary>
     internal static readonly Dictionary<uint, string> StringTable = new Dictionary<uint, string>();
 
-    internal static unsafe int bwt(CArchive* ar) => ar->m_bStoring;
+    internal static unsafe int IsStoring(CArchive* ar) => ar->m_bStoring;
 
-    internal static unsafe void bwu(CArchive* ar, double d) => CArchive.Writer(ar).Write(d);
+    internal static unsafe void Store(CArchive* ar, double d) => CArchive.Writer(ar).Write(d);
 
-    internal static unsafe void bwu(CArchive* ar, uint u) => CArchive.Writer(ar).Write(u);
+    internal static unsafe void Store(CArchive* ar, uint u) => CArchive.Writer(ar).Write(u);
 
-    internal static unsafe void bwu(CArchive* ar, bool b) => CArchive.Writer(ar).Write(b);
+    internal static unsafe void Store(CArchive* ar, bool b) => CArchive.Writer(ar).Write(b);
 
-    internal static unsafe void bwv(CArchive* ar, double* d) => *d = CArchive.Reader(ar).ReadDouble();
+    internal static unsafe void Load(CArchive* ar, double* d) => *d = CArchive.Reader(ar).ReadDouble();
 
-    internal static unsafe void bwv(CArchive* ar, uint* u) => *u = CArchive.Reader(ar).ReadUInt32();
+    internal static unsafe void Load(CArchive* ar, uint* u) => *u = CArchive.Reader(ar).ReadUInt32();
 
-    internal static unsafe void bwv(CArchive* ar, bool* b) => *b = CArchive.Reader(ar).ReadBoolean();
+    internal static unsafe void Load(CArchive* ar, bool* b) => *b = CArchive.Reader(ar).ReadBoolean();
 
-    internal static unsafe void cci(CArchive* ar, ATL.bh* s) => CArchive.Writer(ar).Write(new string(dgg((ATL.bn*)s)));
+    internal static unsafe void Store(CArchive* ar, ATL.CStringT* s) => CArchive.Writer(ar).Write(new string(GetString((ATL.CSimpleStringT*)s)));
 
-    internal static unsafe void cch(CArchive* ar, ATL.bh* s) => ATL.bh.Assign(s, CArchive.Reader(ar).ReadString());
-
-    internal static unsafe int cjq(CArchive* ar) => bwt(ar);
-
-    internal static unsafe void cjr(CArchive* ar, double d) => bwu(ar, d);
-
-    internal static unsafe void cjr(CArchive* ar, uint u) => bwu(ar, u);
-
-    internal static unsafe void cjr(CArchive* ar, bool b) => bwu(ar, b);
-
-    internal static unsafe void cjs(CArchive* ar, double* d) => bwv(ar, d);
-
-    internal static unsafe void cjs(CArchive* ar, uint* u) => bwv(ar, u);
-
-    internal static unsafe void cjs(CArchive* ar, bool* b) => bwv(ar, b);
-
-    internal static unsafe void cqp(CArchive* ar, ATL.bh* s) => cci(ar, s);
-
-    internal static unsafe void cqo(CArchive* ar, ATL.bh* s) => cch(ar, s);
+    internal static unsafe void Load(CArchive* ar, ATL.CStringT* s) => ATL.CStringT.Assign(s, CArchive.Reader(ar).ReadString());
 
     /// <summary>CString::GetString: never null, an empty string is "".</summary>
-    internal static unsafe char* dgg(ATL.bn* s)
+    internal static unsafe char* GetString(ATL.CSimpleStringT* s)
     {
-        char* p = ((ATL.bh*)s)->m_pszData;
+        char* p = ((ATL.CStringT*)s)->m_pszData;
         return p != null ? p : EmptyString;
     }
 
-    internal static unsafe bool dxq(ATL.bp* s) => *dgg((ATL.bn*)s) == '\0';
+    internal static unsafe bool IsEmpty(ATL.CSimpleStringT* s) => *GetString(s) == '\0';
 
     /// <summary>CString::LoadString: a missing id leaves the string as it was and returns 0.</summary>
-    internal static unsafe int dya(ATL.bh* s, uint id)
+    internal static unsafe int LoadString(ATL.CStringT* s, uint id)
     {
         if (!StringTable.TryGetValue(id, out string text))
         {
             return 0;
         }
-        ATL.bh.Assign(s, text);
+        ATL.CStringT.Assign(s, text);
         return 1;
     }
 

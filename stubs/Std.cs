@@ -8,7 +8,7 @@ namespace std
 {
     /// <summary>The container's aux object, which checked iterators point to; it points back to its tree.</summary>
     [StructLayout(LayoutKind.Explicit, Size = 4)]
-    internal unsafe struct _Container_base_aux { [FieldOffset(0)] internal du* m_pContainer; }
+    internal unsafe struct _Container_base_aux { [FieldOffset(0)] internal _Tree* m_pContainer; }
 
     [StructLayout(LayoutKind.Explicit, Size = 4)]
     internal unsafe struct _Iterator_base_aux { [FieldOffset(0)] internal _Container_base_aux* m_pAux; }
@@ -18,17 +18,17 @@ namespace std
 
     /// <summary>The tree of a std::map&lt;int, int&gt;.</summary>
     [StructLayout(LayoutKind.Explicit, Size = 32)]
-    internal unsafe struct du
+    internal unsafe struct _Tree
     {
         [FieldOffset(0)] internal _Container_base_aux* m_pAux;
-        [FieldOffset(24)] internal eh._Node* m_pHead;
+        [FieldOffset(24)] internal _Tree_nod._Node* m_pHead;
         [FieldOffset(28)] internal uint m_nSize;
 
         [StructLayout(LayoutKind.Explicit, Size = 8)]
         internal struct const_iterator
         {
             [FieldOffset(0)] internal _Container_base_aux* m_pAux;
-            [FieldOffset(4)] internal eh._Node* m_pNode;
+            [FieldOffset(4)] internal _Tree_nod._Node* m_pNode;
         }
 
         [StructLayout(LayoutKind.Explicit, Size = 8)]
@@ -36,7 +36,7 @@ namespace std
     }
 
     [StructLayout(LayoutKind.Explicit, Size = 32)]
-    internal struct eh
+    internal struct _Tree_nod
     {
         [StructLayout(LayoutKind.Explicit, Size = 24)]
         internal unsafe struct _Node
@@ -58,10 +58,10 @@ namespace std
     internal struct ee { }
 
     [StructLayout(LayoutKind.Explicit, Size = 1)]
-    internal struct dx { }
+    internal struct less { }
 
     [StructLayout(LayoutKind.Explicit, Size = 1)]
-    internal struct ej { }
+    internal struct allocator { }
 
     [StructLayout(LayoutKind.Explicit, Size = 32)]
     internal struct dy { }
@@ -80,41 +80,38 @@ namespace std
 
     /// <summary>A std::wstring passed by value: its characters, owned by the callee.</summary>
     [StructLayout(LayoutKind.Explicit, Size = 4)]
-    internal unsafe struct bp { [FieldOffset(0)] internal char* m_pszData; }
-
-    [StructLayout(LayoutKind.Explicit, Size = 4)]
-    internal struct br { }
+    internal unsafe struct wstring { [FieldOffset(0)] internal char* m_pszData; }
 }
 
 internal partial class Module1
 {
     /// <summary>Buys a black, non-nil node with no links; the tree's first one also gets its container aux.</summary>
-    internal static unsafe std.eh._Node* cjh(std.du* a)
+    internal static unsafe std._Tree_nod._Node* TreeBuyNode(std._Tree* a)
     {
         if (a->m_pAux == null)
         {
             a->m_pAux = (std._Container_base_aux*)@new((uint)sizeof(std._Container_base_aux));
             a->m_pAux->m_pContainer = a;
         }
-        std.eh._Node* node = (std.eh._Node*)@new((uint)sizeof(std.eh._Node));
-        memset(node, 0, (uint)sizeof(std.eh._Node));
+        std._Tree_nod._Node* node = (std._Tree_nod._Node*)@new((uint)sizeof(std._Tree_nod._Node));
+        memset(node, 0, (uint)sizeof(std._Tree_nod._Node));
         node->m_nColor = 1;
         return node;
     }
 
-    internal static unsafe std.du.const_iterator* cjl(std.du.const_iterator* a, std.eh._Node* _Pnode, std.du* _Plist)
+    internal static unsafe std._Tree.const_iterator* TreeConstructConstIterator(std._Tree.const_iterator* a, std._Tree_nod._Node* _Pnode, std._Tree* _Plist)
     {
         a->m_pAux = _Plist->m_pAux;
         a->m_pNode = _Pnode;
         return a;
     }
 
-    internal static unsafe std.ed* cjm(std.du.const_iterator* a) => (std.ed*)&a->m_pNode->m_nKey;
+    internal static unsafe std.ed* TreeConstDereference(std._Tree.const_iterator* a) => (std.ed*)&a->m_pNode->m_nKey;
 
     /// <summary>Moves to the in-order successor; past the last node is the head (end), which stays put.</summary>
-    internal static unsafe void cjo(std.du.const_iterator* a)
+    internal static unsafe void TreeConstIncrement(std._Tree.const_iterator* a)
     {
-        std.eh._Node* node = a->m_pNode;
+        std._Tree_nod._Node* node = a->m_pNode;
         if (node->m_bIsNil != 0)
         {
             return;
@@ -129,7 +126,7 @@ internal partial class Module1
         }
         else
         {
-            std.eh._Node* parent;
+            std._Tree_nod._Node* parent;
             while ((parent = node->m_pParent)->m_bIsNil == 0 && node == parent->m_pRight)
             {
                 node = parent;
@@ -139,44 +136,42 @@ internal partial class Module1
         a->m_pNode = node;
     }
 
-    internal static unsafe uint cju(std.ej* a) => uint.MaxValue / (uint)sizeof(std.ed);
+    internal static unsafe uint AllocatorMaxSize(std.allocator* a) => uint.MaxValue / (uint)sizeof(std.ed);
 
-    internal static unsafe bool bzh(std._Iterator_base_aux* a) => a->m_pAux != null;
+    internal static unsafe bool IteratorHasContainer(std._Iterator_base_aux* a) => a->m_pAux != null;
 
-    internal static unsafe bool bzg(std._Iterator_base_aux* a, std._Iterator_base_aux* b) => a->m_pAux == b->m_pAux;
+    internal static unsafe bool IteratorSameContainer(std._Iterator_base_aux* a, std._Iterator_base_aux* b) => a->m_pAux == b->m_pAux;
 
     /// <summary>The tree's destructor: frees every node and the head, then the container aux.</summary>
-    internal static unsafe void chr(std.du* a)
+    internal static unsafe void DestructTree(std._Tree* a)
     {
         FreeSubtree(a->m_pHead->m_pParent);
         delete(a->m_pHead);
         a->m_pHead = null;
         a->m_nSize = 0;
-        cin((std.ek*)a);
+        FreeContainerAux((std.ek*)a);
     }
 
-    private static unsafe void FreeSubtree(std.eh._Node* node)
+    private static unsafe void FreeSubtree(std._Tree_nod._Node* node)
     {
         while (node->m_bIsNil == 0)
         {
             FreeSubtree(node->m_pRight);
-            std.eh._Node* left = node->m_pLeft;
+            std._Tree_nod._Node* left = node->m_pLeft;
             delete(node);
             node = left;
         }
     }
 
-    internal static unsafe void cin(std.ek* a)
+    internal static unsafe void FreeContainerAux(std.ek* a)
     {
-        delete(((std.du*)a)->m_pAux);
-        ((std.du*)a)->m_pAux = null;
+        delete(((std._Tree*)a)->m_pAux);
+        ((std._Tree*)a)->m_pAux = null;
     }
 
-    internal static unsafe void dgs(std.bp* s)
+    internal static unsafe void DestructWString(std.wstring* s)
     {
         delete(s->m_pszData);
         s->m_pszData = null;
     }
-
-    internal static unsafe void dye(std.br* s) => dgs((std.bp*)s);
 }

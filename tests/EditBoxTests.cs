@@ -32,7 +32,7 @@ public unsafe class EditBoxTests
         box->m_bShowAA = true;
         box->m_bIsEditbox = false;
         box->m_bGradientControlLayer = true;
-        ATL.bh.Assign(&box->m_pGaugeData, "G1");
+        ATL.CStringT.Assign(&box->m_pGaugeData, "G1");
         box->m_rcHitArea = new CRect { left = 1, top = 2, right = 3, bottom = 4 };
         MemoryStream stream = new MemoryStream();
         Serialize(box, stream, true, storeWith001);
@@ -95,11 +95,11 @@ public unsafe class EditBoxTests
         Assert.Equal(0x85, box->m_nStateFlags);
         Assert.Equal(new[] { 120.0, 24 }, new[] { box->m_dOldfSizeX, box->m_dOldfSizeY });
         Assert.True(box->m_UpdateBit.m_pUpdater == (CPropertyBaseUpdater*)box);
-        ATL.bl* list = box->m_pUpdateBit.m_p;
+        ATL.CAtlList* list = box->m_pUpdateBit.m_p;
         Assert.Equal(10u, list->m_nBlockSize);
 
         list->m_nElements = 3;
-        list->m_pBlocks = Host.New<ATL.bl>();
+        list->m_pBlocks = Host.New<ATL.CAtlList>();
         box->m_fSizeX = 60;
         Assert.Equal(1, Check(with001));
         Assert.True(list == box->m_pUpdateBit.m_p);
@@ -130,8 +130,8 @@ public unsafe class EditBoxTests
     {
         Module1.StringTable[55078] = "#55078";
         Module1.StringTable[55080] = "#55080";
-        ATL.bh* title = Host.CString("old");
-        ATL.bh* category = Host.CString("old");
+        ATL.CStringT* title = Host.CString("old");
+        ATL.CStringT* category = Host.CString("old");
         box->m_bShowAA = true;
         Assert.Equal(163, Module1.dmg(box, title, category, 0));
         Assert.Equal("#55078", Host.Text(category));
@@ -144,10 +144,10 @@ public unsafe class EditBoxTests
     [Fact]
     public void NamesListGetsTheGaugeDataOnceAndNoEmptyName()
     {
-        ATL.bk* list = Host.New<ATL.bk>();
+        ATL.CStringList* list = Host.New<ATL.CStringList>();
         Module1.dmj(box, list);
         Assert.Equal(0, list->m_nElements);
-        ATL.bh.Assign(&box->m_pGaugeData, "G1");
+        ATL.CStringT.Assign(&box->m_pGaugeData, "G1");
         Module1.dmj(box, list);
         Module1.dmj(box, list);
         Assert.Equal(1, list->m_nElements);

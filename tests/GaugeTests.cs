@@ -20,11 +20,11 @@ public unsafe class GaugeTests
 
     public GaugeTests()
     {
-        Module1.InitGaugeHandle((dt*)container);
-        Module1.AssignGauge((dt*)container, gauge);
+        Module1.InitGaugeHandle((GaugeHandle*)container);
+        Module1.AssignGauge((GaugeHandle*)container, gauge);
     }
 
-    private bool Load(string layout) => Module1.LoadGauge(container, (ATL.bi*)Host.CString(layout));
+    private bool Load(string layout) => Module1.LoadGauge(container, Host.CString(layout));
 
     private static double PointerValue(GaugeCollection gauges, int gauge, int pointer) =>
         ((PointerBase)((GaugeBase)gauges.GetByIndex(gauge)).Pointers.GetByIndex(pointer)).Value;
@@ -36,9 +36,9 @@ public unsafe class GaugeTests
     public void HandleHoldsTheAssignedGaugeUntilFreed()
     {
         Assert.NotEqual(0, container->m_gauge.handle);
-        Assert.Same(gauge, Module1.GetGauge((dt*)container));
-        Assert.Same(gauge, Module1.AccessGauge((dt*)container));
-        Module1.FreeGaugeHandle((dt*)container);
+        Assert.Same(gauge, Module1.GetGauge((GaugeHandle*)container));
+        Assert.Same(gauge, Module1.AccessGauge((GaugeHandle*)container));
+        Module1.FreeGaugeHandle((GaugeHandle*)container);
         Assert.Equal(0, container->m_gauge.handle);
     }
 
@@ -53,8 +53,8 @@ public unsafe class GaugeTests
         Assert.Equal(Color.Transparent, gauge.BackFrame.FrameColor);
 
         CGaugeContainer* empty = Host.New<CGaugeContainer>();
-        Module1.InitGaugeHandle((dt*)empty);
-        Assert.False(Module1.LoadGauge(empty, (ATL.bi*)Host.CString(Layout)));
+        Module1.InitGaugeHandle((GaugeHandle*)empty);
+        Assert.False(Module1.LoadGauge(empty, Host.CString(Layout)));
     }
 
     [Fact]

@@ -10,14 +10,14 @@ internal static unsafe class Host
 {
     internal static T* New<T>() where T : unmanaged => (T*)Module1.memset(Module1.@new((uint)sizeof(T)), 0, (uint)sizeof(T));
 
-    internal static ATL.bh* CString(string text)
+    internal static ATL.CStringT* CString(string text)
     {
-        ATL.bh* s = New<ATL.bh>();
-        ATL.bh.Assign(s, text);
+        ATL.CStringT* s = New<ATL.CStringT>();
+        ATL.CStringT.Assign(s, text);
         return s;
     }
 
-    internal static string Text(ATL.bh* s) => new string(Module1.dgg((ATL.bn*)s));
+    internal static string Text(ATL.CStringT* s) => new string(Module1.GetString((ATL.CSimpleStringT*)s));
 
     /// <summary>Runs a job on an archive that stores to, or loads from, the stream.</summary>
     internal static void Archive(Stream stream, bool storing, Action<IntPtr> job)

@@ -11,18 +11,18 @@ public unsafe class NativeHelperTests
     private static ref T At<T>(void* p, int offset) where T : unmanaged => ref *(T*)((byte*)p + offset);
 
     /// <summary>A map of n nodes in one plex block, node k with hash k alone in bin k of 100.</summary>
-    private static ATL.bm* Map(int n, out ATL.bm.CNode* nodes)
+    private static ATL.CAtlMap* Map(int n, out ATL.CAtlMap.CNode* nodes)
     {
-        ATL.bm* map = Host.New<ATL.bm>();
+        ATL.CAtlMap* map = Host.New<ATL.CAtlMap>();
         map->m_nBins = 100;
-        map->m_ppBins = (ATL.bm.CNode**)Module1.memset(Module1.@new(400), 0, 400);
+        map->m_ppBins = (ATL.CAtlMap.CNode**)Module1.memset(Module1.@new(400), 0, 400);
         map->m_fOptimalLoad = 0.75f;
         At<float>(map, 16) = 0.25f;
         At<float>(map, 20) = 2.25f;
         Module1.UpdateThresholds(map);
-        void* block = Module1.memset(Module1.@new((uint)(4 + n * sizeof(ATL.bm.CNode))), 0, (uint)(4 + n * sizeof(ATL.bm.CNode)));
+        void* block = Module1.memset(Module1.@new((uint)(4 + n * sizeof(ATL.CAtlMap.CNode))), 0, (uint)(4 + n * sizeof(ATL.CAtlMap.CNode)));
         At<IntPtr>(map, MapBlocks) = (IntPtr)block;
-        nodes = (ATL.bm.CNode*)((byte*)block + 4);
+        nodes = (ATL.CAtlMap.CNode*)((byte*)block + 4);
         for (int k = 0; k < n; k++)
         {
             nodes[k].m_nHash = (uint)k;
@@ -32,9 +32,9 @@ public unsafe class NativeHelperTests
         return map;
     }
 
-    private static void Free(ATL.bm* map, ATL.bm.CNode* node)
+    private static void Free(ATL.CAtlMap* map, ATL.CAtlMap.CNode* node)
     {
-        ATL.bm.CNode** link = &map->m_ppBins[node->m_nHash % map->m_nBins];
+        ATL.CAtlMap.CNode** link = &map->m_ppBins[node->m_nHash % map->m_nBins];
         while (*link != node)
         {
             link = &(*link)->m_pNext;
@@ -46,7 +46,7 @@ public unsafe class NativeHelperTests
     [Fact]
     public void FreeNodeListsTheNodeAndShrinksOnlyBelowTheLowThresholdWhenUnlocked()
     {
-        ATL.bm* map = Map(26, out ATL.bm.CNode* nodes);
+        ATL.CAtlMap* map = Map(26, out ATL.CAtlMap.CNode* nodes);
         Assert.Equal(25u, At<uint>(map, 28));
         Free(map, &nodes[0]);
         Assert.Equal(new[] { 25u, 100u }, new[] { map->m_nElements, map->m_nBins });
@@ -63,7 +63,7 @@ public unsafe class NativeHelperTests
         Assert.Equal(new[] { 23u, 31u }, new[] { map->m_nElements, map->m_nBins });
         for (int k = 3; k < 26; k++)
         {
-            ATL.bm.CNode* node = map->m_ppBins[k % 31];
+            ATL.CAtlMap.CNode* node = map->m_ppBins[k % 31];
             while (node != &nodes[k])
             {
                 node = node->m_pNext;
@@ -85,12 +85,12 @@ public unsafe class NativeHelperTests
     [Fact]
     public void NodesKeepKeyAndHashAndThresholdsFollowTheBinCount()
     {
-        ATL.bu.CNode* node = Host.New<ATL.bu.CNode>();
+        ATL.CAtlUIntMap.CNode* node = Host.New<ATL.CAtlUIntMap.CNode>();
         Assert.True(node == Module1.ConstructNode(node, 7, 99));
         Assert.Equal(new[] { 7, 99 }, new[] { At<int>(node, 0), At<int>(node, 12) });
 
-        ATL.bm* map = Host.New<ATL.bm>();
-        ATL.bu* other = Host.New<ATL.bu>();
+        ATL.CAtlMap* map = Host.New<ATL.CAtlMap>();
+        ATL.CAtlUIntMap* other = Host.New<ATL.CAtlUIntMap>();
         foreach (void* m in new[] { (void*)map, other })
         {
             At<int>(m, 8) = 17;
@@ -105,9 +105,9 @@ public unsafe class NativeHelperTests
         Assert.True(Module1.IsLocked(other));
     }
 
-    private static std.eh._Node* Node(std.du* tree, int key, std.eh._Node* parent)
+    private static std._Tree_nod._Node* Node(std._Tree* tree, int key, std._Tree_nod._Node* parent)
     {
-        std.eh._Node* node = Host.New<std.eh._Node>();
+        std._Tree_nod._Node* node = Host.New<std._Tree_nod._Node>();
         node->m_nKey = key;
         node->m_nValue = key * 10;
         node->m_pLeft = node->m_pRight = tree->m_pHead;
@@ -115,15 +115,15 @@ public unsafe class NativeHelperTests
         return node;
     }
 
-    private static int Key(std.du.iterator* it) => *(int*)Module1.TreeDereference(it);
+    private static int Key(std._Tree.iterator* it) => *(int*)Module1.TreeDereference(it);
 
-    private static int[] Keys(std.du* tree)
+    private static int[] Keys(std._Tree* tree)
     {
-        std.du.iterator* it = Host.New<std.du.iterator>();
-        std.du.iterator* end = Module1.TreeEnd(tree, Host.New<std.du.iterator>());
+        std._Tree.iterator* it = Host.New<std._Tree.iterator>();
+        std._Tree.iterator* end = Module1.TreeEnd(tree, Host.New<std._Tree.iterator>());
         int[] keys = new int[Module1.TreeSize(tree)];
         int n = 0;
-        for (Module1.TreeBegin(tree, it); !Module1.IteratorEquals((std.du.const_iterator*)it, (std.du.const_iterator*)end); Module1.TreeIncrement(it))
+        for (Module1.TreeBegin(tree, it); !Module1.IteratorEquals((std._Tree.const_iterator*)it, (std._Tree.const_iterator*)end); Module1.TreeIncrement(it))
         {
             keys[n++] = Key(it);
         }
@@ -133,14 +133,14 @@ public unsafe class NativeHelperTests
     [Fact]
     public void TreeFindsIteratesRotatesAndIsDestroyed()
     {
-        std.du* tree = Host.New<std.du>();
+        std._Tree* tree = Host.New<std._Tree>();
         Module1.TreeInit(tree);
-        std.eh._Node* head = tree->m_pHead;
+        std._Tree_nod._Node* head = tree->m_pHead;
         Assert.Equal(1, head->m_bIsNil);
         Assert.True(head->m_pParent == head && head->m_pLeft == head && head->m_pRight == head);
         Assert.Equal(0u, Module1.TreeSize(tree));
 
-        std.eh._Node* root = Node(tree, 20, head);
+        std._Tree_nod._Node* root = Node(tree, 20, head);
         root->m_pLeft = Node(tree, 10, root);
         root->m_pRight = Node(tree, 30, root);
         head->m_pParent = root;
@@ -148,7 +148,7 @@ public unsafe class NativeHelperTests
         head->m_pRight = root->m_pRight;
         tree->m_nSize = 3;
 
-        std.du.iterator* it = Host.New<std.du.iterator>();
+        std._Tree.iterator* it = Host.New<std._Tree.iterator>();
         foreach (int[] asked in new[] { new[] { 5, 10 }, new[] { 15, 20 }, new[] { 20, 20 }, new[] { 30, 30 } })
         {
             int key = asked[0];
@@ -157,7 +157,7 @@ public unsafe class NativeHelperTests
         }
         int past = 31;
         Module1.TreeLowerBound(tree, it, &past);
-        Assert.True(Module1.TreeIteratorNode((std.du.const_iterator*)it) == head);
+        Assert.True(Module1.TreeIteratorNode((std._Tree.const_iterator*)it) == head);
         Assert.Equal(new[] { 10, 20, 30 }, Keys(tree));
         Assert.Equal(200, *(int*)((byte*)Module1.TreeValue(root) + 4));
 
@@ -166,10 +166,10 @@ public unsafe class NativeHelperTests
         Assert.Equal(new[] { 10, 20, 30 }, Keys(tree));
         Assert.Equal(uint.MaxValue / 8, Module1.TreeMaxSize(tree));
 
-        std.du* other = Host.New<std.du>();
+        std._Tree* other = Host.New<std._Tree>();
         Module1.TreeInit(other);
-        std.du.iterator* otherEnd = Module1.TreeEnd(other, Host.New<std.du.iterator>());
-        Assert.Throws<ArgumentException>(() => Module1.IteratorEquals((std.du.const_iterator*)it, (std.du.const_iterator*)otherEnd));
+        std._Tree.iterator* otherEnd = Module1.TreeEnd(other, Host.New<std._Tree.iterator>());
+        Assert.Throws<ArgumentException>(() => Module1.IteratorEquals((std._Tree.const_iterator*)it, (std._Tree.const_iterator*)otherEnd));
 
         Assert.True(Module1.GetContainerAux((std._Aux_cont*)tree) == tree->m_pAux);
         Module1.DestroyTreeContainer((std.dy*)tree);

@@ -177,14 +177,14 @@ public unsafe class ObjectTests
     {
         CXAMLGaugeObject* gauge = Host.New<CXAMLGaugeObject>();
         CXAMLNumericObject* numeric = Host.New<CXAMLNumericObject>();
-        std.bp* s = Host.New<std.bp>();
+        std.wstring* s = Host.New<std.wstring>();
         Action<Action> check = call =>
         {
             s->m_pszData = (char*)Module1.@new(8);
             call();
             Assert.True(s->m_pszData == null);
         };
-        check(() => Module1.dmw(gauge, (std.br*)s, 10, 0, 400, false));
+        check(() => Module1.dmw(gauge, s, 10, 0, 400, false));
         check(() => Module1.SetPresentationValueFont(gauge, s, 10, 0, 400, false));
         check(() => Module1.NumericSetText(numeric, s, false));
         check(() => Module1.NumericSetFont(numeric, s, 10, 0, 400, false));

@@ -10,28 +10,28 @@ internal unsafe partial class Module1
     {
         // Base numeric data is serialized first, so the fields of this class always follow it in
         // the archive. Reading must use the same order as writing.
-        ded((CXAMLDrawNumeric*)a, ar);
+        Serialize((CXAMLDrawNumeric*)a, ar);
         // Storing and loading go through the same six fields in the same order: a double, a uint,
         // three flags and a string. Any change must be made on both sides.
-        if (cjq(ar) != 0) {
-            cjr(ar, *(double*)((nint)a + 1136));
-            cjr(ar, (uint)(*(int*)((nint)a + 1132)));
-            cjr(ar, *(byte*)((nint)a + 1160) != 0);
-            cjr(ar, *(byte*)((nint)a + 1161) != 0);
-            cjr(ar, *(byte*)((nint)a + 1168) != 0);
-            cqp(ar, (ATL.bh*)((nint)a + 1164));
+        if (IsStoring(ar) != 0) {
+            Store(ar, *(double*)((nint)a + 1136));
+            Store(ar, (uint)(*(int*)((nint)a + 1132)));
+            Store(ar, *(byte*)((nint)a + 1160) != 0);
+            Store(ar, *(byte*)((nint)a + 1161) != 0);
+            Store(ar, *(byte*)((nint)a + 1168) != 0);
+            Store(ar, (ATL.CStringT*)((nint)a + 1164));
         } else {
-            cjs(ar, (double*)((nint)a + 1136));
-            cjs(ar, (uint*)((nint)a + 1132));
-            cjs(ar, (bool*)((nint)a + 1160));
-            cjs(ar, (bool*)((nint)a + 1161));
-            cjs(ar, (bool*)((nint)a + 1168));
-            cqo(ar, (ATL.bh*)((nint)a + 1164));
+            Load(ar, (double*)((nint)a + 1136));
+            Load(ar, (uint*)((nint)a + 1132));
+            Load(ar, (bool*)((nint)a + 1160));
+            Load(ar, (bool*)((nint)a + 1161));
+            Load(ar, (bool*)((nint)a + 1168));
+            Load(ar, (ATL.CStringT*)((nint)a + 1164));
         }
     }
 
     internal static void dlt(CXAMLEditBox* a, uint color) =>
-        ehb((CDrawObj*)a, color);
+        SetTransparentColor((CDrawObj*)a, color);
 
     internal static int dlu(CXAMLEditBox* a, tagPOINT pt)
     {
@@ -39,7 +39,7 @@ internal unsafe partial class Module1
         // When the flag at offset 1161 is set, hit testing is switched off and the box never
         // reports a hit.
         if (*(byte*)((nint)a + 1161) == 0) {
-            b = eit((CDrawObj*)a, pt, (CRect*)((nint)a + 1096));
+            b = HitTest((CDrawObj*)a, pt, (CRect*)((nint)a + 1096));
         } else {
             b = 0;
         }
@@ -49,25 +49,25 @@ internal unsafe partial class Module1
     internal static int dlv(CXAMLEditBox* a, int bSavePos)
     {
         int b = 0;
-        b = b | ebm((CDrawObj*)a, bSavePos);
+        b = b | CheckChangeOfPropertyValues((CDrawObj*)a, bSavePos);
         *(double*)((nint)a + 1144) = *(double*)((nint)a + 784);
         *(double*)((nint)a + 1152) = *(double*)((nint)a + 776);
-        dej((CXAMLDrawNumeric*)a);
+        RefreshSize((CXAMLDrawNumeric*)a);
         byte c;
-        ATL.bm* d, e;
+        ATL.CAtlList* d, e;
         // The list at offset 52 is created with capacity 10 when it is missing, then emptied. The
         // object is marked as changed, and bit 7 of the byte at offset 247 is set.
         if (b == 0 && *(int*)((nint)a + 732) != 0) {
-            if (cqb((ATL.bt*)((nint)a + 52)) == null) {
-                e = (ATL.bm*)@new(24u);
+            if (AutoPtrValue((ATL.CAutoPtr*)((nint)a + 52)) == null) {
+                e = (ATL.CAtlList*)@new(24u);
                 if (e != null) {
-                    d = cqy(e, 10u);
+                    d = ConstructList(e, 10u);
                 } else {
                     d = null;
                 }
-                cqd((ATL.bt*)((nint)a + 52), d);
+                AutoPtrAttach((ATL.CAutoPtr*)((nint)a + 52), d);
             }
-            cqz(cqc((ATL.bt*)((nint)a + 52)));
+            ListRemoveAll(AutoPtrDereference((ATL.CAutoPtr*)((nint)a + 52)));
             b = 1;
             if (b != 0) {
                 c = 1;
@@ -76,39 +76,39 @@ internal unsafe partial class Module1
             }
             *(sbyte*)((nint)a + 247) = (sbyte)(*(byte*)((nint)a + 247) & 127 | (c & 1) << 7);
         }
-        eaa((CDBVariablePlusBit*)((nint)a + 728), (CPropertyBaseUpdater*)a, 0);
+        UpdateVariableBit((CDBVariablePlusBit*)((nint)a + 728), (CPropertyBaseUpdater*)a, 0);
         int g = b;
         return g;
     }
 
     internal static void dlz(CXAMLEditBox* a, int nButton, int nShift,
         int x, int y) =>
-        eex((CDrawObj*)a, nButton, nShift, x, y);
+        OnLButtonDown((CDrawObj*)a, nButton, nShift, x, y);
 
     internal static int dmd(CXAMLEditBox* a) => 163;
 
-    internal static int dmg(CXAMLEditBox* a, ATL.bh* strTitle,
-        ATL.bh* strCategory, int bIsEditing)
+    internal static int dmg(CXAMLEditBox* a, ATL.CStringT* strTitle,
+        ATL.CStringT* strCategory, int bIsEditing)
     {
-        eam((CDrawObj*)a, strTitle, strCategory, bIsEditing);
+        GetTitleAndCategory((CDrawObj*)a, strTitle, strCategory, bIsEditing);
         // The flag at offset 1160 chooses which of two string resources is used as the category.
         if (*(byte*)((nint)a + 1160) != 0) {
-            dya(strCategory, 55078u);
+            LoadString(strCategory, 55078u);
         } else {
-            dya(strCategory, 55080u);
+            LoadString(strCategory, 55080u);
         }
         return 163;
     }
 
-    internal static void dmj(CXAMLEditBox* a, ATL.bk* list)
+    internal static void dmj(CXAMLEditBox* a, ATL.CStringList* list)
     {
-        ean((CDrawObj*)a, list);
+        CollectNames((CDrawObj*)a, list);
         // A non-empty name is added to the list only if it is not already there, so the list holds
         // no duplicates.
-        if (!dxq((ATL.bp*)((nint)a + 1164)) &&
-            cqt(list, (ATL.bh*)((nint)a + 1164), 0) == null)
+        if (!IsEmpty((ATL.CSimpleStringT*)((nint)a + 1164)) &&
+            ListFind(list, (ATL.CStringT*)((nint)a + 1164), 0) == null)
         {
-            cqs(list, (ATL.bh*)((nint)a + 1164));
+            ListAddTail(list, (ATL.CStringT*)((nint)a + 1164));
         }
     }
 
@@ -120,13 +120,13 @@ internal unsafe partial class Module1
         if (*(byte*)((nint)a + 1160) != 0) {
             c = 1;
         }
-        b = ecu((CBCGPPropList*)PropertyList, 13067u, 1);
+        b = FindItemByData((CBCGPPropList*)PropertyList, 13067u, 1);
         if (b != null) {
-            dzt(b, c);
+            Enable(b, c);
         }
-        b = ecu((CBCGPPropList*)PropertyList, 13119u, 1);
+        b = FindItemByData((CBCGPPropList*)PropertyList, 13119u, 1);
         if (b != null) {
-            dzt(b, c);
+            Enable(b, c);
         }
     }
 
@@ -151,9 +151,9 @@ internal unsafe partial class Module1
 
     internal static void dmv(CXAMLGaugeObject* a, bool value, bool bForce) { }
 
-    internal static void dmw(CXAMLGaugeObject* a, std.br* name, int size,
+    internal static void dmw(CXAMLGaugeObject* a, std.wstring* name, int size,
         byte bItalic, int weight, bool bForce) =>
-        dye(name);
+        DestructWString(name);
 
     internal static void dmx(CXAMLGaugeObject* a, double value, bool bForce) { }
 
@@ -216,10 +216,10 @@ internal unsafe partial class Module1
         grid = null;
         row = null;
         gridConverter = null;
-        warnings = (Grid)LogicalTreeHelper.FindLogicalNode(dog(
-            (fe*)((nint)a + 4)), "Warnings");
-        grid = (Grid)LogicalTreeHelper.FindLogicalNode(dog(
-            (fe*)(((nint)a) + 4)), "Control");
+        warnings = (Grid)LogicalTreeHelper.FindLogicalNode(GetLogicalRoot(
+            (ElementHandle*)((nint)a + 4)), "Warnings");
+        grid = (Grid)LogicalTreeHelper.FindLogicalNode(GetLogicalRoot(
+            (ElementHandle*)(((nint)a) + 4)), "Control");
         row = grid.RowDefinitions[0];
         gridConverter = new GridLengthConverter();
         bool bShow = false;
@@ -280,10 +280,10 @@ internal unsafe partial class Module1
             *(bool*)((nint)a + 15105) = bShowBar;
             *(sbyte*)((nint)a + 15184) = 1;
 
-            bar = (Grid)LogicalTreeHelper.FindLogicalNode(dog(
-                (fe*)((nint)a + 4)), "Bar");
-            grid = (Grid)LogicalTreeHelper.FindLogicalNode(dog(
-                (fe*)(((nint)a) + 4)), "Control");
+            bar = (Grid)LogicalTreeHelper.FindLogicalNode(GetLogicalRoot(
+                (ElementHandle*)((nint)a + 4)), "Bar");
+            grid = (Grid)LogicalTreeHelper.FindLogicalNode(GetLogicalRoot(
+                (ElementHandle*)(((nint)a) + 4)), "Control");
             // Row 2 of the "Control" grid holds the bar. Giving it "0*" collapses its share of the
             // height, while "50*" gives it the same weight as the other rows that use 50.
             row = (RowDefinition)grid.RowDefinitions[2];
@@ -353,8 +353,8 @@ internal unsafe partial class Module1
             {
                 *(sbyte*)((nint)a + 15184) = 1;
 
-                bar = (Grid)LogicalTreeHelper.FindLogicalNode(dog(
-                    (fe*)((nint)a + 4)), "Bar");
+                bar = (Grid)LogicalTreeHelper.FindLogicalNode(GetLogicalRoot(
+                    (ElementHandle*)((nint)a + 4)), "Bar");
                 column = bar.ColumnDefinitions[columnIndex1];
                 converter = new GridLengthConverter();
                 size = (GridLength)converter.ConvertFromString(width1);
@@ -383,10 +383,10 @@ internal unsafe partial class Module1
         {
             *(bool*)((nint)a + 15104) = bShowSlider;
             *(sbyte*)((nint)a + 15184) = 1;
-            knob = (Grid)LogicalTreeHelper.FindLogicalNode(dog(
-                (fe*)((nint)a + 4)), "Knob");
-            grid = (Grid)LogicalTreeHelper.FindLogicalNode(dog(
-                (fe*)(((nint)a) + 4)), "Control");
+            knob = (Grid)LogicalTreeHelper.FindLogicalNode(GetLogicalRoot(
+                (ElementHandle*)((nint)a + 4)), "Knob");
+            grid = (Grid)LogicalTreeHelper.FindLogicalNode(GetLogicalRoot(
+                (ElementHandle*)(((nint)a) + 4)), "Control");
             // Row 1 of the "Control" grid holds the slider knob. It is sized and shown the same
             // way as the bar row.
             row = (RowDefinition)grid.RowDefinitions[1];
@@ -417,8 +417,8 @@ internal unsafe partial class Module1
         if ((*(int*)((nint)a + 15092) != (int)color) || (bForce == ForceIt)) {
             *(int*)((nint)a + 15092) = (int)(color);
             *(sbyte*)((nint)a + 15184) = 1;
-            shape = (Shape)LogicalTreeHelper.FindLogicalNode(dog(
-                (fe*)((nint)a + 4)), "BarBackColor");
+            shape = (Shape)LogicalTreeHelper.FindLogicalNode(GetLogicalRoot(
+                (ElementHandle*)((nint)a + 4)), "BarBackColor");
             // The colour is stored with red in the low byte, green next, then blue, and alpha in
             // the top byte. A value of 0x80FF0000 therefore gives alpha 0x80 with blue at full
             // strength.
@@ -439,8 +439,8 @@ internal unsafe partial class Module1
         if ((*(int*)((nint)a + 15096) != (int)color) || (bForce == ForceIt)) {
             *(int*)((nint)a + 15096) = (int)(color);
             *(sbyte*)((nint)a + 15184) = 1;
-            shape = (Shape)LogicalTreeHelper.FindLogicalNode(dog(
-                (fe*)((nint)a + 4)), "BarFillColor");
+            shape = (Shape)LogicalTreeHelper.FindLogicalNode(GetLogicalRoot(
+                (ElementHandle*)((nint)a + 4)), "BarFillColor");
             Color c = Color.FromArgb((byte)(color >> 24),
                 (byte)(color & 0xff), (byte)((color >> 8)
                 & 0xff), (byte)((color >> 16) & 0xff));
@@ -505,8 +505,8 @@ internal unsafe partial class Module1
             if (*(byte*)((nint)a + 15105) != 0) {
                 *(sbyte*)((nint)a + 15184) = 1;
 
-                bar = (Grid)LogicalTreeHelper.FindLogicalNode(dog(
-                    (fe*)((nint)a + 4)), "Bar");
+                bar = (Grid)LogicalTreeHelper.FindLogicalNode(GetLogicalRoot(
+                    (ElementHandle*)((nint)a + 4)), "Bar");
                 row = bar.RowDefinitions[columnIndex1];
                 converter = new GridLengthConverter();
                 size = (GridLength)converter.ConvertFromString(height2);
@@ -532,10 +532,10 @@ internal unsafe partial class Module1
         column = null;
         ColumnConv = null;
         asteriks = null;
-        warnings = (Grid)LogicalTreeHelper.FindLogicalNode(dog(
-            (fe*)((nint)a + 4)), "Warnings");
-        grid = (Grid)LogicalTreeHelper.FindLogicalNode(dog(
-            (fe*)(((nint)a) + 4)), "Control");
+        warnings = (Grid)LogicalTreeHelper.FindLogicalNode(GetLogicalRoot(
+            (ElementHandle*)((nint)a + 4)), "Warnings");
+        grid = (Grid)LogicalTreeHelper.FindLogicalNode(GetLogicalRoot(
+            (ElementHandle*)(((nint)a) + 4)), "Control");
         column = grid.ColumnDefinitions[0];
         ColumnConv = new GridLengthConverter();
         bool bShow = false;
@@ -588,10 +588,10 @@ internal unsafe partial class Module1
         {
             *(bool*)((nint)a + 15104) = bShowSlider;
             *(sbyte*)((nint)a + 15184) = 1;
-            knob = (Grid)LogicalTreeHelper.FindLogicalNode(dog(
-                (fe*)((nint)a + 4)), "Knob");
-            grid = (Grid)LogicalTreeHelper.FindLogicalNode(dog(
-                (fe*)(((nint)a) + 4)), "Control");
+            knob = (Grid)LogicalTreeHelper.FindLogicalNode(GetLogicalRoot(
+                (ElementHandle*)((nint)a + 4)), "Knob");
+            grid = (Grid)LogicalTreeHelper.FindLogicalNode(GetLogicalRoot(
+                (ElementHandle*)(((nint)a) + 4)), "Control");
             // In the vertical gauge the slider sits in column 1 and the bar in column 2, with
             // widths set in place of row heights.
             column = (ColumnDefinition)grid.ColumnDefinitions[1];
@@ -630,10 +630,10 @@ internal unsafe partial class Module1
         {
             *(bool*)((nint)a + 15105) = bShowBar;
             *(sbyte*)((nint)a + 15184) = 1;
-            bar = (Grid)LogicalTreeHelper.FindLogicalNode(dog(
-                (fe*)((nint)a + 4)), "Bar");
-            grid = (Grid)LogicalTreeHelper.FindLogicalNode(dog(
-                (fe*)(((nint)a) + 4)), "Control");
+            bar = (Grid)LogicalTreeHelper.FindLogicalNode(GetLogicalRoot(
+                (ElementHandle*)((nint)a + 4)), "Bar");
+            grid = (Grid)LogicalTreeHelper.FindLogicalNode(GetLogicalRoot(
+                (ElementHandle*)(((nint)a) + 4)), "Control");
             column = (ColumnDefinition)grid.ColumnDefinitions[2];
             converter = new GridLengthConverter();
             if (bShowBar) {
@@ -651,28 +651,6 @@ internal unsafe partial class Module1
                 bar.SetValue(UIElement.VisibilityProperty, Visibility.Hidden);
             }
         }
-    }
-
-    /// <summary>
-    /// The first int of the object is a GCHandle that points to the WPF root element. The handle
-    /// has to be allocated and kept alive by the owner, or FromIntPtr fails.
-    /// </summary>
-    internal static FrameworkElement dog(fe* a)
-    {
-        nint keyNative = new System.IntPtr(*(int*)a);
-        System.Runtime.InteropServices.GCHandle handle = System.Runtime.
-            InteropServices.GCHandle.FromIntPtr(keyNative);
-        FrameworkElement obj = (FrameworkElement)handle.Target;
-        return obj;
-    }
-
-    internal static FrameworkElement doh(fe* a)
-    {
-        nint keyNative = new System.IntPtr(*(int*)a);
-        System.Runtime.InteropServices.GCHandle handle = System.Runtime.
-            InteropServices.GCHandle.FromIntPtr(keyNative);
-        FrameworkElement obj = (FrameworkElement)handle.Target;
-        return obj;
     }
 
     internal static void dom(CXAMLGaugeObject* a, bool bShowBar, bool bForce) { }

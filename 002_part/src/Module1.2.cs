@@ -137,7 +137,7 @@ internal partial class Module1
 
     internal static unsafe void ReadAttribute(markup.CMarkupArchive* archive, char* szAttrib, uint* _v)
     {
-        ctx(archive, szAttrib, _v);
+        ReadUIntAttribute(archive, szAttrib, _v);
     }
 
     #region CXAMLEditBox
@@ -168,7 +168,7 @@ internal partial class Module1
 
     internal static unsafe CRuntimeClass* GetThisClass()
     {
-        CRuntimeClass* runtimeClass = coa();
+        CRuntimeClass* runtimeClass = GetEditBoxThisClass();
         return runtimeClass;
     }
 
@@ -176,35 +176,35 @@ internal partial class Module1
     {
         CXAMLEditBox* self = editBox;
 
-        coj((CXAMLDrawNumeric*)editBox, ar);
+        Serialize((CXAMLDrawNumeric*)editBox, ar);
         // One branch passes field values and the other passes field addresses. Both must list the
         // same fields in the same order and with the same widths, or existing archives will
         // misalign on load.
-        if (bwt(ar) != 0)
+        if (IsStoring(ar) != 0)
         {
-            bwu(ar, self->m_dValue);
+            Store(ar, self->m_dValue);
             // The shape type goes through the archive as a uint in both directions. Changing its
             // width on only one side shifts every field that follows.
-            bwu(ar, (uint)self->m_nGaugeShapeType);
-            bwu(ar, self->m_bShowAA);
-            bwu(ar, self->m_bIsEditbox);
-            bwu(ar, self->m_bGradientControlLayer);
-            cci(ar, &self->m_pGaugeData);
+            Store(ar, (uint)self->m_nGaugeShapeType);
+            Store(ar, self->m_bShowAA);
+            Store(ar, self->m_bIsEditbox);
+            Store(ar, self->m_bGradientControlLayer);
+            Store(ar, &self->m_pGaugeData);
         }
         else
         {
-            bwv(ar, &self->m_dValue);
-            bwv(ar, (uint*)&self->m_nGaugeShapeType);
-            bwv(ar, &self->m_bShowAA);
-            bwv(ar, &self->m_bIsEditbox);
-            bwv(ar, &self->m_bGradientControlLayer);
-            cch(ar, &self->m_pGaugeData);
+            Load(ar, &self->m_dValue);
+            Load(ar, (uint*)&self->m_nGaugeShapeType);
+            Load(ar, &self->m_bShowAA);
+            Load(ar, &self->m_bIsEditbox);
+            Load(ar, &self->m_bGradientControlLayer);
+            Load(ar, &self->m_pGaugeData);
         }
     }
 
     internal static unsafe void SetTransparentColor(CXAMLEditBox* pThis, uint color)
     {
-        dnc((CDrawObj*)pThis, color);
+        SetTransparentColor((CDrawObj*)pThis, color);
     }
 
     internal static unsafe int HitTest(CXAMLEditBox* pThis, tagPOINT value)
@@ -212,7 +212,7 @@ internal partial class Module1
         // Edit boxes never report a hit. Only the non-edit form is tested against m_rcHitArea.
         if (!pThis->m_bIsEditbox)
         {
-            return dok((CDrawObj*)pThis, value, &pThis->m_rcHitArea);
+            return HitTest((CDrawObj*)pThis, value, &pThis->m_rcHitArea);
         }
 
         return 0;
@@ -221,32 +221,32 @@ internal partial class Module1
     internal static unsafe int CheckChangeOfPropertyValues(CXAMLEditBox* a, int bSavePos)
     {
         int args = 0;
-        args = args | dje((CDrawObj*)a, bSavePos);
+        args = args | CheckChangeOfPropertyValues((CDrawObj*)a, bSavePos);
         // The old sizes are captured after the base check, so the next call compares against the
         // current size.
         a->m_dOldfSizeY = a->m_fSizeY;
         a->m_dOldfSizeX = a->m_fSizeX;
-        cop((CXAMLDrawNumeric*)a);
+        RefreshSize((CXAMLDrawNumeric*)a);
         byte ret;
         // The update-bit block is only entered when the base check reported no change and at least
         // one related bit is set. Otherwise the result of that check is returned as it was.
         if ((args == 0) && (a->m_UpdateBit.m_uRelated != 0))
         {
             // The updater object is created lazily, once, and reused on later calls.
-            if (cbu(&a->m_pUpdateBit) == null)
+            if (AutoPtrValue(&a->m_pUpdateBit) == null)
             {
                 // The 24-byte allocation is only constructed when it is non-null. If allocation
                 // fails, null is stored, and the call after the if block still runs on whatever
-                // cbv yields.
-                ATL.bl* updateBits = (ATL.bl*)@new(24u);
-                ATL.bl* created = null;
+                // AutoPtrDereference yields.
+                ATL.CAtlList* updateBits = (ATL.CAtlList*)@new(24u);
+                ATL.CAtlList* created = null;
                 if (updateBits != null)
                 {
-                    created = ccm(updateBits, 10u);
+                    created = ConstructList(updateBits, 10u);
                 }
-                cbw(&a->m_pUpdateBit, created);
+                AutoPtrAttach(&a->m_pUpdateBit, created);
             }
-            ccn(cbv(&a->m_pUpdateBit));
+            ListRemoveAll(AutoPtrDereference(&a->m_pUpdateBit));
 
             // Once this block is entered, the method always reports a change and sets the top
             // state bit.
@@ -264,14 +264,14 @@ internal partial class Module1
             a->m_nStateFlags = (byte)((a->m_nStateFlags & 0x7F) | ((ret & 1) << 7));
         }
         // This runs on every path, whether or not a change was reported.
-        die(&a->m_UpdateBit, (CPropertyBaseUpdater*)a, 0);
+        UpdateVariableBit(&a->m_UpdateBit, (CPropertyBaseUpdater*)a, 0);
 
         return args;
     }
 
     internal static unsafe void OnLButtonDown(CXAMLEditBox* pThis, int nButton, int nShift, int x, int y)
     {
-        dlj((CDrawObj*)pThis, nButton, nShift, x, y);
+        OnLButtonDown((CDrawObj*)pThis, nButton, nShift, x, y);
     }
 
     internal static unsafe int GetObjectType(CXAMLEditBox* pThis)
@@ -305,11 +305,11 @@ internal partial class Module1
     {
     }
 
-    internal static unsafe void SetPresentationValueFont(CXAMLGaugeObject* a, std.bp* name, int size, byte bItalic, int weight, [MarshalAs(UnmanagedType.U1)] bool bForce)
+    internal static unsafe void SetPresentationValueFont(CXAMLGaugeObject* a, std.wstring* name, int size, byte bItalic, int weight, [MarshalAs(UnmanagedType.U1)] bool bForce)
     {
         // Only the name is passed on. The size, italic, weight and force arguments are not used
         // here.
-        dgs(name);
+        DestructWString(name);
     }
 
     internal static unsafe void SetPPVTransparency(CXAMLGaugeObject* a, double value, [MarshalAs(UnmanagedType.U1)] bool bForce)
@@ -402,8 +402,8 @@ internal partial class Module1
 
         // The template must contain grids named "Warnings" and "Control". The linear gauge uses
         // Control row 0 for warnings, row 1 for the slider and row 2 for the bar.
-        grid = (Grid)LogicalTreeHelper.FindLogicalNode((DependencyObject)cxd(&a->m_element), "Warnings");
-        grid_b = (Grid)LogicalTreeHelper.FindLogicalNode((DependencyObject)cxd(&a->m_element), "Control");
+        grid = (Grid)LogicalTreeHelper.FindLogicalNode((DependencyObject)GetLogicalRoot(&a->m_element), "Warnings");
+        grid_b = (Grid)LogicalTreeHelper.FindLogicalNode((DependencyObject)GetLogicalRoot(&a->m_element), "Control");
 
         rowdef = grid_b.RowDefinitions[0];
         glc = new GridLengthConverter();
@@ -478,8 +478,8 @@ internal partial class Module1
 
             a->m_bIgnoreRules = true;
 
-            grid = (Grid)LogicalTreeHelper.FindLogicalNode((DependencyObject)cxd(&a->m_element), "Bar");
-            Grid grid_b = (Grid)LogicalTreeHelper.FindLogicalNode((DependencyObject)cxd(&a->m_element), "Control");
+            grid = (Grid)LogicalTreeHelper.FindLogicalNode((DependencyObject)GetLogicalRoot(&a->m_element), "Bar");
+            Grid grid_b = (Grid)LogicalTreeHelper.FindLogicalNode((DependencyObject)GetLogicalRoot(&a->m_element), "Control");
 
             // Control row 2 holds the bar. Showing the bar gives it a 50* share, and hiding it
             // sets the share to 0* and makes the "Bar" grid Hidden rather than Collapsed.
@@ -562,7 +562,7 @@ internal partial class Module1
 
                 // The "Bar" grid needs at least two columns. Column 0 is the filled part and
                 // column 1 is the rest.
-                grid = (Grid)LogicalTreeHelper.FindLogicalNode((DependencyObject)cxd(&a->m_element), "Bar");
+                grid = (Grid)LogicalTreeHelper.FindLogicalNode((DependencyObject)GetLogicalRoot(&a->m_element), "Bar");
                 coldef = grid.ColumnDefinitions[index];
                 glc = new GridLengthConverter();
                 length = (GridLength)glc.ConvertFromString(width);
@@ -593,8 +593,8 @@ internal partial class Module1
 
             a->m_bIgnoreRules = true;
 
-            grid = (Grid)LogicalTreeHelper.FindLogicalNode((DependencyObject)cxd(&a->m_element), "Knob");
-            Grid grid_b = (Grid)LogicalTreeHelper.FindLogicalNode((DependencyObject)cxd(&a->m_element), "Control");
+            grid = (Grid)LogicalTreeHelper.FindLogicalNode((DependencyObject)GetLogicalRoot(&a->m_element), "Knob");
+            Grid grid_b = (Grid)LogicalTreeHelper.FindLogicalNode((DependencyObject)GetLogicalRoot(&a->m_element), "Control");
 
             // Control row 1 holds the slider. The "Knob" grid is shown or hidden together with
             // that row's share.
@@ -632,7 +632,7 @@ internal partial class Module1
 
             // The template must contain an element named "BarBackColor" that derives from Shape,
             // otherwise the cast or the Fill assignment fails.
-            shape = (Shape)LogicalTreeHelper.FindLogicalNode((DependencyObject)cxd(&a->m_element), "BarBackColor");
+            shape = (Shape)LogicalTreeHelper.FindLogicalNode((DependencyObject)GetLogicalRoot(&a->m_element), "BarBackColor");
 
             uint tmp = color;
             const uint mask64 = 1 << 8;
@@ -668,7 +668,7 @@ internal partial class Module1
             a->m_bIgnoreRules = true;
 
             // The template must provide a Shape named "BarFillColor".
-            shape = (Shape)LogicalTreeHelper.FindLogicalNode((DependencyObject)cxd(&a->m_element), "BarFillColor");
+            shape = (Shape)LogicalTreeHelper.FindLogicalNode((DependencyObject)GetLogicalRoot(&a->m_element), "BarFillColor");
 
             uint tmp = color;
             const uint mask64 = 1 << 8;
@@ -773,7 +773,7 @@ internal partial class Module1
                 pThis->m_bIgnoreRules = true;
 
                 // The "Bar" grid needs at least two rows here.
-                grid = (Grid)LogicalTreeHelper.FindLogicalNode((DependencyObject)cxd(&pThis->m_element), "Bar");
+                grid = (Grid)LogicalTreeHelper.FindLogicalNode((DependencyObject)GetLogicalRoot(&pThis->m_element), "Bar");
                 rowdef = grid.RowDefinitions[index];
                 glc = new GridLengthConverter();
                 length = (GridLength)glc.ConvertFromString(height_b);
@@ -798,8 +798,8 @@ internal partial class Module1
         Grid grid_b = null;
         int j;
 
-        grid = (Grid)LogicalTreeHelper.FindLogicalNode((DependencyObject)cxd(&pThis->m_element), "Warnings");
-        grid_b = (Grid)LogicalTreeHelper.FindLogicalNode((DependencyObject)cxd(&pThis->m_element), "Control");
+        grid = (Grid)LogicalTreeHelper.FindLogicalNode((DependencyObject)GetLogicalRoot(&pThis->m_element), "Warnings");
+        grid_b = (Grid)LogicalTreeHelper.FindLogicalNode((DependencyObject)GetLogicalRoot(&pThis->m_element), "Control");
 
         // The vertical gauge mirrors the linear layout with columns in place of rows. Control
         // column 0 holds the warnings and column 1 the slider.
@@ -866,8 +866,8 @@ internal partial class Module1
 
             pThis->m_bIgnoreRules = true;
 
-            grid = (Grid)LogicalTreeHelper.FindLogicalNode((DependencyObject)cxd(&pThis->m_element), "Knob");
-            Grid grid_b = (Grid)LogicalTreeHelper.FindLogicalNode((DependencyObject)cxd(&pThis->m_element), "Control");
+            grid = (Grid)LogicalTreeHelper.FindLogicalNode((DependencyObject)GetLogicalRoot(&pThis->m_element), "Knob");
+            Grid grid_b = (Grid)LogicalTreeHelper.FindLogicalNode((DependencyObject)GetLogicalRoot(&pThis->m_element), "Control");
 
             // In the vertical gauge, the slider occupies Control column 1.
             coldef = grid_b.ColumnDefinitions[1];

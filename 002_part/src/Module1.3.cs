@@ -25,8 +25,8 @@ internal partial class Module1
             *((sbyte*)a + 0x3B50) = 1;
             // Both lookups start from the root held by the GCHandle at offset 4. The direct casts
             // throw if a node is missing or of another type, because there is no null check here.
-            bar = (Grid)LogicalTreeHelper.FindLogicalNode(GetLogicalRoot((ex*)((byte*)a + 4)), "Bar");
-            control = (Grid)LogicalTreeHelper.FindLogicalNode(GetLogicalRoot((ex*)((byte*)a + 4)), "Control");
+            bar = (Grid)LogicalTreeHelper.FindLogicalNode(GetLogicalRoot((ElementHandle*)((byte*)a + 4)), "Bar");
+            control = (Grid)LogicalTreeHelper.FindLogicalNode(GetLogicalRoot((ElementHandle*)((byte*)a + 4)), "Control");
             // Index 2 is the column that holds the bar. Changing its width, not only the bar's
             // visibility, is what gives its space back to the other columns.
             cd = control.ColumnDefinitions[2];
@@ -51,7 +51,7 @@ internal partial class Module1
         }
     }
 
-    internal unsafe static FrameworkElement GetLogicalRoot(ex* a)
+    internal unsafe static FrameworkElement GetLogicalRoot(ElementHandle* a)
     {
         FrameworkElement e;
         // Offset 4 of the native object holds a GCHandle stored as a 32-bit int, which is only
@@ -67,7 +67,7 @@ internal partial class Module1
     /// This has the same body as GetLogicalRoot. Callers use it when they need FindName (the
     /// namescope) rather than a logical-tree search.
     /// </summary>
-    internal unsafe static FrameworkElement GetNamedRoot(ex* a)
+    internal unsafe static FrameworkElement GetNamedRoot(ElementHandle* a)
     {
         FrameworkElement e;
         IntPtr h1 = (IntPtr)(*(int*)a);
@@ -107,7 +107,7 @@ internal partial class Module1
             // same layout is used for every colour in this file.
             Color cr = Color.FromArgb((byte)(color >> 24), (byte)(color & 255u), (byte)((color >> 8) & 255u), (byte)((color >> 16) & 255u));
             br = new SolidColorBrush(cr);
-            bg = (Shape)LogicalTreeHelper.FindLogicalNode(GetLogicalRoot((ex*)((byte*)a + 4)), "Background");
+            bg = (Shape)LogicalTreeHelper.FindLogicalNode(GetLogicalRoot((ElementHandle*)((byte*)a + 4)), "Background");
             // A background node is optional, so a template without one is left unchanged rather
             // than throwing.
             if (bg != null)
@@ -159,9 +159,9 @@ internal partial class Module1
             }
 
             // The needle and its shadow are always given the same angle, so they stay aligned.
-            rt = (RotateTransform)(GetNamedRoot((ex*)((byte*)a + 4)).FindName("ArrowRotation"));
+            rt = (RotateTransform)(GetNamedRoot((ElementHandle*)((byte*)a + 4)).FindName("ArrowRotation"));
             rt.SetValue(RotateTransform.AngleProperty, angle);
-            rt = (RotateTransform)(GetNamedRoot((ex*)((byte*)a + 4)).FindName("ArrowShadowRotation"));
+            rt = (RotateTransform)(GetNamedRoot((ElementHandle*)((byte*)a + 4)).FindName("ArrowShadowRotation"));
             rt.SetValue(RotateTransform.AngleProperty, angle);
         }
     }
@@ -179,9 +179,9 @@ internal partial class Module1
         // The input is in radians, and RotateTransform wants degrees. For example, pi/2 becomes
         // 90.
         angle = (angle * 180.0) / 3.1415926535897931;
-        rt = (RotateTransform)(GetNamedRoot((ex*)((byte*)a + 4)).FindName("ArrowRotation"));
+        rt = (RotateTransform)(GetNamedRoot((ElementHandle*)((byte*)a + 4)).FindName("ArrowRotation"));
         rt.SetValue(RotateTransform.AngleProperty, angle);
-        rt = (RotateTransform)(GetNamedRoot((ex*)((byte*)a + 4)).FindName("ArrowShadowRotation"));
+        rt = (RotateTransform)(GetNamedRoot((ElementHandle*)((byte*)a + 4)).FindName("ArrowShadowRotation"));
         rt.SetValue(RotateTransform.AngleProperty, angle);
     }
 
@@ -225,7 +225,7 @@ internal partial class Module1
             *(bool*)((byte*)a + 0x3AFE) = bShowNeedle;
             *((sbyte*)a + 0x3B50) = 1;
             // The "Arrow" node must exist and be a Canvas, or this cast or the next call throws.
-            needle = (Canvas)LogicalTreeHelper.FindLogicalNode(GetLogicalRoot((ex*)((byte*)a + 4)), "Arrow");
+            needle = (Canvas)LogicalTreeHelper.FindLogicalNode(GetLogicalRoot((ElementHandle*)((byte*)a + 4)), "Arrow");
             if (bShowNeedle)
             {
                 needle.SetValue(FrameworkElement.VisibilityProperty, Visibility.Visible);
@@ -246,7 +246,7 @@ internal partial class Module1
         {
             *(bool*)((byte*)a + 0x3AFF) = bShowShadowNeedle;
             *((sbyte*)a + 0x3B50) = 1;
-            needle = (Canvas)LogicalTreeHelper.FindLogicalNode(GetLogicalRoot((ex*)((byte*)a + 4)), "ArrowShadow");
+            needle = (Canvas)LogicalTreeHelper.FindLogicalNode(GetLogicalRoot((ElementHandle*)((byte*)a + 4)), "ArrowShadow");
             if (bShowShadowNeedle)
             {
                 needle.SetValue(FrameworkElement.VisibilityProperty, Visibility.Visible);
@@ -272,8 +272,8 @@ internal partial class Module1
         {
             *(bool*)((byte*)a + 0x3B00) = bShowSlider;
             *((sbyte*)a + 0x3B50) = 1;
-            knobBig = (Grid)LogicalTreeHelper.FindLogicalNode(GetLogicalRoot((ex*)((byte*)a + 4)), "KnobBig");
-            knob = (Grid)LogicalTreeHelper.FindLogicalNode(GetLogicalRoot((ex*)((byte*)a + 4)), "Knob");
+            knobBig = (Grid)LogicalTreeHelper.FindLogicalNode(GetLogicalRoot((ElementHandle*)((byte*)a + 4)), "KnobBig");
+            knob = (Grid)LogicalTreeHelper.FindLogicalNode(GetLogicalRoot((ElementHandle*)((byte*)a + 4)), "Knob");
             if (bShowSlider)
             {
                 knobBig.SetValue(FrameworkElement.VisibilityProperty, Visibility.Visible);
@@ -300,7 +300,7 @@ internal partial class Module1
             *(int*)((byte*)a + 0x3AE8) = (int)color;
             *((sbyte*)a + 0x3B50) = 1;
             // The colour goes on the shape named ArrowColor, not on the Arrow canvas.
-            arrow = (Shape)LogicalTreeHelper.FindLogicalNode(GetLogicalRoot((ex*)((byte*)a + 4)), "ArrowColor");
+            arrow = (Shape)LogicalTreeHelper.FindLogicalNode(GetLogicalRoot((ElementHandle*)((byte*)a + 4)), "ArrowColor");
             Color cr = Color.FromArgb((byte)(color >> 24), (byte)(color & 255u), (byte)((color >> 8) & 255u), (byte)((color >> 16) & 255u));
             br = new SolidColorBrush(cr);
             arrow.Fill = br;
@@ -319,7 +319,7 @@ internal partial class Module1
         {
             *(int*)((byte*)a + 0x3AEC) = (int)color;
             *((sbyte*)a + 0x3B50) = 1;
-            knobBig = (Shape)LogicalTreeHelper.FindLogicalNode(GetLogicalRoot((ex*)((byte*)a + 4)), "KnobBigColor");
+            knobBig = (Shape)LogicalTreeHelper.FindLogicalNode(GetLogicalRoot((ElementHandle*)((byte*)a + 4)), "KnobBigColor");
             Color cr = Color.FromArgb((byte)(color >> 24), (byte)(color & 255u), (byte)((color >> 8) & 255u), (byte)((color >> 16) & 255u));
             br = new SolidColorBrush(cr);
             knobBig.Fill = br;
@@ -349,17 +349,17 @@ internal partial class Module1
             *((sbyte*)a + 0x3B50) = 1;
             Color cr = Color.FromArgb((byte)(color >> 24), (byte)(color & 255u), (byte)((color >> 8) & 255u), (byte)((color >> 16) & 255u));
             br = new SolidColorBrush(cr);
-            border = (Path)LogicalTreeHelper.FindLogicalNode(GetLogicalRoot((ex*)((byte*)a + 4)), "BarBackColor");
+            border = (Path)LogicalTreeHelper.FindLogicalNode(GetLogicalRoot((ElementHandle*)((byte*)a + 4)), "BarBackColor");
             if (border != null)
             {
                 border.Stroke = br;
             }
-            startCap = (Ellipse)LogicalTreeHelper.FindLogicalNode(GetLogicalRoot((ex*)((byte*)a + 4)), "StartCapBackColor");
+            startCap = (Ellipse)LogicalTreeHelper.FindLogicalNode(GetLogicalRoot((ElementHandle*)((byte*)a + 4)), "StartCapBackColor");
             if (startCap != null)
             {
                 startCap.Fill = br;
             }
-            endCap = (Ellipse)LogicalTreeHelper.FindLogicalNode(GetLogicalRoot((ex*)((byte*)a + 4)), "EndCapBackColor");
+            endCap = (Ellipse)LogicalTreeHelper.FindLogicalNode(GetLogicalRoot((ElementHandle*)((byte*)a + 4)), "EndCapBackColor");
             if (endCap != null)
             {
                 endCap.Fill = br;
@@ -379,7 +379,7 @@ internal partial class Module1
             *((sbyte*)a + 0x3B50) = 1;
             // This border uses a fixed colour, not the color argument.
             borderClr = 4286611584u;
-            border = (Path)LogicalTreeHelper.FindLogicalNode(GetLogicalRoot((ex*)((byte*)a + 4)), "BarBorderColor");
+            border = (Path)LogicalTreeHelper.FindLogicalNode(GetLogicalRoot((ElementHandle*)((byte*)a + 4)), "BarBorderColor");
             if (border != null)
             {
                 Color cr = Color.FromArgb((byte)(borderClr >> 24), (byte)(borderClr & 255u), (byte)((borderClr >> 8) & 255u), (byte)((borderClr >> 16) & 255u));
@@ -407,17 +407,17 @@ internal partial class Module1
             *((sbyte*)a + 0x3B50) = 1;
             Color cr = Color.FromArgb((byte)(color >> 24), (byte)(color & 255u), (byte)((color >> 8) & 255u), (byte)((color >> 16) & 255u));
             br = new SolidColorBrush(cr);
-            fill = (Path)LogicalTreeHelper.FindLogicalNode(GetLogicalRoot((ex*)((byte*)a + 4)), "BarFillColor");
+            fill = (Path)LogicalTreeHelper.FindLogicalNode(GetLogicalRoot((ElementHandle*)((byte*)a + 4)), "BarFillColor");
             if (fill != null)
             {
                 fill.Stroke = br;
             }
-            startCap = (Ellipse)LogicalTreeHelper.FindLogicalNode(GetLogicalRoot((ex*)((byte*)a + 4)), "StartCapFillColor");
+            startCap = (Ellipse)LogicalTreeHelper.FindLogicalNode(GetLogicalRoot((ElementHandle*)((byte*)a + 4)), "StartCapFillColor");
             if (startCap != null)
             {
                 startCap.Fill = br;
             }
-            endCap = (Ellipse)LogicalTreeHelper.FindLogicalNode(GetLogicalRoot((ex*)((byte*)a + 4)), "EndCapFillColor");
+            endCap = (Ellipse)LogicalTreeHelper.FindLogicalNode(GetLogicalRoot((ElementHandle*)((byte*)a + 4)), "EndCapFillColor");
             if (endCap != null)
             {
                 endCap.Fill = br;
@@ -437,7 +437,7 @@ internal partial class Module1
         {
             *(int*)((byte*)a + 0x3AEC) = (int)color;
             *((sbyte*)a + 0x3B50) = 1;
-            knobBig = (Shape)LogicalTreeHelper.FindLogicalNode(GetLogicalRoot((ex*)((byte*)a + 4)), "KnobBigColor");
+            knobBig = (Shape)LogicalTreeHelper.FindLogicalNode(GetLogicalRoot((ElementHandle*)((byte*)a + 4)), "KnobBigColor");
             Color cr = Color.FromArgb((byte)(color >> 24), (byte)(color & 255u), (byte)((color >> 8) & 255u), (byte)((color >> 16) & 255u));
             br = new SolidColorBrush(cr);
             knobBig.Fill = br;
@@ -453,7 +453,7 @@ internal partial class Module1
         {
             *(bool*)((byte*)a + 0x3B00) = bShowSlider;
             *((sbyte*)a + 0x3B50) = 1;
-            knobBig = (Grid)LogicalTreeHelper.FindLogicalNode(GetLogicalRoot((ex*)((byte*)a + 4)), "KnobBig");
+            knobBig = (Grid)LogicalTreeHelper.FindLogicalNode(GetLogicalRoot((ElementHandle*)((byte*)a + 4)), "KnobBig");
             // Collapsed is used here, so the hidden knob takes no layout space, unlike Hidden in
             // the classic gauge.
             if (knobBig != null)
@@ -482,7 +482,7 @@ internal partial class Module1
 
             // The number label is optional, so a template without NumberLabel only updates the
             // stored flag.
-            show = (TextBlock)LogicalTreeHelper.FindLogicalNode(GetLogicalRoot((ex*)((byte*)a + 4)), "NumberLabel");
+            show = (TextBlock)LogicalTreeHelper.FindLogicalNode(GetLogicalRoot((ElementHandle*)((byte*)a + 4)), "NumberLabel");
             if (show != null)
             {
                 if (*((byte*)a + 0x3B34) != 0)
@@ -527,18 +527,18 @@ internal partial class Module1
 
     internal unsafe static CRuntimeClass* GetModernSliderRuntimeClass()
     {
-        CRuntimeClass* rtc = dlk();
+        CRuntimeClass* rtc = GetModernSliderThisClass();
         return rtc;
     }
 
     internal unsafe static void SerializeModernSlider(CXAMLModernSlider* a, CArchive* ar)
     {
-        dlm((CDrawGaugeObj*)a, ar);
+        Serialize((CDrawGaugeObj*)a, ar);
     }
 
     internal unsafe static void SerializeModernSliderMarkup(CXAMLModernSlider* a, markup.CMarkupArchive* ar)
     {
-        dln((CDrawGaugeObj*)a, ar);
+        Serialize((CDrawGaugeObj*)a, ar);
     }
 
     internal unsafe static int GetModernSliderResourceId(CXAMLModernSlider* a)
@@ -604,11 +604,11 @@ internal partial class Module1
             *((sbyte*)a + 0x3B50) = 1;
             // All five parts must exist, because the Fill assignments below have no null checks.
             // Tooltip0 and Needle share the back colour.
-            backbr = (Shape)LogicalTreeHelper.FindLogicalNode(GetLogicalRoot((ex*)((byte*)a + 4)), "BackBar");
-            backStart = (Shape)LogicalTreeHelper.FindLogicalNode(GetLogicalRoot((ex*)((byte*)a + 4)), "BackStartCap");
-            backEnd = (Shape)LogicalTreeHelper.FindLogicalNode(GetLogicalRoot((ex*)((byte*)a + 4)), "BackEndCap");
-            tooltip = (Shape)LogicalTreeHelper.FindLogicalNode(GetLogicalRoot((ex*)((byte*)a + 4)), "Tooltip0");
-            needle = (Shape)LogicalTreeHelper.FindLogicalNode(GetLogicalRoot((ex*)((byte*)a + 4)), "Needle");
+            backbr = (Shape)LogicalTreeHelper.FindLogicalNode(GetLogicalRoot((ElementHandle*)((byte*)a + 4)), "BackBar");
+            backStart = (Shape)LogicalTreeHelper.FindLogicalNode(GetLogicalRoot((ElementHandle*)((byte*)a + 4)), "BackStartCap");
+            backEnd = (Shape)LogicalTreeHelper.FindLogicalNode(GetLogicalRoot((ElementHandle*)((byte*)a + 4)), "BackEndCap");
+            tooltip = (Shape)LogicalTreeHelper.FindLogicalNode(GetLogicalRoot((ElementHandle*)((byte*)a + 4)), "Tooltip0");
+            needle = (Shape)LogicalTreeHelper.FindLogicalNode(GetLogicalRoot((ElementHandle*)((byte*)a + 4)), "Needle");
             Color cr = Color.FromArgb((byte)(color >> 24), (byte)(color & 255u), (byte)((color >> 8) & 255u), (byte)((color >> 16) & 255u));
             br = new SolidColorBrush(cr);
             backbr.Fill = br;
@@ -635,9 +635,9 @@ internal partial class Module1
         {
             *(int*)((byte*)a + 0x3AF8) = (int)color;
             *((sbyte*)a + 0x3B50) = 1;
-            fillBar = (Shape)LogicalTreeHelper.FindLogicalNode(GetLogicalRoot((ex*)((byte*)a + 4)), "FillBar");
-            startCap = (Shape)LogicalTreeHelper.FindLogicalNode(GetLogicalRoot((ex*)((byte*)a + 4)), "StartCap");
-            endCap = (Shape)LogicalTreeHelper.FindLogicalNode(GetLogicalRoot((ex*)((byte*)a + 4)), "EndCap");
+            fillBar = (Shape)LogicalTreeHelper.FindLogicalNode(GetLogicalRoot((ElementHandle*)((byte*)a + 4)), "FillBar");
+            startCap = (Shape)LogicalTreeHelper.FindLogicalNode(GetLogicalRoot((ElementHandle*)((byte*)a + 4)), "StartCap");
+            endCap = (Shape)LogicalTreeHelper.FindLogicalNode(GetLogicalRoot((ElementHandle*)((byte*)a + 4)), "EndCap");
             Color cr = Color.FromArgb((byte)(color >> 24), (byte)(color & 255u), (byte)((color >> 8) & 255u), (byte)((color >> 16) & 255u));
             br = new SolidColorBrush(cr);
             fillBar.Fill = br;

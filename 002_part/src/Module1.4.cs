@@ -22,7 +22,7 @@ internal partial class Module1 {
             solidColorBrush = new System.Windows.Media.SolidColorBrush(color);
             // This is a direct cast, so a "TooltipLabel" node of another type throws
             // InvalidCastException instead of returning null.
-            textBlock = (System.Windows.Controls.TextBlock)System.Windows.LogicalTreeHelper.FindLogicalNode((System.Windows.DependencyObject)cxd((ex*)((nint)obj + 4)), "TooltipLabel");
+            textBlock = (System.Windows.Controls.TextBlock)System.Windows.LogicalTreeHelper.FindLogicalNode((System.Windows.DependencyObject)GetLogicalRoot((ElementHandle*)((nint)obj + 4)), "TooltipLabel");
             if (textBlock!=null) {
                 textBlock.Foreground = solidColorBrush;
             }
@@ -64,16 +64,16 @@ internal partial class Module1 {
         return result;
     }
 
-    internal unsafe static void NumericSetText(CXAMLNumericObject* obj, std.bp* txt, bool bForce) {
-        dgs(txt);
+    internal unsafe static void NumericSetText(CXAMLNumericObject* obj, std.wstring* txt, bool bForce) {
+        DestructWString(txt);
     }
 
-    internal unsafe static void NumericSetFont(CXAMLNumericObject* obj, std.bp* name, int size, byte bItalic, int weight, bool bForce) {
-        dgs(name);
+    internal unsafe static void NumericSetFont(CXAMLNumericObject* obj, std.wstring* name, int size, byte bItalic, int weight, bool bForce) {
+        DestructWString(name);
     }
 
     internal unsafe static void NumericSetInfo(CXAMLNumericObject* obj, SXAMLObjInfo* info) {
-        ddb((CXAMLObject*)obj, info);
+        SetInfo((CXAMLObject*)obj, info);
     }
 
     internal unsafe static void NumericSetSize(CXAMLNumericObject* obj, int width, int height, bool bForce) {
@@ -98,7 +98,7 @@ internal partial class Module1 {
                 }
                 *(int*)((nint)obj + 15208) = CreateDIB(*(int*)((nint)obj + 4156), *(int*)((nint)obj + 4160), 32);
                 *(int*)((nint)obj + 15212) = SelectObject(*(int*)((nint)obj + 15216), *(int*)((nint)obj + 15208));
-                scaleTransform = (System.Windows.Media.ScaleTransform)cxe((ex*)((nint)obj + 4)).FindName("ScaleTransform");
+                scaleTransform = (System.Windows.Media.ScaleTransform)GetNamedRoot((ElementHandle*)((nint)obj + 4)).FindName("ScaleTransform");
                 if (scaleTransform!=null) {
                     double hey;
                     // The scale is the new size divided by the size at +28 and +32. For example,
@@ -110,8 +110,8 @@ internal partial class Module1 {
                 }
                 // The element size is set to the same values as the DIB, so the DC returned by
                 // NumericGetDC and the on-screen element stay in step.
-                cxe((ex*)((nint)obj + 4)).Width = (double)(*(int*)((nint)obj + 4156));
-                cxe((ex*)((nint)obj + 4)).Height = (double)(*(int*)((nint)obj + 4160));
+                GetNamedRoot((ElementHandle*)((nint)obj + 4)).Width = (double)(*(int*)((nint)obj + 4156));
+                GetNamedRoot((ElementHandle*)((nint)obj + 4)).Height = (double)(*(int*)((nint)obj + 4160));
             }
         }
     }
@@ -138,13 +138,13 @@ internal partial class Module1 {
         if ((*(int*)((nint)obj + 4132)!=(int)color)||(bForce==flag)) {
             System.Windows.Media.Color mediaColor = System.Windows.Media.Color.FromArgb((byte)(color >> 24), (byte)color, (byte)(color >> 8), (byte)(color >> 16));
             solidColorBrush = new System.Windows.Media.SolidColorBrush(mediaColor);
-            contentControl = (System.Windows.Controls.ContentControl)System.Windows.LogicalTreeHelper.FindLogicalNode((System.Windows.DependencyObject)cxd((ex*)((nint)obj + 4)), "Button");
+            contentControl = (System.Windows.Controls.ContentControl)System.Windows.LogicalTreeHelper.FindLogicalNode((System.Windows.DependencyObject)GetLogicalRoot((ElementHandle*)((nint)obj + 4)), "Button");
             if (contentControl!=null) {
                 *(int*)((nint)obj + 4132) = (int)color;
                 *(sbyte*)((nint)obj + 15184) = 1;
                 contentControl.Background = solidColorBrush;
             } else {
-                shape = (System.Windows.Shapes.Shape)System.Windows.LogicalTreeHelper.FindLogicalNode((System.Windows.DependencyObject)cxd((ex*)((nint)obj + 4)), "Background");
+                shape = (System.Windows.Shapes.Shape)System.Windows.LogicalTreeHelper.FindLogicalNode((System.Windows.DependencyObject)GetLogicalRoot((ElementHandle*)((nint)obj + 4)), "Background");
                 if (shape!=null) {
                     *(int*)((nint)obj + 4132) = (int)color;
                     *(sbyte*)((nint)obj + 15184) = 1;
@@ -163,7 +163,7 @@ internal partial class Module1 {
         // The stored text colour changes only when a "Button" element exists, so a missing button
         // leaves the old value in place.
         if ((*(int*)((nint)obj + 4136)!=(int)color)||(bForce==flag)) {
-            contentControl = (System.Windows.Controls.ContentControl)System.Windows.LogicalTreeHelper.FindLogicalNode((System.Windows.DependencyObject)cxd((ex*)((nint)obj + 4)), "Button");
+            contentControl = (System.Windows.Controls.ContentControl)System.Windows.LogicalTreeHelper.FindLogicalNode((System.Windows.DependencyObject)GetLogicalRoot((ElementHandle*)((nint)obj + 4)), "Button");
             if (contentControl!=null) {
                 *(int*)((nint)obj + 4136) = (int)color;
                 *(sbyte*)((nint)obj + 15184) = 1;
@@ -175,7 +175,7 @@ internal partial class Module1 {
     }
 
     [System.Diagnostics.DebuggerStepThrough]
-    internal unsafe static fe* AllocArgListHandle(fe* argList) {
+    internal unsafe static ElementHandle* AllocArgListHandle(ElementHandle* argList) {
         System.IntPtr intPtr;
         // The handle is allocated for a null target and stored in the first four bytes of argList
         // as a 32-bit value. Each call must be paired with FreeArgListHandle, or the handle leaks.
@@ -185,7 +185,7 @@ internal partial class Module1 {
     }
 
     [System.Diagnostics.DebuggerStepThrough]
-    internal unsafe static void FreeArgListHandle(fe* argList) {
+    internal unsafe static void FreeArgListHandle(ElementHandle* argList) {
         // The 32-bit value stored by AllocArgListHandle is rebuilt into the handle. The field is
         // set to 0 after Free, so a later call finds a zeroed slot.
         System.IntPtr intPtr = new System.IntPtr(*(int*)argList);
@@ -203,15 +203,15 @@ internal partial class Module1 {
         System.Windows.Media.Imaging.RenderTargetBitmap renderTargetBitmap;
         System.Windows.Size windowSize = new System.Windows.Size(r.Width, r.Height);
         System.Windows.Rect windowRect = new System.Windows.Rect(new System.Windows.Point(0.0, 0.0), windowSize);
-        cxe((ex*)((nint)obj + 4)).Measure(windowSize);
-        cxe((ex*)((nint)obj + 4)).Arrange(windowRect);
-        cxe((ex*)((nint)obj + 4)).UpdateLayout();
+        GetNamedRoot((ElementHandle*)((nint)obj + 4)).Measure(windowSize);
+        GetNamedRoot((ElementHandle*)((nint)obj + 4)).Arrange(windowRect);
+        GetNamedRoot((ElementHandle*)((nint)obj + 4)).UpdateLayout();
         System.Windows.Media.PixelFormat pixelFormat;
         pixelFormat = System.Windows.Media.PixelFormats.Default;
         // At 96 DPI one device-independent unit is one pixel, so the bitmap is exactly r.Width by
         // r.Height pixels.
         renderTargetBitmap = new System.Windows.Media.Imaging.RenderTargetBitmap((int)System.Math.Ceiling((double)r.Width), (int)System.Math.Ceiling((double)r.Height), 96.0, 96.0, pixelFormat);
-        renderTargetBitmap.Render((System.Windows.Media.Visual)cxd((ex*)((nint)obj + 4)));
+        renderTargetBitmap.Render((System.Windows.Media.Visual)GetLogicalRoot((ElementHandle*)((nint)obj + 4)));
         System.Windows.Media.Imaging.RenderTargetBitmap value = renderTargetBitmap;
         return value;
     }
@@ -233,7 +233,7 @@ internal partial class Module1 {
         if (((double)(*(float*)((nint)obj + 4172))!=(double)value)||(bForce==flag)) {
             *(float*)((nint)obj + 4172) = value;
             *(sbyte*)((nint)obj + 15184) = 1;
-            cxe((ex*)((nint)obj + 4)).Opacity = *(float*)((nint)obj + 4172)/255.0;
+            GetNamedRoot((ElementHandle*)((nint)obj + 4)).Opacity = *(float*)((nint)obj + 4172)/255.0;
         }
     }
 
@@ -365,7 +365,7 @@ internal partial class Module1 {
         // The stored level and mode are updated only when a "Grid" element exists. Without one the
         // call does nothing and nothing is stored.
         if (((*(int*)((nint)obj + 4184)!=value)||(*(int*)((nint)obj + 4188)!=nFillingMode))||(bForce==flag)) {
-            grid = (System.Windows.Controls.Grid)System.Windows.LogicalTreeHelper.FindLogicalNode((System.Windows.DependencyObject)cxd((ex*)((nint)obj + 4)), "Grid");
+            grid = (System.Windows.Controls.Grid)System.Windows.LogicalTreeHelper.FindLogicalNode((System.Windows.DependencyObject)GetLogicalRoot((ElementHandle*)((nint)obj + 4)), "Grid");
             if (grid!=null) {
                 *(int*)((nint)obj + 4184) = value;
                 *(int*)((nint)obj + 4188) = nFillingMode;
@@ -376,7 +376,7 @@ internal partial class Module1 {
                 g = string.Format("{0}*", value);
                 string c;
                 c = string.Format("{0}*", 100.0-value);
-                System.Windows.Controls.Border border = (System.Windows.Controls.Border)System.Windows.LogicalTreeHelper.FindLogicalNode((System.Windows.DependencyObject)cxd((ex*)((nint)obj + 4)), "Fill");
+                System.Windows.Controls.Border border = (System.Windows.Controls.Border)System.Windows.LogicalTreeHelper.FindLogicalNode((System.Windows.DependencyObject)GetLogicalRoot((ElementHandle*)((nint)obj + 4)), "Fill");
                 gridLengthConverter = new System.Windows.GridLengthConverter();
                 // Mode 1 fills from the left (column 0) and mode 2 from the right (column 1). Mode
                 // 3 fills from the bottom (row 1) and mode 4 from the top (row 0). Every mode
@@ -449,7 +449,7 @@ internal partial class Module1 {
         if ((*(int*)((nint)obj + 4148)!=(int)color)||(bForce==flag)) {
             // Border colour and thickness both act on the element named "Thickness". The stored
             // value changes only if that element exists.
-            border = (System.Windows.Controls.Border)System.Windows.LogicalTreeHelper.FindLogicalNode((System.Windows.DependencyObject)cxd((ex*)((nint)obj + 4)), "Thickness");
+            border = (System.Windows.Controls.Border)System.Windows.LogicalTreeHelper.FindLogicalNode((System.Windows.DependencyObject)GetLogicalRoot((ElementHandle*)((nint)obj + 4)), "Thickness");
             if (border!=null) {
                 *(int*)((nint)obj + 4148) = (int)color;
                 *(sbyte*)((nint)obj + 15184) = 1;
@@ -466,7 +466,7 @@ internal partial class Module1 {
         flag = true;
         border = null;
         if (((*(int*)((nint)obj + 4192)!=iThickness)||(bForce==flag))) {
-            border = (System.Windows.Controls.Border)System.Windows.LogicalTreeHelper.FindLogicalNode((System.Windows.DependencyObject)cxd((ex*)((nint)obj + 4)), "Thickness");
+            border = (System.Windows.Controls.Border)System.Windows.LogicalTreeHelper.FindLogicalNode((System.Windows.DependencyObject)GetLogicalRoot((ElementHandle*)((nint)obj + 4)), "Thickness");
             if (border!=null) {
                 *(int*)((nint)obj + 4192) = iThickness;
                 *(sbyte*)((nint)obj + 15184) = 1;
@@ -487,13 +487,13 @@ internal partial class Module1 {
             // The "Grid" element has to exist for the fill colour to be stored, but the brush is
             // applied to the "Fill" border. If "Fill" is absent, the value is still stored and the
             // change flag set with nothing painted.
-            System.Windows.Controls.Grid grid = (System.Windows.Controls.Grid)System.Windows.LogicalTreeHelper.FindLogicalNode((System.Windows.DependencyObject)cxd((ex*)((nint)obj + 4)), "Grid");
+            System.Windows.Controls.Grid grid = (System.Windows.Controls.Grid)System.Windows.LogicalTreeHelper.FindLogicalNode((System.Windows.DependencyObject)GetLogicalRoot((ElementHandle*)((nint)obj + 4)), "Grid");
             if (grid!=null) {
                 *(int*)((nint)obj + 4144) = (int)color;
                 *(sbyte*)((nint)obj + 15184) = 1;
                 System.Windows.Media.Color mediaColor = System.Windows.Media.Color.FromArgb((byte)(*(int*)((nint)obj + 4144) >> 24), (byte)(*(int*)((nint)obj + 4144)), (byte)(*(int*)((nint)obj + 4144) >> 8), (byte)(*(int*)((nint)obj + 4144) >> 16));
                 solidColorBrush = new System.Windows.Media.SolidColorBrush(mediaColor);
-                border = (System.Windows.Controls.Border)System.Windows.LogicalTreeHelper.FindLogicalNode((System.Windows.DependencyObject)cxd((ex*)((nint)obj + 4)), "Fill");
+                border = (System.Windows.Controls.Border)System.Windows.LogicalTreeHelper.FindLogicalNode((System.Windows.DependencyObject)GetLogicalRoot((ElementHandle*)((nint)obj + 4)), "Fill");
                 if (border!=null) {
                     border.Background = solidColorBrush;
                 }
@@ -530,21 +530,21 @@ internal partial class Module1 {
             *(sbyte*)((nint)obj + 15184) = 1;
             System.Windows.Media.Color mediaColor = System.Windows.Media.Color.FromArgb((byte)(color >> 24), (byte)color, (byte)(color >> 8), (byte)(color >> 16));
             solidColorBrush = new System.Windows.Media.SolidColorBrush(mediaColor);
-            contentControl = (System.Windows.Controls.ContentControl)System.Windows.LogicalTreeHelper.FindLogicalNode((System.Windows.DependencyObject)cxd((ex*)((nint)obj + 4)), "Button");
+            contentControl = (System.Windows.Controls.ContentControl)System.Windows.LogicalTreeHelper.FindLogicalNode((System.Windows.DependencyObject)GetLogicalRoot((ElementHandle*)((nint)obj + 4)), "Button");
             // The targets are checked in order: "Button", then "Container". Only if both are
             // missing are "Grid" and "Background" both painted.
             if (contentControl!=null) {
                 contentControl.Background = solidColorBrush;
             } else {
-                System.Windows.Controls.Border border = (System.Windows.Controls.Border)System.Windows.LogicalTreeHelper.FindLogicalNode((System.Windows.DependencyObject)cxd((ex*)((nint)obj + 4)), "Container");
+                System.Windows.Controls.Border border = (System.Windows.Controls.Border)System.Windows.LogicalTreeHelper.FindLogicalNode((System.Windows.DependencyObject)GetLogicalRoot((ElementHandle*)((nint)obj + 4)), "Container");
                 if (border!=null) {
                     border.Background = solidColorBrush;
                 } else {
-                    panel = (System.Windows.Controls.Panel)System.Windows.LogicalTreeHelper.FindLogicalNode((System.Windows.DependencyObject)cxd((ex*)((nint)obj + 4)), "Grid");
+                    panel = (System.Windows.Controls.Panel)System.Windows.LogicalTreeHelper.FindLogicalNode((System.Windows.DependencyObject)GetLogicalRoot((ElementHandle*)((nint)obj + 4)), "Grid");
                     if (panel!=null) {
                         panel.Background = solidColorBrush;
                     }
-                    shape = (System.Windows.Shapes.Shape)System.Windows.LogicalTreeHelper.FindLogicalNode((System.Windows.DependencyObject)cxd((ex*)((nint)obj + 4)), "Background");
+                    shape = (System.Windows.Shapes.Shape)System.Windows.LogicalTreeHelper.FindLogicalNode((System.Windows.DependencyObject)GetLogicalRoot((ElementHandle*)((nint)obj + 4)), "Background");
                     if (shape!=null) {
                         shape.Fill = solidColorBrush;
                     }
@@ -572,17 +572,17 @@ internal partial class Module1 {
             // The first element found wins, in the order "Button", "Text", "Label", "FixedLabel".
             // Each lookup is a direct cast, so a node with a matching name but the wrong type
             // throws InvalidCastException.
-            contentControl = (System.Windows.Controls.ContentControl)System.Windows.LogicalTreeHelper.FindLogicalNode((System.Windows.DependencyObject)cxd((ex*)((nint)obj + 4)), "Button");
+            contentControl = (System.Windows.Controls.ContentControl)System.Windows.LogicalTreeHelper.FindLogicalNode((System.Windows.DependencyObject)GetLogicalRoot((ElementHandle*)((nint)obj + 4)), "Button");
             if (contentControl==null) {
-                textBlock = (System.Windows.Controls.TextBlock)System.Windows.LogicalTreeHelper.FindLogicalNode((System.Windows.DependencyObject)cxd((ex*)((nint)obj + 4)), "Text");
+                textBlock = (System.Windows.Controls.TextBlock)System.Windows.LogicalTreeHelper.FindLogicalNode((System.Windows.DependencyObject)GetLogicalRoot((ElementHandle*)((nint)obj + 4)), "Text");
                 if (textBlock!=null) {
                     textBlock.Foreground = solidColorBrush;
                 } else {
-                    label = (System.Windows.Controls.Label)System.Windows.LogicalTreeHelper.FindLogicalNode((System.Windows.DependencyObject)cxd((ex*)((nint)obj + 4)), "Label");
+                    label = (System.Windows.Controls.Label)System.Windows.LogicalTreeHelper.FindLogicalNode((System.Windows.DependencyObject)GetLogicalRoot((ElementHandle*)((nint)obj + 4)), "Label");
                     if (label!=null) {
                         label.Foreground = solidColorBrush;
                     } else {
-                        textBox = (System.Windows.Controls.TextBox)System.Windows.LogicalTreeHelper.FindLogicalNode((System.Windows.DependencyObject)cxd((ex*)((nint)obj + 4)), "FixedLabel");
+                        textBox = (System.Windows.Controls.TextBox)System.Windows.LogicalTreeHelper.FindLogicalNode((System.Windows.DependencyObject)GetLogicalRoot((ElementHandle*)((nint)obj + 4)), "FixedLabel");
                         if (textBox!=null) {
                             textBox.Foreground = solidColorBrush;
                         }

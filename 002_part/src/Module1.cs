@@ -16,7 +16,7 @@ internal partial class Module1
 		/// counts as locked.
 		/// </summary>
 		[return: MarshalAs(UnmanagedType.U1)]
-		internal static unsafe bool IsLocked(ATL.bm* a)
+		internal static unsafe bool IsLocked(ATL.CAtlMap* a)
 		{
 			return *(int*)((byte*)a + 32) != 0;
 		}
@@ -25,14 +25,14 @@ internal partial class Module1
 		/// the low threshold and the map is not locked, it rehashes to a smaller size. When the
 		/// count reaches zero, it releases every plex block.
 		/// </summary>
-		internal static unsafe void FreeNode(ATL.bm* a, ATL.bm.CNode* pNode)
+		internal static unsafe void FreeNode(ATL.CAtlMap* a, ATL.CAtlMap.CNode* pNode)
 		{
 			int num = pNode != null ? 1 : 0;
-			// A null node is reported through bvp with the HRESULT value -2147467259 (0x80004005,
+			// A null node is reported through AtlThrow with the HRESULT value -2147467259 (0x80004005,
 			// E_FAIL) before the node is used.
 			if (num == 0)
 			{
-				bvp(-2147467259);
+				AtlThrow(-2147467259);
 			}
 			// The node is destructed but not freed, because its memory belongs to a plex block and
 			// is reused. It is pushed onto the free list at offset 44 by linking through its own
@@ -45,7 +45,7 @@ internal partial class Module1
 			// is skipped while the map is locked.
 			if ((uint)*(int*)((byte*)a + 4) < (uint)*(int*)((byte*)a + 28) && !IsLocked(a))
 			{
-				cef(a, ceh(a, (uint)*(int*)((byte*)a + 4)));
+				Rehash(a, PickSize(a, (uint)*(int*)((byte*)a + 4)));
 			}
 			// Once the count is zero no node is in use, so the plex memory can be dropped.
 			// FreePlexes also clears the free-list head, which would otherwise point into freed
@@ -59,12 +59,12 @@ internal partial class Module1
 		/// The free-list head is cleared before the plex chain is released, because every node on
 		/// that list lives inside those blocks.
 		/// </summary>
-		internal static unsafe void FreePlexes(ATL.bm* a)
+		internal static unsafe void FreePlexes(ATL.CAtlMap* a)
 		{
 			*(int*)((byte*)a + 44) = 0;
 			if (*(int*)((byte*)a + 40) != 0)
 			{
-				bxz((void*)*(int*)((byte*)a + 40));
+				FreeDataChain((void*)*(int*)((byte*)a + 40));
 				*(int*)((byte*)a + 40) = 0;
 			}
 		}
@@ -73,7 +73,7 @@ internal partial class Module1
 		/// factors at offsets 20 and 16. For example, 17 bins with a high factor of 0.75 give a
 		/// threshold of 12; the fractional part is cut off by the cast to uint.
 		/// </summary>
-		internal static unsafe void UpdateThresholds(ATL.bm* a)
+		internal static unsafe void UpdateThresholds(ATL.CAtlMap* a)
 		{
 			*(uint*)((byte*)a + 24) = (uint)((double)*(float*)((byte*)a + 20) * (double)(float)(double)(uint)*(int*)((byte*)a + 8));
 			*(uint*)((byte*)a + 28) = (uint)((double)*(float*)((byte*)a + 16) * (double)(float)(double)(uint)*(int*)((byte*)a + 8));
@@ -87,7 +87,7 @@ internal partial class Module1
 		/// Bit 0 of b decides whether the memory is also freed. FreeNode passes 0, so only the
 		/// destructor runs there.
 		/// </summary>
-		internal static unsafe void* DeleteNode(ATL.bm.CNode* a, uint b)
+		internal static unsafe void* DeleteNode(ATL.CAtlMap.CNode* a, uint b)
 		{
 			DestructNode(a);
 			if ((b & 1u) != 0u)
@@ -97,27 +97,27 @@ internal partial class Module1
 			void* result = (void*)a;
 			return result;
 		}
-		internal static unsafe void DestructNode(ATL.bm.CNode* a)
+		internal static unsafe void DestructNode(ATL.CAtlMap.CNode* a)
 		{
-			ceq((ATL.bm.CPair*)a);
+			DestructPair((ATL.CAtlMap.CPair*)a);
 		}
 		/// <summary>
 		/// Builds the pair with its key first, then stores the hash at offset 12 so that later
 		/// lookups and rehashing do not need to hash the key again.
 		/// </summary>
-		internal static unsafe ATL.bu.CNode* ConstructNode(ATL.bu.CNode* a, uint key, uint nHash)
+		internal static unsafe ATL.CAtlUIntMap.CNode* ConstructNode(ATL.CAtlUIntMap.CNode* a, uint key, uint nHash)
 		{
-			ConstructPair((ATL.bu.CPair*)a, key);
+			ConstructPair((ATL.CAtlUIntMap.CPair*)a, key);
 			*(int*)((byte*)a + 12) = (int)nHash;
 			return a;
 		}
-		internal static unsafe ATL.bu.CPair* ConstructPair(ATL.bu.CPair* a, uint key)
+		internal static unsafe ATL.CAtlUIntMap.CPair* ConstructPair(ATL.CAtlUIntMap.CPair* a, uint key)
 		{
 			*(int*)a = (int)key;
 			return a;
 		}
 		[return: MarshalAs(UnmanagedType.U1)]
-		internal static unsafe bool IsLocked(ATL.bu* a)
+		internal static unsafe bool IsLocked(ATL.CAtlUIntMap* a)
 		{
 			return *(int*)((byte*)a + 32) != 0;
 		}
@@ -125,7 +125,7 @@ internal partial class Module1
 		/// Same threshold rule as the other map type: each threshold is a float factor times the
 		/// bin count, and a low threshold under 17 becomes 0.
 		/// </summary>
-		internal static unsafe void UpdateThresholds(ATL.bu* a)
+		internal static unsafe void UpdateThresholds(ATL.CAtlUIntMap* a)
 		{
 			*(uint*)((byte*)a + 24) = (uint)((double)*(float*)((byte*)a + 20) * (double)(float)(double)(uint)*(int*)((byte*)a + 8));
 			*(uint*)((byte*)a + 28) = (uint)((double)*(float*)((byte*)a + 16) * (double)(float)(double)(uint)*(int*)((byte*)a + 8));
@@ -179,7 +179,7 @@ internal partial class Module1
 			GaugeContainer gaugeContainer = null;
 			// The managed gauge is found through the GCHandle stored at the start of the
 			// container, so a null result means no gauge has been assigned.
-			gaugeContainer = GetGauge((dt*)a);
+			gaugeContainer = GetGauge((GaugeHandle*)a);
 			if (gaugeContainer != null)
 			{
 				IntPtr handle = ((Control)gaugeContainer).Handle;
@@ -189,18 +189,18 @@ internal partial class Module1
 			}
 		}
 		[return: MarshalAs(UnmanagedType.U1)]
-		internal static unsafe bool LoadGauge(CGaugeContainer* a, ATL.bi* str)
+		internal static unsafe bool LoadGauge(CGaugeContainer* a, ATL.CStringT* str)
 		{
 			GaugeContainer gaugeContainer = null;
 			bool result;
 			StringReader stringReader = null;
 			string text = null;
-			gaugeContainer = GetGauge((dt*)a);
+			gaugeContainer = GetGauge((GaugeHandle*)a);
 			if (gaugeContainer != null)
 			{
 				// The ATL string is copied into a managed string, and the gauge layout is
 				// deserialized from it as text.
-				text = new string(dgg((ATL.bn*)str));
+				text = new string(GetString((ATL.CSimpleStringT*)str));
 				stringReader = new StringReader(text);
 				gaugeContainer.Serializer.Load((TextReader)stringReader);
 				((Control)gaugeContainer).BackColor = Color.Transparent;
@@ -221,7 +221,7 @@ internal partial class Module1
 			DundasGaugeWizardForm dundasGaugeWizardForm = null;
 			bool result;
 			Microsoft.VisualC.MFC.CWin32Window cWin32Window = null;
-			gaugeContainer = GetGauge((dt*)a);
+			gaugeContainer = GetGauge((GaugeHandle*)a);
 			if (gaugeContainer != null)
 			{
 				// The gauge stays visible only while the modal wizard runs, then it is hidden
@@ -256,7 +256,7 @@ internal partial class Module1
 			global::propertyWnd.propertyWnd propertyWindow = null;
 			bool result;
 			Microsoft.VisualC.MFC.CWin32Window cWin32Window = null;
-			gaugeContainer = GetGauge((dt*)a);
+			gaugeContainer = GetGauge((GaugeHandle*)a);
 			if (gaugeContainer != null)
 			{
 				// Follows the same show, modal dialog, hide pattern as the wizard, and returns
@@ -301,7 +301,7 @@ internal partial class Module1
 			linearPointer = null;
 			numericIndicator = null;
 			stateIndicator = null;
-			gaugeContainer = GetGauge((dt*)a);
+			gaugeContainer = GetGauge((GaugeHandle*)a);
 			if (gaugeContainer != null)
 			{
 				if (((CollectionBase)gaugeContainer.CircularGauges).Count > 0)
@@ -348,7 +348,7 @@ internal partial class Module1
 			circularScale = null;
 			linearGauge = null;
 			linearScale = null;
-			gaugeContainer = GetGauge((dt*)a);
+			gaugeContainer = GetGauge((GaugeHandle*)a);
 			if (gaugeContainer != null)
 			{
 				if (((CollectionBase)gaugeContainer.CircularGauges).Count > 0)
@@ -386,7 +386,7 @@ internal partial class Module1
 		/// This must run before AssignGauge or GetGauge, which cast that int back to a handle.
 		/// </summary>
 		[DebuggerStepThrough]
-		internal static unsafe dt* InitGaugeHandle(dt* a)
+		internal static unsafe GaugeHandle* InitGaugeHandle(GaugeHandle* a)
 		{
 			*(int*)a = (int)(IntPtr)GCHandle.Alloc(null);
 			return a;
@@ -396,7 +396,7 @@ internal partial class Module1
 		/// InitGaugeHandle, would cast an invalid handle.
 		/// </summary>
 		[DebuggerStepThrough]
-		internal static unsafe void FreeGaugeHandle(dt* a)
+		internal static unsafe void FreeGaugeHandle(GaugeHandle* a)
 		{
 			IntPtr intPtr = new IntPtr(*(int*)a);
 			GCHandle gCHandle = (GCHandle)intPtr;
@@ -408,16 +408,16 @@ internal partial class Module1
 		/// without being reallocated.
 		/// </summary>
 		[DebuggerStepThrough]
-		internal static unsafe dt* AssignGauge(dt* a, GaugeContainer t)
+		internal static unsafe GaugeHandle* AssignGauge(GaugeHandle* a, GaugeContainer t)
 		{
-			dt* result;
+			GaugeHandle* result;
 			IntPtr intPtr = new IntPtr(*(int*)a);
 			GCHandle gCHandle = (GCHandle)intPtr;
 			gCHandle.Target = t;
 			result = a;
 			return result;
 		}
-		internal static unsafe GaugeContainer GetGauge(dt* a)
+		internal static unsafe GaugeContainer GetGauge(GaugeHandle* a)
 		{
 			GaugeContainer result;
 			IntPtr intPtr = new IntPtr(*(int*)a);
@@ -425,7 +425,7 @@ internal partial class Module1
 			result = (GaugeContainer)gCHandle.Target;
 			return result;
 		}
-		internal static unsafe GaugeContainer AccessGauge(dt* a)
+		internal static unsafe GaugeContainer AccessGauge(GaugeHandle* a)
 		{
 			GaugeContainer result;
 			IntPtr intPtr = new IntPtr(*(int*)a);
@@ -503,12 +503,12 @@ internal partial class Module1
 		}
 		internal static unsafe SExtra* InitExtra(SExtra* a)
 		{
-			cgi((SXAMLGaugeInfo*)a);
+			ConstructGaugeInfo((SXAMLGaugeInfo*)a);
 			return a;
 		}
 		internal static unsafe CRuntimeClass* GetButtonRuntimeClass()
 		{
-			CRuntimeClass* result = dkl();
+			CRuntimeClass* result = GetDrawButtonThisClass();
 			return result;
 		}
 		internal static unsafe IXAMLObject* MakeXAMLObjectHelper(void** d)
@@ -518,11 +518,11 @@ internal partial class Module1
 		}
 		internal static unsafe void DestroyTreeContainer(std.dy* a)
 		{
-			chr((std.du*)a);
+			DestructTree((std._Tree*)a);
 		}
 		internal static unsafe void SerializeButton(CXAMLDrawButton* a, CArchive* ar)
 		{
-			dks((CDrawButton*)a, ar);
+			Serialize((CDrawButton*)a, ar);
 		}
 		/// <summary>
 		/// Maps a button style to a drawing type by index, starting from style value 2. For
@@ -730,15 +730,15 @@ internal partial class Module1
 		}
 		internal static unsafe void SerializeButtonMarkup(CXAMLDrawButton* a, markup.CMarkupArchive* ar)
 		{
-			dkt((CDrawButton*)a, ar);
+			Serialize((CDrawButton*)a, ar);
 		}
 		/// <summary>
-		/// Caches the bwa result for the rectangle at offset 40 in the int at offset 1096. It must
+		/// Caches the width of the rectangle at offset 40 in the int at offset 1096. It must
 		/// be called again whenever that rectangle changes.
 		/// </summary>
 		internal static unsafe void UpdateButtonRectCache(CXAMLDrawButton* a)
 		{
-			*(int*)((byte*)a + 1096) = bwa((CRect*)((byte*)a + 40));
+			*(int*)((byte*)a + 1096) = Width((CRect*)((byte*)a + 40));
 		}
 		internal static unsafe int GetButtonType(CXAMLDrawButton* a)
 		{
@@ -764,10 +764,10 @@ internal partial class Module1
 			CDynamicDrawObj* result = (CDynamicDrawObj*)*(int*)a;
 			return result;
 		}
-		internal static unsafe std.du.iterator* TreeEnd(std.du* a, std.du.iterator* b)
+		internal static unsafe std._Tree.iterator* TreeEnd(std._Tree* a, std._Tree.iterator* b)
 		{
-			TreeConstructIterator(b, *(std.eh._Node**)((byte*)a + 24), a);
-			std.du.iterator* result = b;
+			TreeConstructIterator(b, *(std._Tree_nod._Node**)((byte*)a + 24), a);
+			std._Tree.iterator* result = b;
 			return result;
 		}
 		internal static unsafe std.ee* ConstructIntPair(std.ee* a, int* _Val1, int* _Val2)
@@ -777,11 +777,11 @@ internal partial class Module1
 			return a;
 		}
 		[return: MarshalAs(UnmanagedType.U1)]
-		internal static unsafe bool IteratorEquals(std.du.const_iterator* a, std.du.const_iterator* _Right)
+		internal static unsafe bool IteratorEquals(std._Tree.const_iterator* a, std._Tree.const_iterator* _Right)
 		{
 			// Both iterators must belong to the same tree and be valid, otherwise the
 			// parameter-error handler runs before the node pointers are compared.
-			if (!bzh((std._Iterator_base_aux*)a) || !bzg((std._Iterator_base_aux*)a, (std._Iterator_base_aux*)_Right))
+			if (!IteratorHasContainer((std._Iterator_base_aux*)a) || !IteratorSameContainer((std._Iterator_base_aux*)a, (std._Iterator_base_aux*)_Right))
 			{
 				_invalid_parameter_noinfo();
 			}
@@ -803,18 +803,18 @@ internal partial class Module1
 		}
 		internal static unsafe void DestructTreeVal(std.eg* a)
 		{
-			DestructTreeNodes((std.eh*)a);
+			DestructTreeNodes((std._Tree_nod*)a);
 		}
-		internal static unsafe void DestructTreeNodes(std.eh* a)
+		internal static unsafe void DestructTreeNodes(std._Tree_nod* a)
 		{
 			DestructTreePtr((std.ei*)a);
 		}
 		internal static unsafe void DestructTreePtr(std.ei* a)
 		{
-			cin((std.ek*)a);
+			FreeContainerAux((std.ek*)a);
 		}
 		[return: MarshalAs(UnmanagedType.U1)]
-		internal static unsafe bool TreeKeyLess(std.dx* a, int* _Left, int* _Right)
+		internal static unsafe bool TreeKeyLess(std.less* a, int* _Left, int* _Right)
 		{
 			int num;
 			if (*_Left < *_Right)
@@ -832,45 +832,45 @@ internal partial class Module1
 		/// The nil flag lives at byte 21 of a node and the color at byte 20. Left, parent and right
 		/// are at offsets 0, 4 and 8, and the value starts at 12.
 		/// </summary>
-		internal static unsafe sbyte* TreeIsNil(std.eh._Node* _Pnode)
+		internal static unsafe sbyte* TreeIsNil(std._Tree_nod._Node* _Pnode)
 		{
 			sbyte* result = (sbyte*)((byte*)_Pnode + 21);
 			return result;
 		}
-		internal static unsafe int* TreeKey(std.eh._Node* _Pnode)
+		internal static unsafe int* TreeKey(std._Tree_nod._Node* _Pnode)
 		{
 			int* result = TreeKeyOfValue(TreeValue(_Pnode));
 			return result;
 		}
-		internal static unsafe std.eh._Node** TreeLeft(std.eh._Node* _Pnode)
+		internal static unsafe std._Tree_nod._Node** TreeLeft(std._Tree_nod._Node* _Pnode)
 		{
-			std.eh._Node** result = (std.eh._Node**)_Pnode;
+			std._Tree_nod._Node** result = (std._Tree_nod._Node**)_Pnode;
 			return result;
 		}
-		internal static unsafe std.eh._Node** TreeRight(std.eh._Node* _Pnode)
+		internal static unsafe std._Tree_nod._Node** TreeRight(std._Tree_nod._Node* _Pnode)
 		{
-			std.eh._Node** result = (std.eh._Node**)((byte*)_Pnode + 8);
+			std._Tree_nod._Node** result = (std._Tree_nod._Node**)((byte*)_Pnode + 8);
 			return result;
 		}
-		internal static unsafe std.du.iterator* TreeBegin(std.du* a, std.du.iterator* b)
+		internal static unsafe std._Tree.iterator* TreeBegin(std._Tree* a, std._Tree.iterator* b)
 		{
 			TreeConstructIterator(b, *TreeLeftmost(a), a);
-			std.du.iterator* result = b;
+			std._Tree.iterator* result = b;
 			return result;
 		}
-		internal static unsafe std.du.iterator* TreeLowerBound(std.du* a, std.du.iterator* b, int* _Keyval)
+		internal static unsafe std._Tree.iterator* TreeLowerBound(std._Tree* a, std._Tree.iterator* b, int* _Keyval)
 		{
 			TreeConstructIterator(b, TreeLowerBoundNode(a, _Keyval), a);
-			std.du.iterator* result = b;
+			std._Tree.iterator* result = b;
 			return result;
 		}
 		/// <summary>
 		/// The head sentinel at offset 24 stores the root in its parent link, the leftmost node in
 		/// its left link and the rightmost node in its right link.
 		/// </summary>
-		internal static unsafe std.eh._Node** TreeRoot(std.du* a)
+		internal static unsafe std._Tree_nod._Node** TreeRoot(std._Tree* a)
 		{
-			std.eh._Node** result = TreeParent(*(std.eh._Node**)((byte*)a + 24));
+			std._Tree_nod._Node** result = TreeParent(*(std._Tree_nod._Node**)((byte*)a + 24));
 			return result;
 		}
 		internal static unsafe int* TreeKeyOfValue(std.ed* _Val)
@@ -878,7 +878,7 @@ internal partial class Module1
 			int* result = (int*)_Val;
 			return result;
 		}
-		internal static unsafe std.ej* ConstructTreeAllocator(std.ej* a)
+		internal static unsafe std.allocator* ConstructTreeAllocator(std.allocator* a)
 		{
 			return a;
 		}
@@ -888,76 +888,76 @@ internal partial class Module1
 			*(int*)((byte*)a + 4) = *_Val2;
 			return a;
 		}
-		internal static unsafe std.du.iterator* TreeConstructIterator(std.du.iterator* a, std.eh._Node* _Pnode, std.du* _Plist)
+		internal static unsafe std._Tree.iterator* TreeConstructIterator(std._Tree.iterator* a, std._Tree_nod._Node* _Pnode, std._Tree* _Plist)
 		{
-			cjl((std.du.const_iterator*)a, _Pnode, _Plist);
+			TreeConstructConstIterator((std._Tree.const_iterator*)a, _Pnode, _Plist);
 			return a;
 		}
-		internal static unsafe std.ed* TreeDereference(std.du.iterator* a)
+		internal static unsafe std.ed* TreeDereference(std._Tree.iterator* a)
 		{
-			std.ed* result = cjm((std.du.const_iterator*)a);
+			std.ed* result = TreeConstDereference((std._Tree.const_iterator*)a);
 			return result;
 		}
-		internal static unsafe std.du.iterator* TreeIncrement(std.du.iterator* a)
+		internal static unsafe std._Tree.iterator* TreeIncrement(std._Tree.iterator* a)
 		{
-			cjo((std.du.const_iterator*)a);
-			std.du.iterator* result = a;
+			TreeConstIncrement((std._Tree.const_iterator*)a);
+			std._Tree.iterator* result = a;
 			return result;
 		}
-		internal static unsafe std.eh._Node* TreeIteratorNode(std.du.const_iterator* a)
+		internal static unsafe std._Tree_nod._Node* TreeIteratorNode(std._Tree.const_iterator* a)
 		{
-			std.eh._Node* result = *(std.eh._Node**)((byte*)a + 4);
+			std._Tree_nod._Node* result = *(std._Tree_nod._Node**)((byte*)a + 4);
 			return result;
 		}
-		internal static unsafe sbyte* TreeColor(std.eh._Node* _Pnode)
+		internal static unsafe sbyte* TreeColor(std._Tree_nod._Node* _Pnode)
 		{
 			sbyte* result = (sbyte*)((byte*)_Pnode + 20);
 			return result;
 		}
-		internal static unsafe std.eh._Node** TreeParent(std.eh._Node* _Pnode)
+		internal static unsafe std._Tree_nod._Node** TreeParent(std._Tree_nod._Node* _Pnode)
 		{
-			std.eh._Node** result = (std.eh._Node**)((byte*)_Pnode + 4);
+			std._Tree_nod._Node** result = (std._Tree_nod._Node**)((byte*)_Pnode + 4);
 			return result;
 		}
-		internal static unsafe std.ed* TreeValue(std.eh._Node* _Pnode)
+		internal static unsafe std.ed* TreeValue(std._Tree_nod._Node* _Pnode)
 		{
 			std.ed* result = (std.ed*)((byte*)_Pnode + 12);
 			return result;
 		}
-		internal static unsafe uint TreeSize(std.du* a)
+		internal static unsafe uint TreeSize(std._Tree* a)
 		{
 			uint result = (uint)*(int*)((byte*)a + 28);
 			return result;
 		}
-		internal static unsafe uint TreeMaxSize(std.du* a)
+		internal static unsafe uint TreeMaxSize(std._Tree* a)
 		{
-			uint result = cju((std.ej*)((byte*)a + 20));
+			uint result = AllocatorMaxSize((std.allocator*)((byte*)a + 20));
 			return result;
 		}
 		/// <summary>
 		/// Allocates the head node and marks it nil, then points root, leftmost and rightmost at
 		/// it, so an empty tree is just the head. The size is reset to 0.
 		/// </summary>
-		internal static unsafe void TreeInit(std.du* a)
+		internal static unsafe void TreeInit(std._Tree* a)
 		{
-			*(std.eh._Node**)((byte*)a + 24) = cjh(a);
-			*TreeIsNil(*(std.eh._Node**)((byte*)a + 24)) = 1;
-			*TreeRoot(a) = *(std.eh._Node**)((byte*)a + 24);
-			*TreeLeftmost(a) = *(std.eh._Node**)((byte*)a + 24);
-			*TreeRightmost(a) = *(std.eh._Node**)((byte*)a + 24);
+			*(std._Tree_nod._Node**)((byte*)a + 24) = TreeBuyNode(a);
+			*TreeIsNil(*(std._Tree_nod._Node**)((byte*)a + 24)) = 1;
+			*TreeRoot(a) = *(std._Tree_nod._Node**)((byte*)a + 24);
+			*TreeLeftmost(a) = *(std._Tree_nod._Node**)((byte*)a + 24);
+			*TreeRightmost(a) = *(std._Tree_nod._Node**)((byte*)a + 24);
 			*(int*)((byte*)a + 28) = 0;
 		}
 		/// <summary>
 		/// Walks down from the root and returns the first node whose key is not less than the
 		/// search key. If every key is smaller, it returns the head, which means end.
 		/// </summary>
-		internal static unsafe std.eh._Node* TreeLowerBoundNode(std.du* a, int* _Keyval)
+		internal static unsafe std._Tree_nod._Node* TreeLowerBoundNode(std._Tree* a, int* _Keyval)
 		{
-			std.eh._Node* ptr = *TreeRoot(a);
-			std.eh._Node* ptr2 = *(std.eh._Node**)((byte*)a + 24);
+			std._Tree_nod._Node* ptr = *TreeRoot(a);
+			std._Tree_nod._Node* ptr2 = *(std._Tree_nod._Node**)((byte*)a + 24);
 			while (*TreeIsNil(ptr) == 0)
 			{
-				if (TreeKeyLess((std.dx*)((byte*)a + 8), TreeKey(ptr), _Keyval))
+				if (TreeKeyLess((std.less*)((byte*)a + 8), TreeKey(ptr), _Keyval))
 				{
 					ptr = *TreeRight(ptr);
 				}
@@ -969,9 +969,9 @@ internal partial class Module1
 			}
 			return ptr2;
 		}
-		internal static unsafe std.eh._Node** TreeLeftmost(std.du* a)
+		internal static unsafe std._Tree_nod._Node** TreeLeftmost(std._Tree* a)
 		{
-			std.eh._Node** result = TreeLeft(*(std.eh._Node**)((byte*)a + 24));
+			std._Tree_nod._Node** result = TreeLeft(*(std._Tree_nod._Node**)((byte*)a + 24));
 			return result;
 		}
 		/// <summary>
@@ -979,9 +979,9 @@ internal partial class Module1
 		/// the child links so that the tree stays consistent; if _Wherenode was the root, the
 		/// head's root link is updated.
 		/// </summary>
-		internal static unsafe void TreeRotateLeft(std.du* a, std.eh._Node* _Wherenode)
+		internal static unsafe void TreeRotateLeft(std._Tree* a, std._Tree_nod._Node* _Wherenode)
 		{
-			std.eh._Node* num = *TreeRight(_Wherenode);
+			std._Tree_nod._Node* num = *TreeRight(_Wherenode);
 			*TreeRight(_Wherenode) = *TreeLeft(num);
 			if (*TreeIsNil(*TreeLeft(num)) == 0)
 			{
@@ -1003,9 +1003,9 @@ internal partial class Module1
 			*TreeLeft(num) = _Wherenode;
 			*TreeParent(_Wherenode) = num;
 		}
-		internal static unsafe std.eh._Node** TreeRightmost(std.du* a)
+		internal static unsafe std._Tree_nod._Node** TreeRightmost(std._Tree* a)
 		{
-			std.eh._Node** result = TreeRight(*(std.eh._Node**)((byte*)a + 24));
+			std._Tree_nod._Node** result = TreeRight(*(std._Tree_nod._Node**)((byte*)a + 24));
 			return result;
 		}
 }

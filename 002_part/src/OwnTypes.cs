@@ -3,18 +3,16 @@ using System.Runtime.InteropServices;
 // The module's own native classes, as the native host lays them out in 32-bit memory. Only the
 // members that the functions of Module1 name are declared; the sizes cover every raw offset used.
 
-/// <summary>A gcroot: one 32-bit int holding a GCHandle.</summary>
+/// <summary>A gcroot of a WPF element: one 32-bit int holding a GCHandle.</summary>
 [StructLayout(LayoutKind.Explicit, Size = 4)]
-internal struct fe { [FieldOffset(0)] internal int handle; }
+internal struct ElementHandle { [FieldOffset(0)] internal int handle; }
+
+/// <summary>A gcroot of a gauge container control: one 32-bit int holding a GCHandle.</summary>
+[StructLayout(LayoutKind.Explicit, Size = 4)]
+internal struct GaugeHandle { [FieldOffset(0)] internal int handle; }
 
 [StructLayout(LayoutKind.Explicit, Size = 4)]
-internal struct ex { [FieldOffset(0)] internal int handle; }
-
-[StructLayout(LayoutKind.Explicit, Size = 4)]
-internal struct dt { [FieldOffset(0)] internal int handle; }
-
-[StructLayout(LayoutKind.Explicit, Size = 4)]
-internal struct CGaugeContainer { [FieldOffset(0)] internal dt m_gauge; }
+internal struct CGaugeContainer { [FieldOffset(0)] internal GaugeHandle m_gauge; }
 
 /// <summary>One warning zone; the two parts name the same bytes differently.</summary>
 [StructLayout(LayoutKind.Explicit, Size = 8)]
@@ -54,14 +52,14 @@ internal struct SXAMLObjInfo { }
 [StructLayout(LayoutKind.Explicit, Size = 15188)]
 internal struct CXAMLObject
 {
-    [FieldOffset(4)] internal ex m_element;
+    [FieldOffset(4)] internal ElementHandle m_element;
     [FieldOffset(16)] internal SXAMLObjInfo m_ObjInfo;
 }
 
 [StructLayout(LayoutKind.Explicit, Size = 15220)]
 internal struct CXAMLGaugeObjectLinear
 {
-    [FieldOffset(4)] internal ex m_element;
+    [FieldOffset(4)] internal ElementHandle m_element;
     [FieldOffset(16)] internal SXAMLObjInfo m_ObjInfo;
     [FieldOffset(6808)] internal double m_PCValue;
     [FieldOffset(6816)] internal double m_PCmin;
@@ -79,7 +77,7 @@ internal struct CXAMLGaugeObjectLinear
 [StructLayout(LayoutKind.Explicit, Size = 15220)]
 internal struct CXAMLGaugeObjectVertical
 {
-    [FieldOffset(4)] internal ex m_element;
+    [FieldOffset(4)] internal ElementHandle m_element;
     [FieldOffset(16)] internal SXAMLObjInfo m_ObjInfo;
     [FieldOffset(6808)] internal double m_PCValue;
     [FieldOffset(6816)] internal double m_PCmin;
@@ -120,7 +118,7 @@ internal struct CXAMLDrawNumeric
 [StructLayout(LayoutKind.Explicit, Size = 1172)]
 internal struct CXAMLEditBox
 {
-    [FieldOffset(52)] internal ATL.bt m_pUpdateBit;
+    [FieldOffset(52)] internal ATL.CAutoPtr m_pUpdateBit;
     [FieldOffset(247)] internal byte m_nStateFlags;
     [FieldOffset(728)] internal CDBVariablePlusBit m_UpdateBit;
     [FieldOffset(776)] internal double m_fSizeX;
@@ -132,7 +130,7 @@ internal struct CXAMLEditBox
     [FieldOffset(1152)] internal double m_dOldfSizeX;
     [FieldOffset(1160)] internal bool m_bShowAA;
     [FieldOffset(1161)] internal bool m_bIsEditbox;
-    [FieldOffset(1164)] internal ATL.bh m_pGaugeData;
+    [FieldOffset(1164)] internal ATL.CStringT m_pGaugeData;
     [FieldOffset(1168)] internal bool m_bGradientControlLayer;
 }
 
