@@ -263,7 +263,6 @@ internal unsafe partial class Module1
 
     internal static void dnp(CXAMLGaugeObjectLinear* a, bool bShowBar, bool bForce)
     {
-        bool ForceIt = true;
         Grid bar = null;
         string asteriks = null;
         Grid grid = null;
@@ -275,7 +274,7 @@ internal unsafe partial class Module1
         // Work is done only when the shown state really changes or the caller forces it. Every
         // change sets the redraw flag at offset 15184.
         if ((*(byte*)((nint)a + 15105) != (bShowBar ? 1 : 0)) ||
-            (bForce == ForceIt))
+            bForce)
         {
             *(bool*)((nint)a + 15105) = bShowBar;
             *(sbyte*)((nint)a + 15184) = 1;
@@ -307,7 +306,6 @@ internal unsafe partial class Module1
 
     internal static void dnq(CXAMLGaugeObjectLinear* a, double value, bool force)
     {
-        bool ForceIt = true;
         double dv;
         ColumnDefinition column = null;
         GridLength size;
@@ -324,7 +322,7 @@ internal unsafe partial class Module1
         // The stored value is updated before the range check, so a zero-width range still records
         // the new value but leaves the bar columns untouched.
         if ((*(double*)((nint)a + 6808) != value) ||
-            (force == ForceIt))
+            force)
         {
             *(double*)((nint)a + 6808) = (value);
             // A range narrower than 1e-6 would make the division below blow up or swing wildly, so
@@ -369,7 +367,6 @@ internal unsafe partial class Module1
 
     internal static void dnr(CXAMLGaugeObjectLinear* a, bool bShowSlider, bool bForce)
     {
-        bool ForceIt = true;
         Grid knob = null;
         string asteriks = null;
         Grid grid = null;
@@ -379,7 +376,7 @@ internal unsafe partial class Module1
         converter = null;
         asteriks = null;
         if ((*(byte*)((nint)a + 15104) != (bShowSlider ? 1 : 0)) ||
-            (bForce == ForceIt))
+            bForce)
         {
             *(bool*)((nint)a + 15104) = bShowSlider;
             *(sbyte*)((nint)a + 15184) = 1;
@@ -410,11 +407,10 @@ internal unsafe partial class Module1
 
     internal static void dnt(CXAMLGaugeObjectLinear* a, uint color, bool bForce)
     {
-        bool ForceIt = true;
         SolidColorBrush brush = null;
         Shape shape = null;
         brush = null;
-        if ((*(int*)((nint)a + 15092) != (int)color) || (bForce == ForceIt)) {
+        if ((*(int*)((nint)a + 15092) != (int)color) || bForce) {
             *(int*)((nint)a + 15092) = (int)(color);
             *(sbyte*)((nint)a + 15184) = 1;
             shape = (Shape)LogicalTreeHelper.FindLogicalNode(GetLogicalRoot(
@@ -432,11 +428,10 @@ internal unsafe partial class Module1
 
     internal static void dnu(CXAMLGaugeObjectLinear* a, uint color, bool bForce)
     {
-        bool ForceIt = true;
         SolidColorBrush brush = null;
         Shape shape = null;
         brush = null;
-        if ((*(int*)((nint)a + 15096) != (int)color) || (bForce == ForceIt)) {
+        if ((*(int*)((nint)a + 15096) != (int)color) || bForce) {
             *(int*)((nint)a + 15096) = (int)(color);
             *(sbyte*)((nint)a + 15184) = 1;
             shape = (Shape)LogicalTreeHelper.FindLogicalNode(GetLogicalRoot(
@@ -470,7 +465,6 @@ internal unsafe partial class Module1
 
     internal static void dob(CXAMLGaugeObjectVertical* a, double value, bool force)
     {
-        bool ForceIt = true;
         double dv;
         RowDefinition row = null;
         GridLength size;
@@ -482,7 +476,7 @@ internal unsafe partial class Module1
     height2=null;bar=null;row=null;converter=null;
         // Same clamping and early return as the horizontal bar, except that here the split goes to
         // rows instead of columns.
-        if ((*(double*)((nint)a + 6808) != value) || (force == ForceIt)) {
+        if ((*(double*)((nint)a + 6808) != value) || force) {
             *(double*)((nint)a + 6808) = (value);
             dm = *(double*)((nint)a + 6824) - *(double*)((nint)a + 6816);
             if (Math.Abs(dm) < 1.0E-06) {
@@ -574,7 +568,6 @@ internal unsafe partial class Module1
     internal static void dod(CXAMLGaugeObjectVertical* a, bool bShowSlider,
         bool bForce)
     {
-        bool ForceIt = true;
         Grid knob = null;
         string asteriks = null;
         Grid grid = null;
@@ -584,7 +577,7 @@ internal unsafe partial class Module1
         converter = null;
         asteriks = null;
         if ((*(byte*)((nint)a + 15104) != (bShowSlider ? 1 : 0)) ||
-            (bForce == ForceIt))
+            bForce)
         {
             *(bool*)((nint)a + 15104) = bShowSlider;
             *(sbyte*)((nint)a + 15184) = 1;
@@ -616,7 +609,6 @@ internal unsafe partial class Module1
     internal static void doe(CXAMLGaugeObjectVertical* a, bool bShowBar,
         bool bForce)
     {
-        bool ForceIt = true;
         Grid bar = null;
         string asteriks = null;
         Grid grid = null;
@@ -626,7 +618,7 @@ internal unsafe partial class Module1
         converter = null;
         asteriks = null;
         if ((*(byte*)((nint)a + 15105) != (bShowBar ? 1 : 0)) ||
-            (bForce == ForceIt))
+            bForce)
         {
             *(bool*)((nint)a + 15105) = bShowBar;
             *(sbyte*)((nint)a + 15184) = 1;

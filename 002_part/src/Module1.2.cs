@@ -460,7 +460,6 @@ internal partial class Module1
 
     internal static unsafe void ShowBar(CXAMLGaugeObjectLinear* a, [MarshalAs(UnmanagedType.U1)] bool bShowBar, [MarshalAs(UnmanagedType.U1)] bool bForce)
     {
-        bool changed = true;
         RowDefinition rowdef = null;
         GridLengthConverter glc = null;
 
@@ -471,7 +470,7 @@ internal partial class Module1
         // The layout is updated when the flag changes or when a forced call comes in. A forced
         // call repeats the work even if nothing changed.
         if ((a->m_bShowBar != bShowBar) ||
-                (bForce == changed)
+                bForce
             )
         {
             a->m_bShowBar = bShowBar;
@@ -502,7 +501,6 @@ internal partial class Module1
 
     internal static unsafe void SetPercentageCompleted(CXAMLGaugeObjectLinear* a, double value, [MarshalAs(UnmanagedType.U1)] bool force)
     {
-        bool changed = true;
 
         double val;
         ColumnDefinition coldef = null;
@@ -517,7 +515,7 @@ internal partial class Module1
         // The new value is stored before the range check, so it is kept even when no layout update
         // follows.
         if ((a->m_PCValue != value) ||
-                (force == changed)
+                force
             )
         {
             a->m_PCValue = value;
@@ -577,7 +575,6 @@ internal partial class Module1
 
     internal static unsafe void ShowSlider(CXAMLGaugeObjectLinear* a, [MarshalAs(UnmanagedType.U1)] bool bShowSlider, [MarshalAs(UnmanagedType.U1)] bool bForce)
     {
-        bool changed = true;
         RowDefinition rowdef = null;
         GridLengthConverter glc = null;
 
@@ -586,7 +583,7 @@ internal partial class Module1
         Grid grid = null;
 
         if ((a->m_bShowSlider != bShowSlider) ||
-                (bForce == changed)
+                bForce
             )
         {
             a->m_bShowSlider = bShowSlider;
@@ -617,14 +614,13 @@ internal partial class Module1
 
     internal static unsafe void SetBarBackColor(CXAMLGaugeObjectLinear* a, uint color, [MarshalAs(UnmanagedType.U1)] bool bForce)
     {
-        bool changed = true;
         SolidColorBrush brush = null;
 
         Shape shape = null;
 
         // A forced call reapplies the brush even when the stored colour is unchanged, which lets a
         // rebuilt visual tree pick it up again.
-        if ((a->m_dwBarBackColor != (int)color) || (bForce == changed))
+        if ((a->m_dwBarBackColor != (int)color) || bForce)
         {
             a->m_dwBarBackColor = (int)color;
 
@@ -654,13 +650,12 @@ internal partial class Module1
 
     internal static unsafe void SetBarColor(CXAMLGaugeObjectLinear* a, uint color, [MarshalAs(UnmanagedType.U1)] bool bForce)
     {
-        bool changed = true;
         SolidColorBrush brush = null;
 
         Shape shape = null;
 
         if ((a->m_dwBarColor != (int)color) ||
-                (bForce == changed)
+                bForce
             )
         {
             a->m_dwBarColor = (int)color;
@@ -722,7 +717,6 @@ internal partial class Module1
 
     internal static unsafe void SetPercentageCompleted(CXAMLGaugeObjectVertical* pThis, double value, [MarshalAs(UnmanagedType.U1)] bool force)
     {
-        bool changed = true;
 
         double val;
         RowDefinition rowdef = null;
@@ -735,7 +729,7 @@ internal partial class Module1
         string height_b = null;
 
         if ((pThis->m_PCValue != value) ||
-                (force == changed)
+                force
             )
         {
             pThis->m_PCValue = value;
@@ -850,7 +844,6 @@ internal partial class Module1
 
     internal static unsafe void ShowSlider(CXAMLGaugeObjectVertical* pThis, [MarshalAs(UnmanagedType.U1)] bool bShowSlider, [MarshalAs(UnmanagedType.U1)] bool bForce)
     {
-        bool changed = true;
         ColumnDefinition coldef = null;
         GridLengthConverter glc = null;
 
@@ -859,7 +852,7 @@ internal partial class Module1
         Grid grid = null;
 
         if ((pThis->m_bShowSlider != bShowSlider)
-            || (bForce == changed)
+            || bForce
             )
         {
             pThis->m_bShowSlider = bShowSlider;

@@ -9,7 +9,6 @@ internal partial class Module1
 {
     internal unsafe static void ShowVerticalGaugeBar(CXAMLGaugeObjectVertical* a, bool bShowBar, bool bForce)
     {
-        bool bt = true;
         GridLengthConverter gc;
         ColumnDefinition cd;
         Grid bar = null;
@@ -19,7 +18,7 @@ internal partial class Module1
         // The stored byte at 0x3B01 holds the last applied state, so repeated calls with the same
         // value do no tree work. bForce reapplies it anyway, for example after the XAML tree was
         // rebuilt.
-        if (*((byte*)a + 0x3B01) != (bShowBar ? 1 : 0) || bForce == bt)
+        if (*((byte*)a + 0x3B01) != (bShowBar ? 1 : 0) || bForce)
         {
             *(bool*)((byte*)a + 0x3B01) = bShowBar;
             *((sbyte*)a + 0x3B50) = 1;
@@ -90,7 +89,6 @@ internal partial class Module1
 
     internal unsafe static void SetGaugeBackgroundColor(CXAMLGaugeObject* a, uint color, bool bForce)
     {
-        bool bt = true;
         Shape bg;
         SolidColorBrush br = null;
 
@@ -98,7 +96,7 @@ internal partial class Module1
 
         // The colour is kept as a signed int at 0x1024. The unsigned argument is compared bit for
         // bit through the same cast.
-        if (*(int*)((byte*)a + 0x1024) != (int)color || bForce == bt)
+        if (*(int*)((byte*)a + 0x1024) != (int)color || bForce)
         {
             *(int*)((byte*)a + 0x1024) = (int)color;
             *((sbyte*)a + 0x3B50) = 1;
@@ -119,14 +117,13 @@ internal partial class Module1
 
     internal unsafe static void SetGaugeValue(CXAMLGaugeObject* a, double value, bool force)
     {
-        bool bt = true;
         double total;
         double angle = 0;
         RotateTransform rt = null;
 
         // The value is compared exactly as a double. Any change, however small, turns the needle
         // again.
-        if (*(double*)((byte*)a + 0x1A98) != value || force == bt)
+        if (*(double*)((byte*)a + 0x1A98) != value || force)
         {
             *(double*)((byte*)a + 0x1A98) = value;
             *((sbyte*)a + 0x3B50) = 1;
@@ -215,12 +212,11 @@ internal partial class Module1
 
     internal unsafe static void ShowGaugeNeedle(CXAMLGaugeObject* a, bool bShowNeedle, bool bForce)
     {
-        bool bt = true;
         Canvas needle = null;
 
         // The byte at 0x3AFE caches the needle visibility, so the search is skipped when nothing
         // changes.
-        if (*((byte*)a + 0x3AFE) != (bShowNeedle ? 1 : 0) || bForce == bt)
+        if (*((byte*)a + 0x3AFE) != (bShowNeedle ? 1 : 0) || bForce)
         {
             *(bool*)((byte*)a + 0x3AFE) = bShowNeedle;
             *((sbyte*)a + 0x3B50) = 1;
@@ -239,10 +235,9 @@ internal partial class Module1
 
     internal unsafe static void ShowGaugeShadowNeedle(CXAMLGaugeObject* a, bool bShowShadowNeedle, bool bForce)
     {
-        bool bt = true;
         Canvas needle = null;
 
-        if (*((byte*)a + 0x3AFF) != (bShowShadowNeedle ? 1 : 0) || bForce == bt)
+        if (*((byte*)a + 0x3AFF) != (bShowShadowNeedle ? 1 : 0) || bForce)
         {
             *(bool*)((byte*)a + 0x3AFF) = bShowShadowNeedle;
             *((sbyte*)a + 0x3B50) = 1;
@@ -260,7 +255,6 @@ internal partial class Module1
 
     internal unsafe static void ShowGaugeSlider(CXAMLGaugeObject* a, bool bShowSlider, bool bForce)
     {
-        bool bt = true;
         Grid knobBig;
         Grid knob = null;
 
@@ -268,7 +262,7 @@ internal partial class Module1
 
         // The two knobs are exclusive. Showing the slider shows KnobBig and hides Knob, and the
         // reverse also holds.
-        if (*((byte*)a + 0x3B00) != (bShowSlider ? 1 : 0) || bForce == bt)
+        if (*((byte*)a + 0x3B00) != (bShowSlider ? 1 : 0) || bForce)
         {
             *(bool*)((byte*)a + 0x3B00) = bShowSlider;
             *((sbyte*)a + 0x3B50) = 1;
@@ -289,13 +283,12 @@ internal partial class Module1
 
     internal unsafe static void SetGaugeNeedleColor(CXAMLGaugeObject* a, uint color, bool bForce)
     {
-        bool bt = true;
         SolidColorBrush br;
         Shape arrow = null;
 
         br = null;
 
-        if (*(int*)((byte*)a + 0x3AE8) != (int)color || bForce == bt)
+        if (*(int*)((byte*)a + 0x3AE8) != (int)color || bForce)
         {
             *(int*)((byte*)a + 0x3AE8) = (int)color;
             *((sbyte*)a + 0x3B50) = 1;
@@ -309,13 +302,12 @@ internal partial class Module1
 
     internal unsafe static void SetGaugeKnobColor(CXAMLGaugeObject* a, uint color, bool bForce)
     {
-        bool bt = true;
         SolidColorBrush br;
         Shape knobBig = null;
 
         br = null;
 
-        if (*(int*)((byte*)a + 0x3AEC) != (int)color || bForce == bt)
+        if (*(int*)((byte*)a + 0x3AEC) != (int)color || bForce)
         {
             *(int*)((byte*)a + 0x3AEC) = (int)color;
             *((sbyte*)a + 0x3B50) = 1;
@@ -332,7 +324,6 @@ internal partial class Module1
 
     internal unsafe static void SetModernGaugeBarBackColor(CXAMLModernGauge* a, uint color, bool bForce)
     {
-        bool bt = true;
         SolidColorBrush br = null;
         Ellipse startCap;
         Ellipse endCap;
@@ -343,7 +334,7 @@ internal partial class Module1
 
         // The bar background is drawn as a Path stroke with two ellipse caps. Each of the three is
         // optional and is skipped when not found.
-        if (*(int*)((byte*)a + 0x3AF4) != (int)color || bForce == bt)
+        if (*(int*)((byte*)a + 0x3AF4) != (int)color || bForce)
         {
             *(int*)((byte*)a + 0x3AF4) = (int)color;
             *((sbyte*)a + 0x3B50) = 1;
@@ -369,12 +360,11 @@ internal partial class Module1
 
     internal unsafe static void SetModernGaugeBarBorderColor(CXAMLModernGauge* a, uint color, bool bForce)
     {
-        bool bt = true;
         uint borderClr;
         Path border = null;
         SolidColorBrush br = null;
 
-        if (*(int*)((byte*)a + 0x3AF4) != (int)color || bForce == bt)
+        if (*(int*)((byte*)a + 0x3AF4) != (int)color || bForce)
         {
             *((sbyte*)a + 0x3B50) = 1;
             // This border uses a fixed colour, not the color argument.
@@ -391,7 +381,6 @@ internal partial class Module1
 
     internal unsafe static void SetModernGaugeBarFillColor(CXAMLModernGauge* a, uint color, bool bForce)
     {
-        bool bt = true;
         SolidColorBrush br = null;
         Ellipse startCap;
         Ellipse endCap;
@@ -401,7 +390,7 @@ internal partial class Module1
         startCap = null;
 
         // The fill colour is cached at 0x3AF8, apart from the back colour at 0x3AF4.
-        if (*(int*)((byte*)a + 0x3AF8) != (int)color || bForce == bt)
+        if (*(int*)((byte*)a + 0x3AF8) != (int)color || bForce)
         {
             *(int*)((byte*)a + 0x3AF8) = (int)color;
             *((sbyte*)a + 0x3B50) = 1;
@@ -427,13 +416,12 @@ internal partial class Module1
 
     internal unsafe static void SetModernGaugeKnobColor(CXAMLModernGauge* a, uint color, bool bForce)
     {
-        bool bt = true;
         SolidColorBrush br;
         Shape knobBig = null;
 
         br = null;
 
-        if (*(int*)((byte*)a + 0x3AEC) != (int)color || bForce == bt)
+        if (*(int*)((byte*)a + 0x3AEC) != (int)color || bForce)
         {
             *(int*)((byte*)a + 0x3AEC) = (int)color;
             *((sbyte*)a + 0x3B50) = 1;
@@ -446,10 +434,9 @@ internal partial class Module1
 
     internal unsafe static void ShowModernGaugeSlider(CXAMLModernGauge* a, bool bShowSlider, bool bForce)
     {
-        bool bt = true;
         Grid knobBig = null;
 
-        if (*((byte*)a + 0x3B00) != (bShowSlider ? 1 : 0) || bForce == bt)
+        if (*((byte*)a + 0x3B00) != (bShowSlider ? 1 : 0) || bForce)
         {
             *(bool*)((byte*)a + 0x3B00) = bShowSlider;
             *((sbyte*)a + 0x3B50) = 1;
@@ -472,10 +459,9 @@ internal partial class Module1
 
     internal unsafe static void ShowModernGaugeNumber(CXAMLModernGauge* a, bool value, bool bForce)
     {
-        bool bt = true;
         TextBlock show = null;
 
-        if (*((byte*)a + 0x3B34) != (value ? 1 : 0) || bForce == bt)
+        if (*((byte*)a + 0x3B34) != (value ? 1 : 0) || bForce)
         {
             *(bool*)((byte*)a + 0x3B34) = value;
             *((sbyte*)a + 0x3B50) = 1;
@@ -584,7 +570,6 @@ internal partial class Module1
 
     internal unsafe static void SetModernSliderBackColor(CXAMLModernSliderObject* a, uint color, bool bForce)
     {
-        bool bt = true;
         SolidColorBrush br;
         Shape backbr;
         Shape backStart;
@@ -598,7 +583,7 @@ internal partial class Module1
         tooltip = null;
         br = null;
 
-        if (*(int*)((byte*)a + 0x3AF4) != (int)color || bForce == bt)
+        if (*(int*)((byte*)a + 0x3AF4) != (int)color || bForce)
         {
             *(int*)((byte*)a + 0x3AF4) = (int)color;
             *((sbyte*)a + 0x3B50) = 1;
@@ -621,7 +606,6 @@ internal partial class Module1
 
     internal unsafe static void SetModernSliderFillColor(CXAMLModernSliderObject* a, uint color, bool bForce)
     {
-        bool bt = true;
         SolidColorBrush br;
         Shape startCap;
         Shape endCap;
@@ -631,7 +615,7 @@ internal partial class Module1
         endCap = null;
         br = null;
 
-        if (*(int*)((byte*)a + 0x3AF8) != (int)color || bForce == bt)
+        if (*(int*)((byte*)a + 0x3AF8) != (int)color || bForce)
         {
             *(int*)((byte*)a + 0x3AF8) = (int)color;
             *((sbyte*)a + 0x3B50) = 1;
@@ -648,10 +632,9 @@ internal partial class Module1
 
     internal unsafe static void ShowModernSliderKnob(CXAMLModernSliderObject* a, bool bShowSlider, bool bForce)
     {
-        bool bt = true;
 
         // This only records the state and raises the flag at 0x3B50. It looks up no element.
-        if (*((byte*)a + 0x3B00) != (bShowSlider ? 1 : 0) || bForce == bt)
+        if (*((byte*)a + 0x3B00) != (bShowSlider ? 1 : 0) || bForce)
         {
             *(bool*)((byte*)a + 0x3B00) = bShowSlider;
             *((sbyte*)a + 0x3B50) = 1;

@@ -3,16 +3,14 @@ using System.Windows.Shapes;
 
 internal partial class Module1 {
     internal unsafe static void ModernSliderSetTooltipColor(CXAMLModernSliderObject* obj, uint dwColor, bool bForce) {
-        bool flag;
         System.Windows.Controls.TextBlock textBlock;
         System.Windows.Media.SolidColorBrush solidColorBrush;
-        flag = true;
         textBlock = null;
         solidColorBrush = null;
         // Passing bForce as true applies the colour again even when it equals the stored one. The
         // stored value and the byte at +15184 are updated before the label is looked up, so a
         // missing TooltipLabel still counts as applied.
-        if ((*(int*)((nint)obj + 4136)!=(int)dwColor) || (bForce==flag)) {
+        if ((*(int*)((nint)obj + 4136)!=(int)dwColor) || bForce) {
             *(int*)((nint)obj + 4136) = (int)dwColor;
             *(sbyte*)((nint)obj + 15184) = 1;
             // The packed colour keeps alpha in bits 24-31, red in the low byte, green in bits 8-15
@@ -77,12 +75,10 @@ internal partial class Module1 {
     }
 
     internal unsafe static void NumericSetSize(CXAMLNumericObject* obj, int width, int height, bool bForce) {
-        bool flag;
         System.Windows.Media.ScaleTransform scaleTransform;
-        flag = true;
         scaleTransform = null;
         // Nothing happens when the size is unchanged, unless bForce is true.
-        if (((*(int*)((nint)obj + 4156)!=width)||(*(int*)((nint)obj + 4160)!=height))||(bForce==flag)) {
+        if (((*(int*)((nint)obj + 4156)!=width)||(*(int*)((nint)obj + 4160)!=height))||bForce) {
             // A zero width or height is ignored completely: neither the stored size nor the bitmap
             // changes.
             if ((width!=0)&&(height!=0)) {
@@ -126,16 +122,14 @@ internal partial class Module1 {
     }
 
     internal unsafe static void NumericSetBackColor(CXAMLNumericObject* obj, uint color, bool bForce) {
-        bool flag;
         System.Windows.Shapes.Shape shape;
         System.Windows.Controls.ContentControl contentControl;
         System.Windows.Media.SolidColorBrush solidColorBrush;
-        flag = true;
         contentControl = null;
         shape = null;
         // Unlike SetBackColor, the colour is stored only once a "Button" or "Background" element
         // is found. If neither exists, the next call tries again even without bForce.
-        if ((*(int*)((nint)obj + 4132)!=(int)color)||(bForce==flag)) {
+        if ((*(int*)((nint)obj + 4132)!=(int)color)||bForce) {
             System.Windows.Media.Color mediaColor = System.Windows.Media.Color.FromArgb((byte)(color >> 24), (byte)color, (byte)(color >> 8), (byte)(color >> 16));
             solidColorBrush = new System.Windows.Media.SolidColorBrush(mediaColor);
             contentControl = (System.Windows.Controls.ContentControl)System.Windows.LogicalTreeHelper.FindLogicalNode((System.Windows.DependencyObject)GetLogicalRoot((ElementHandle*)((nint)obj + 4)), "Button");
@@ -155,14 +149,12 @@ internal partial class Module1 {
     }
 
     internal unsafe static void NumericSetTextColor(CXAMLNumericObject* obj, uint color, bool bForce) {
-        bool flag;
         System.Windows.Controls.ContentControl contentControl;
         System.Windows.Media.SolidColorBrush solidColorBrush;
-        flag = true;
         contentControl = null;
         // The stored text colour changes only when a "Button" element exists, so a missing button
         // leaves the old value in place.
-        if ((*(int*)((nint)obj + 4136)!=(int)color)||(bForce==flag)) {
+        if ((*(int*)((nint)obj + 4136)!=(int)color)||bForce) {
             contentControl = (System.Windows.Controls.ContentControl)System.Windows.LogicalTreeHelper.FindLogicalNode((System.Windows.DependencyObject)GetLogicalRoot((ElementHandle*)((nint)obj + 4)), "Button");
             if (contentControl!=null) {
                 *(int*)((nint)obj + 4136) = (int)color;
@@ -226,11 +218,9 @@ internal partial class Module1 {
     }
 
     internal unsafe static void SetOpacity(CXAMLObject* obj, float value, bool bForce) {
-        bool flag;
-        flag = true;
         // Opacity is stored on a 0-255 scale and divided by 255 for WPF. For example 128 gives
         // about 0.502 and 255 gives 1.0.
-        if (((double)(*(float*)((nint)obj + 4172))!=(double)value)||(bForce==flag)) {
+        if (((double)(*(float*)((nint)obj + 4172))!=(double)value)||bForce) {
             *(float*)((nint)obj + 4172) = value;
             *(sbyte*)((nint)obj + 15184) = 1;
             GetNamedRoot((ElementHandle*)((nint)obj + 4)).Opacity = *(float*)((nint)obj + 4172)/255.0;
@@ -358,13 +348,11 @@ internal partial class Module1 {
     }
 
     internal unsafe static void SetFillLevel(CXAMLObject* obj, int value, int nFillingMode, bool bForce) {
-        bool flag;
         System.Windows.Controls.Grid grid;
         System.Windows.GridLengthConverter gridLengthConverter;
-        flag = true;
         // The stored level and mode are updated only when a "Grid" element exists. Without one the
         // call does nothing and nothing is stored.
-        if (((*(int*)((nint)obj + 4184)!=value)||(*(int*)((nint)obj + 4188)!=nFillingMode))||(bForce==flag)) {
+        if (((*(int*)((nint)obj + 4184)!=value)||(*(int*)((nint)obj + 4188)!=nFillingMode))||bForce) {
             grid = (System.Windows.Controls.Grid)System.Windows.LogicalTreeHelper.FindLogicalNode((System.Windows.DependencyObject)GetLogicalRoot((ElementHandle*)((nint)obj + 4)), "Grid");
             if (grid!=null) {
                 *(int*)((nint)obj + 4184) = value;
@@ -441,12 +429,10 @@ internal partial class Module1 {
     }
 
     internal unsafe static void SetBorderColor(CXAMLObject* obj, uint color, bool bForce) {
-        bool flag;
         System.Windows.Controls.Border border;
         System.Windows.Media.SolidColorBrush solidColorBrush;
-        flag = true;
         border = null;
-        if ((*(int*)((nint)obj + 4148)!=(int)color)||(bForce==flag)) {
+        if ((*(int*)((nint)obj + 4148)!=(int)color)||bForce) {
             // Border colour and thickness both act on the element named "Thickness". The stored
             // value changes only if that element exists.
             border = (System.Windows.Controls.Border)System.Windows.LogicalTreeHelper.FindLogicalNode((System.Windows.DependencyObject)GetLogicalRoot((ElementHandle*)((nint)obj + 4)), "Thickness");
@@ -461,11 +447,9 @@ internal partial class Module1 {
     }
 
     internal unsafe static void SetBorderThickness(CXAMLObject* obj, int iThickness, bool bForce) {
-        bool flag;
         System.Windows.Controls.Border border;
-        flag = true;
         border = null;
-        if (((*(int*)((nint)obj + 4192)!=iThickness)||(bForce==flag))) {
+        if (((*(int*)((nint)obj + 4192)!=iThickness)||bForce)) {
             border = (System.Windows.Controls.Border)System.Windows.LogicalTreeHelper.FindLogicalNode((System.Windows.DependencyObject)GetLogicalRoot((ElementHandle*)((nint)obj + 4)), "Thickness");
             if (border!=null) {
                 *(int*)((nint)obj + 4192) = iThickness;
@@ -478,12 +462,10 @@ internal partial class Module1 {
     }
 
     internal unsafe static void SetFillColor(CXAMLObject* obj, uint color, bool bForce) {
-        bool flag;
         System.Windows.Controls.Border border;
         System.Windows.Media.SolidColorBrush solidColorBrush;
-        flag = true;
         border = null;
-        if ((*(int*)((nint)obj + 4144)!=(int)color)||(bForce==flag)) {
+        if ((*(int*)((nint)obj + 4144)!=(int)color)||bForce) {
             // The "Grid" element has to exist for the fill colour to be stored, but the brush is
             // applied to the "Fill" border. If "Fill" is absent, the value is still stored and the
             // change flag set with nothing painted.
@@ -502,11 +484,9 @@ internal partial class Module1 {
     }
 
     internal unsafe static void SetRotation(CXAMLObject* obj, int angle, int barycenter, bool bForce) {
-        bool flag;
-        flag = true;
         // Angle and barycenter are only recorded here, together with the byte at +15184; no
         // transform is changed in this method.
-        if ((((*(int*)((nint)obj + 4176)!=angle)||(*(int*)((nint)obj + 4180)!=barycenter))||(bForce==flag))) {
+        if ((((*(int*)((nint)obj + 4176)!=angle)||(*(int*)((nint)obj + 4180)!=barycenter))||bForce)) {
             *(int*)((nint)obj + 4176) = angle;
             *(int*)((nint)obj + 4180) = barycenter;
             *(sbyte*)((nint)obj + 15184) = 1;
@@ -514,18 +494,16 @@ internal partial class Module1 {
     }
 
     internal unsafe static void SetBackColor(CXAMLObject* obj, uint color, bool bForce) {
-        bool flag;
         System.Windows.Media.SolidColorBrush solidColorBrush;
         System.Windows.Shapes.Shape shape;
         System.Windows.Controls.Panel panel;
         System.Windows.Controls.ContentControl contentControl;
-        flag = true;
         contentControl = null;
         panel = null;
         shape = null;
         // The colour is stored before any lookup, so a repeat call with the same colour does
         // nothing, even when no target element was found.
-        if (*(int*)((nint)obj + 4132)!=(int)color||bForce==flag) {
+        if (*(int*)((nint)obj + 4132)!=(int)color||bForce) {
             *(int*)((nint)obj + 4132) = (int)color;
             *(sbyte*)((nint)obj + 15184) = 1;
             System.Windows.Media.Color mediaColor = System.Windows.Media.Color.FromArgb((byte)(color >> 24), (byte)color, (byte)(color >> 8), (byte)(color >> 16));
@@ -554,17 +532,15 @@ internal partial class Module1 {
     }
 
     internal unsafe static void SetTextColor(CXAMLObject* obj, uint color, bool bForce) {
-        bool flag;
         System.Windows.Media.SolidColorBrush solidColorBrush;
         System.Windows.Controls.TextBox textBox;
         System.Windows.Controls.Label label;
         System.Windows.Controls.TextBlock textBlock;
         System.Windows.Controls.ContentControl contentControl;
-        flag = true;
         textBlock = null;
         label = null;
         textBox = null;
-        if (*(int*)((nint)obj + 4136)!=(int)color||bForce==flag) {
+        if (*(int*)((nint)obj + 4136)!=(int)color||bForce) {
             *(int*)((nint)obj + 4136) = (int)color;
             *(sbyte*)((nint)obj + 15184) = 1;
             System.Windows.Media.Color mediaColor = System.Windows.Media.Color.FromArgb((byte)(color >> 24), (byte)color, (byte)(color >> 8), (byte)(color >> 16));
