@@ -77,8 +77,7 @@ internal unsafe partial class Module1
             *(sbyte*)((nint)a + 247) = (sbyte)(*(byte*)((nint)a + 247) & 127 | (c & 1) << 7);
         }
         UpdateVariableBit((CDBVariablePlusBit*)((nint)a + 728), (CPropertyBaseUpdater*)a, 0);
-        int g = b;
-        return g;
+        return b;
     }
 
     internal static void dlz(CXAMLEditBox* a, int nButton, int nShift,
@@ -139,14 +138,12 @@ internal unsafe partial class Module1
         } else {
             c = 0;
         }
-        int b = c;
-        return b;
+        return c;
     }
 
     internal static SXAMLObjInfo* dmu(CXAMLObject* a)
     {
-        SXAMLObjInfo* b = (SXAMLObjInfo*)((nint)a + 16);
-        return b;
+        return (SXAMLObjInfo*)((nint)a + 16);
     }
 
     internal static void dmv(CXAMLGaugeObject* a, bool value, bool bForce) { }

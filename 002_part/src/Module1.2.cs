@@ -30,14 +30,12 @@ internal partial class Module1
 
     internal static unsafe Gdiplus.Status SetAlignment(Gdiplus.StringFormat* stringFormat, Gdiplus.StringAlignment align)
     {
-        Gdiplus.Status status = SetStatus(stringFormat, GdipSetStringFormatAlign(stringFormat->nativeFormat, align));
-        return status;
+        return SetStatus(stringFormat, GdipSetStringFormatAlign(stringFormat->nativeFormat, align));
     }
 
     internal static unsafe Gdiplus.Status SetLineAlignment(Gdiplus.StringFormat* stringFormat, Gdiplus.StringAlignment align)
     {
-        Gdiplus.Status status = SetStatus(stringFormat, GdipSetStringFormatLineAlign(stringFormat->nativeFormat, align));
-        return status;
+        return SetStatus(stringFormat, GdipSetStringFormatLineAlign(stringFormat->nativeFormat, align));
     }
 
     /// <summary>
@@ -63,14 +61,12 @@ internal partial class Module1
 
     internal static unsafe Gdiplus.Status SetTextRenderingHint(Gdiplus.Graphics* graphics, Gdiplus.TextRenderingHint newMode)
     {
-        Gdiplus.Status status = SetStatus(graphics, GdipSetTextRenderingHint(graphics->nativeGraphics, newMode));
-        return status;
+        return SetStatus(graphics, GdipSetTextRenderingHint(graphics->nativeGraphics, newMode));
     }
 
     internal static unsafe Gdiplus.Status SetPageUnit(Gdiplus.Graphics* graphics, Gdiplus.Unit pageUnit)
     {
-        Gdiplus.Status status = SetStatus(graphics, GdipSetPageUnit(graphics->nativeGraphics, pageUnit));
-        return status;
+        return SetStatus(graphics, GdipSetPageUnit(graphics->nativeGraphics, pageUnit));
     }
 
     internal static unsafe Gdiplus.Status DrawString(Gdiplus.Graphics* graphics,
@@ -101,8 +97,7 @@ internal partial class Module1
             nativeFont = font->nativeFont;
         }
 
-        Gdiplus.Status status = SetStatus(graphics, GdipDrawString(graphics->nativeGraphics, @string, length, nativeFont, layoutRect, nativeFormat, nativeBrush));
-        return status;
+        return SetStatus(graphics, GdipDrawString(graphics->nativeGraphics, @string, length, nativeFont, layoutRect, nativeFormat, nativeBrush));
     }
 
     internal static unsafe void Initialize(Gdiplus.Graphics* graphics, Gdiplus.GpGraphics* nativeGraphics)
@@ -144,32 +139,27 @@ internal partial class Module1
 
     internal static unsafe int GetEditSpeed(CXAMLEditBox* value)
     {
-        int speed = 1;
-        return speed;
+        return 1;
     }
 
     internal static unsafe int GetEditSpeedNoArgs(CXAMLEditBox* value)
     {
-        int speed = 0;
-        return speed;
+        return 0;
     }
 
     internal static unsafe int GetEditSpeedNoArgs2(CXAMLEditBox* value)
     {
-        int speed = 1;
-        return speed;
+        return 1;
     }
 
     internal static unsafe int GetGradientControlLayer(CXAMLEditBox* value)
     {
-        int result = value->m_bGradientControlLayer ? 1 : 0;
-        return result;
+        return value->m_bGradientControlLayer ? 1 : 0;
     }
 
     internal static unsafe CRuntimeClass* GetThisClass()
     {
-        CRuntimeClass* runtimeClass = GetEditBoxThisClass();
-        return runtimeClass;
+        return GetEditBoxThisClass();
     }
 
     internal static unsafe void Serialize(CXAMLEditBox* editBox, CArchive* ar)
@@ -276,8 +266,7 @@ internal partial class Module1
 
     internal static unsafe int GetObjectType(CXAMLEditBox* pThis)
     {
-        int type = 163;
-        return type;
+        return 163;
     }
 
     internal static unsafe int WantInput(CXAMLEditBox* a)
@@ -295,8 +284,7 @@ internal partial class Module1
 
     internal static unsafe SXAMLObjInfo* GetXAMLObject(CXAMLObject* xamlObject)
     {
-        SXAMLObjInfo* info = &xamlObject->m_ObjInfo;
-        return info;
+        return &xamlObject->m_ObjInfo;
     }
 
     #region CXAMLGaugeObject

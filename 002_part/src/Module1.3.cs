@@ -513,8 +513,7 @@ internal partial class Module1
 
     internal unsafe static CRuntimeClass* GetModernSliderRuntimeClass()
     {
-        CRuntimeClass* rtc = GetModernSliderThisClass();
-        return rtc;
+        return GetModernSliderThisClass();
     }
 
     internal unsafe static void SerializeModernSlider(CXAMLModernSlider* a, CArchive* ar)

@@ -41,8 +41,7 @@ internal partial class Module1 {
         System.Windows.Media.Color color = System.Windows.Media.Color.FromArgb((byte)(*(int*)((nint)obj + 15076) >> 24), (byte)(*(int*)((nint)obj + 15076)), (byte)(*(int*)((nint)obj + 15076) >> 8), (byte)(*(int*)((nint)obj + 15076) >> 16));
         solidColorBrush = new System.Windows.Media.SolidColorBrush(color);
         rectangle.Fill = solidColorBrush;
-        System.Windows.Shapes.Rectangle value = rectangle;
-        return value;
+        return rectangle;
     }
 
     internal unsafe static void SwapDoubles(double* _Left, double* _Right) {
@@ -117,8 +116,7 @@ internal partial class Module1 {
         // This returns the DC that NumericSetSize selects the DIB into; it is only a read of the
         // stored value.
         result = (HDC__*)(*(int*)((nint)obj + 15216));
-        HDC__* value = result;
-        return value;
+        return result;
     }
 
     internal unsafe static void NumericSetBackColor(CXAMLNumericObject* obj, uint color, bool bForce) {
@@ -204,8 +202,7 @@ internal partial class Module1 {
         // r.Height pixels.
         renderTargetBitmap = new System.Windows.Media.Imaging.RenderTargetBitmap((int)System.Math.Ceiling((double)r.Width), (int)System.Math.Ceiling((double)r.Height), 96.0, 96.0, pixelFormat);
         renderTargetBitmap.Render((System.Windows.Media.Visual)GetLogicalRoot((ElementHandle*)((nint)obj + 4)));
-        System.Windows.Media.Imaging.RenderTargetBitmap value = renderTargetBitmap;
-        return value;
+        return renderTargetBitmap;
     }
 
     internal unsafe static void SetPosition(CXAMLObject* obj, int x, int y) {
@@ -343,8 +340,7 @@ internal partial class Module1 {
                 gradientBrush.GradientStops.Add(secondStop);
             }
         }
-        System.Windows.Media.GradientBrush value = gradientBrush;
-        return value;
+        return gradientBrush;
     }
 
     internal unsafe static void SetFillLevel(CXAMLObject* obj, int value, int nFillingMode, bool bForce) {

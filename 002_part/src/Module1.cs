@@ -94,8 +94,7 @@ internal partial class Module1
 			{
 				delete((void*)a);
 			}
-			void* result = (void*)a;
-			return result;
+			return (void*)a;
 		}
 		internal static unsafe void DestructNode(ATL.CAtlMap.CNode* a)
 		{
@@ -168,8 +167,7 @@ internal partial class Module1
 			{
 				num = *(int*)((byte*)a + 4);
 			}
-			HDC__* result = (HDC__*)num;
-			return result;
+			return (HDC__*)num;
 		}
 		internal static void OnPointerPositionChangeEvent(object sender, PointerPositionChangeArg e)
 		{
@@ -435,18 +433,15 @@ internal partial class Module1
 		}
 		internal static unsafe ATL.IAtlStringMgr* GetStringManager()
 		{
-			ATL.IAtlStringMgr* result = AfxGetStringManager();
-			return result;
+			return AfxGetStringManager();
 		}
 		internal static unsafe std._Container_base_aux* GetContainerAux(std._Aux_cont* a)
 		{
-			std._Container_base_aux* result = (std._Container_base_aux*)*(int*)a;
-			return result;
+			return (std._Container_base_aux*)*(int*)a;
 		}
 		internal static unsafe CDrawObj* CloneButton(CXAMLDrawButton* a, CResourceSynoptic* pDoc)
 		{
-			CDrawObj* result = null;
-			return result;
+			return null;
 		}
 		internal static unsafe int GetButtonDefault(CXAMLDrawButton* a)
 		{
@@ -508,13 +503,11 @@ internal partial class Module1
 		}
 		internal static unsafe CRuntimeClass* GetButtonRuntimeClass()
 		{
-			CRuntimeClass* result = GetDrawButtonThisClass();
-			return result;
+			return GetDrawButtonThisClass();
 		}
 		internal static unsafe IXAMLObject* MakeXAMLObjectHelper(void** d)
 		{
-			IXAMLObject* result = MakeXAMLReferenceCountedObject(d);
-			return result;
+			return MakeXAMLReferenceCountedObject(d);
 		}
 		internal static unsafe void DestroyTreeContainer(std.dy* a)
 		{
@@ -746,29 +739,24 @@ internal partial class Module1
 		}
 		internal static unsafe ATL.ea* GetEntry(ATL.dz* a)
 		{
-			ATL.ea* result = (ATL.ea*)*(int*)a;
-			return result;
+			return (ATL.ea*)*(int*)a;
 		}
 		internal static unsafe ATL.ea* GetEntryConst(ATL.dz* a)
 		{
-			ATL.ea* result = (ATL.ea*)*(int*)a;
-			return result;
+			return (ATL.ea*)*(int*)a;
 		}
 		internal static unsafe CDynamicDrawObj* GetDynamicObject(ATL.eb* a)
 		{
-			CDynamicDrawObj* result = (CDynamicDrawObj*)*(int*)a;
-			return result;
+			return (CDynamicDrawObj*)*(int*)a;
 		}
 		internal static unsafe CDynamicDrawObj* GetDynamicObjectConst(ATL.eb* a)
 		{
-			CDynamicDrawObj* result = (CDynamicDrawObj*)*(int*)a;
-			return result;
+			return (CDynamicDrawObj*)*(int*)a;
 		}
 		internal static unsafe std._Tree.iterator* TreeEnd(std._Tree* a, std._Tree.iterator* b)
 		{
 			TreeConstructIterator(b, *(std._Tree_nod._Node**)((byte*)a + 24), a);
-			std._Tree.iterator* result = b;
-			return result;
+			return b;
 		}
 		internal static unsafe std.ee* ConstructIntPair(std.ee* a, int* _Val1, int* _Val2)
 		{
@@ -794,8 +782,7 @@ internal partial class Module1
 			{
 				num = 0;
 			}
-			bool result = num != 0;
-			return result;
+			return num != 0;
 		}
 		internal static unsafe void DestructTree(std.ef* a)
 		{
@@ -825,8 +812,7 @@ internal partial class Module1
 			{
 				num = 0;
 			}
-			bool result = num != 0;
-			return result;
+			return num != 0;
 		}
 		/// <summary>
 		/// The nil flag lives at byte 21 of a node and the color at byte 20. Left, parent and right
@@ -834,35 +820,29 @@ internal partial class Module1
 		/// </summary>
 		internal static unsafe sbyte* TreeIsNil(std._Tree_nod._Node* _Pnode)
 		{
-			sbyte* result = (sbyte*)((byte*)_Pnode + 21);
-			return result;
+			return (sbyte*)((byte*)_Pnode + 21);
 		}
 		internal static unsafe int* TreeKey(std._Tree_nod._Node* _Pnode)
 		{
-			int* result = TreeKeyOfValue(TreeValue(_Pnode));
-			return result;
+			return TreeKeyOfValue(TreeValue(_Pnode));
 		}
 		internal static unsafe std._Tree_nod._Node** TreeLeft(std._Tree_nod._Node* _Pnode)
 		{
-			std._Tree_nod._Node** result = (std._Tree_nod._Node**)_Pnode;
-			return result;
+			return (std._Tree_nod._Node**)_Pnode;
 		}
 		internal static unsafe std._Tree_nod._Node** TreeRight(std._Tree_nod._Node* _Pnode)
 		{
-			std._Tree_nod._Node** result = (std._Tree_nod._Node**)((byte*)_Pnode + 8);
-			return result;
+			return (std._Tree_nod._Node**)((byte*)_Pnode + 8);
 		}
 		internal static unsafe std._Tree.iterator* TreeBegin(std._Tree* a, std._Tree.iterator* b)
 		{
 			TreeConstructIterator(b, *TreeLeftmost(a), a);
-			std._Tree.iterator* result = b;
-			return result;
+			return b;
 		}
 		internal static unsafe std._Tree.iterator* TreeLowerBound(std._Tree* a, std._Tree.iterator* b, int* _Keyval)
 		{
 			TreeConstructIterator(b, TreeLowerBoundNode(a, _Keyval), a);
-			std._Tree.iterator* result = b;
-			return result;
+			return b;
 		}
 		/// <summary>
 		/// The head sentinel at offset 24 stores the root in its parent link, the leftmost node in
@@ -870,13 +850,11 @@ internal partial class Module1
 		/// </summary>
 		internal static unsafe std._Tree_nod._Node** TreeRoot(std._Tree* a)
 		{
-			std._Tree_nod._Node** result = TreeParent(*(std._Tree_nod._Node**)((byte*)a + 24));
-			return result;
+			return TreeParent(*(std._Tree_nod._Node**)((byte*)a + 24));
 		}
 		internal static unsafe int* TreeKeyOfValue(std.ed* _Val)
 		{
-			int* result = (int*)_Val;
-			return result;
+			return (int*)_Val;
 		}
 		internal static unsafe std.allocator* ConstructTreeAllocator(std.allocator* a)
 		{
@@ -895,44 +873,36 @@ internal partial class Module1
 		}
 		internal static unsafe std.ed* TreeDereference(std._Tree.iterator* a)
 		{
-			std.ed* result = TreeConstDereference((std._Tree.const_iterator*)a);
-			return result;
+			return TreeConstDereference((std._Tree.const_iterator*)a);
 		}
 		internal static unsafe std._Tree.iterator* TreeIncrement(std._Tree.iterator* a)
 		{
 			TreeConstIncrement((std._Tree.const_iterator*)a);
-			std._Tree.iterator* result = a;
-			return result;
+			return a;
 		}
 		internal static unsafe std._Tree_nod._Node* TreeIteratorNode(std._Tree.const_iterator* a)
 		{
-			std._Tree_nod._Node* result = *(std._Tree_nod._Node**)((byte*)a + 4);
-			return result;
+			return *(std._Tree_nod._Node**)((byte*)a + 4);
 		}
 		internal static unsafe sbyte* TreeColor(std._Tree_nod._Node* _Pnode)
 		{
-			sbyte* result = (sbyte*)((byte*)_Pnode + 20);
-			return result;
+			return (sbyte*)((byte*)_Pnode + 20);
 		}
 		internal static unsafe std._Tree_nod._Node** TreeParent(std._Tree_nod._Node* _Pnode)
 		{
-			std._Tree_nod._Node** result = (std._Tree_nod._Node**)((byte*)_Pnode + 4);
-			return result;
+			return (std._Tree_nod._Node**)((byte*)_Pnode + 4);
 		}
 		internal static unsafe std.ed* TreeValue(std._Tree_nod._Node* _Pnode)
 		{
-			std.ed* result = (std.ed*)((byte*)_Pnode + 12);
-			return result;
+			return (std.ed*)((byte*)_Pnode + 12);
 		}
 		internal static unsafe uint TreeSize(std._Tree* a)
 		{
-			uint result = (uint)*(int*)((byte*)a + 28);
-			return result;
+			return (uint)*(int*)((byte*)a + 28);
 		}
 		internal static unsafe uint TreeMaxSize(std._Tree* a)
 		{
-			uint result = AllocatorMaxSize((std.allocator*)((byte*)a + 20));
-			return result;
+			return AllocatorMaxSize((std.allocator*)((byte*)a + 20));
 		}
 		/// <summary>
 		/// Allocates the head node and marks it nil, then points root, leftmost and rightmost at
@@ -971,8 +941,7 @@ internal partial class Module1
 		}
 		internal static unsafe std._Tree_nod._Node** TreeLeftmost(std._Tree* a)
 		{
-			std._Tree_nod._Node** result = TreeLeft(*(std._Tree_nod._Node**)((byte*)a + 24));
-			return result;
+			return TreeLeft(*(std._Tree_nod._Node**)((byte*)a + 24));
 		}
 		/// <summary>
 		/// Rotates the right child of _Wherenode up into its place. Parent links are fixed before
@@ -1005,7 +974,6 @@ internal partial class Module1
 		}
 		internal static unsafe std._Tree_nod._Node** TreeRightmost(std._Tree* a)
 		{
-			std._Tree_nod._Node** result = TreeRight(*(std._Tree_nod._Node**)((byte*)a + 24));
-			return result;
+			return TreeRight(*(std._Tree_nod._Node**)((byte*)a + 24));
 		}
 }
