@@ -390,8 +390,8 @@ internal partial class Module1
 
         // The template must contain grids named "Warnings" and "Control". The linear gauge uses
         // Control row 0 for warnings, row 1 for the slider and row 2 for the bar.
-        grid = (Grid)LogicalTreeHelper.FindLogicalNode((DependencyObject)GetLogicalRoot(&a->m_element), "Warnings");
-        grid_b = (Grid)LogicalTreeHelper.FindLogicalNode((DependencyObject)GetLogicalRoot(&a->m_element), "Control");
+        grid = (Grid)LogicalTreeHelper.FindLogicalNode(GetLogicalRoot(&a->m_element), "Warnings");
+        grid_b = (Grid)LogicalTreeHelper.FindLogicalNode(GetLogicalRoot(&a->m_element), "Control");
 
         rowdef = grid_b.RowDefinitions[0];
         glc = new GridLengthConverter();
@@ -465,8 +465,8 @@ internal partial class Module1
 
             a->m_bIgnoreRules = true;
 
-            grid = (Grid)LogicalTreeHelper.FindLogicalNode((DependencyObject)GetLogicalRoot(&a->m_element), "Bar");
-            Grid grid_b = (Grid)LogicalTreeHelper.FindLogicalNode((DependencyObject)GetLogicalRoot(&a->m_element), "Control");
+            grid = (Grid)LogicalTreeHelper.FindLogicalNode(GetLogicalRoot(&a->m_element), "Bar");
+            Grid grid_b = (Grid)LogicalTreeHelper.FindLogicalNode(GetLogicalRoot(&a->m_element), "Control");
 
             // Control row 2 holds the bar. Showing the bar gives it a 50* share, and hiding it
             // sets the share to 0* and makes the "Bar" grid Hidden rather than Collapsed.
@@ -548,7 +548,7 @@ internal partial class Module1
 
                 // The "Bar" grid needs at least two columns. Column 0 is the filled part and
                 // column 1 is the rest.
-                grid = (Grid)LogicalTreeHelper.FindLogicalNode((DependencyObject)GetLogicalRoot(&a->m_element), "Bar");
+                grid = (Grid)LogicalTreeHelper.FindLogicalNode(GetLogicalRoot(&a->m_element), "Bar");
                 coldef = grid.ColumnDefinitions[index];
                 glc = new GridLengthConverter();
                 length = (GridLength)glc.ConvertFromString(width);
@@ -578,8 +578,8 @@ internal partial class Module1
 
             a->m_bIgnoreRules = true;
 
-            grid = (Grid)LogicalTreeHelper.FindLogicalNode((DependencyObject)GetLogicalRoot(&a->m_element), "Knob");
-            Grid grid_b = (Grid)LogicalTreeHelper.FindLogicalNode((DependencyObject)GetLogicalRoot(&a->m_element), "Control");
+            grid = (Grid)LogicalTreeHelper.FindLogicalNode(GetLogicalRoot(&a->m_element), "Knob");
+            Grid grid_b = (Grid)LogicalTreeHelper.FindLogicalNode(GetLogicalRoot(&a->m_element), "Control");
 
             // Control row 1 holds the slider. The "Knob" grid is shown or hidden together with
             // that row's share.
@@ -616,7 +616,7 @@ internal partial class Module1
 
             // The template must contain an element named "BarBackColor" that derives from Shape,
             // otherwise the cast or the Fill assignment fails.
-            shape = (Shape)LogicalTreeHelper.FindLogicalNode((DependencyObject)GetLogicalRoot(&a->m_element), "BarBackColor");
+            shape = (Shape)LogicalTreeHelper.FindLogicalNode(GetLogicalRoot(&a->m_element), "BarBackColor");
 
             uint tmp = color;
             const uint mask64 = 1 << 8;
@@ -651,7 +651,7 @@ internal partial class Module1
             a->m_bIgnoreRules = true;
 
             // The template must provide a Shape named "BarFillColor".
-            shape = (Shape)LogicalTreeHelper.FindLogicalNode((DependencyObject)GetLogicalRoot(&a->m_element), "BarFillColor");
+            shape = (Shape)LogicalTreeHelper.FindLogicalNode(GetLogicalRoot(&a->m_element), "BarFillColor");
 
             uint tmp = color;
             const uint mask64 = 1 << 8;
@@ -755,7 +755,7 @@ internal partial class Module1
                 pThis->m_bIgnoreRules = true;
 
                 // The "Bar" grid needs at least two rows here.
-                grid = (Grid)LogicalTreeHelper.FindLogicalNode((DependencyObject)GetLogicalRoot(&pThis->m_element), "Bar");
+                grid = (Grid)LogicalTreeHelper.FindLogicalNode(GetLogicalRoot(&pThis->m_element), "Bar");
                 rowdef = grid.RowDefinitions[index];
                 glc = new GridLengthConverter();
                 length = (GridLength)glc.ConvertFromString(height_b);
@@ -780,8 +780,8 @@ internal partial class Module1
         Grid grid_b = null;
         int j;
 
-        grid = (Grid)LogicalTreeHelper.FindLogicalNode((DependencyObject)GetLogicalRoot(&pThis->m_element), "Warnings");
-        grid_b = (Grid)LogicalTreeHelper.FindLogicalNode((DependencyObject)GetLogicalRoot(&pThis->m_element), "Control");
+        grid = (Grid)LogicalTreeHelper.FindLogicalNode(GetLogicalRoot(&pThis->m_element), "Warnings");
+        grid_b = (Grid)LogicalTreeHelper.FindLogicalNode(GetLogicalRoot(&pThis->m_element), "Control");
 
         // The vertical gauge mirrors the linear layout with columns in place of rows. Control
         // column 0 holds the warnings and column 1 the slider.
@@ -847,8 +847,8 @@ internal partial class Module1
 
             pThis->m_bIgnoreRules = true;
 
-            grid = (Grid)LogicalTreeHelper.FindLogicalNode((DependencyObject)GetLogicalRoot(&pThis->m_element), "Knob");
-            Grid grid_b = (Grid)LogicalTreeHelper.FindLogicalNode((DependencyObject)GetLogicalRoot(&pThis->m_element), "Control");
+            grid = (Grid)LogicalTreeHelper.FindLogicalNode(GetLogicalRoot(&pThis->m_element), "Knob");
+            Grid grid_b = (Grid)LogicalTreeHelper.FindLogicalNode(GetLogicalRoot(&pThis->m_element), "Control");
 
             // In the vertical gauge, the slider occupies Control column 1.
             coldef = grid_b.ColumnDefinitions[1];

@@ -20,7 +20,7 @@ internal partial class Module1 {
             solidColorBrush = new System.Windows.Media.SolidColorBrush(color);
             // This is a direct cast, so a "TooltipLabel" node of another type throws
             // InvalidCastException instead of returning null.
-            textBlock = (System.Windows.Controls.TextBlock)System.Windows.LogicalTreeHelper.FindLogicalNode((System.Windows.DependencyObject)GetLogicalRoot((ElementHandle*)((nint)obj + 4)), "TooltipLabel");
+            textBlock = (System.Windows.Controls.TextBlock)System.Windows.LogicalTreeHelper.FindLogicalNode(GetLogicalRoot((ElementHandle*)((nint)obj + 4)), "TooltipLabel");
             if (textBlock!=null) {
                 textBlock.Foreground = solidColorBrush;
             }
@@ -130,13 +130,13 @@ internal partial class Module1 {
         if ((*(int*)((nint)obj + 4132)!=(int)color)||bForce) {
             System.Windows.Media.Color mediaColor = System.Windows.Media.Color.FromArgb((byte)(color >> 24), (byte)color, (byte)(color >> 8), (byte)(color >> 16));
             solidColorBrush = new System.Windows.Media.SolidColorBrush(mediaColor);
-            contentControl = (System.Windows.Controls.ContentControl)System.Windows.LogicalTreeHelper.FindLogicalNode((System.Windows.DependencyObject)GetLogicalRoot((ElementHandle*)((nint)obj + 4)), "Button");
+            contentControl = (System.Windows.Controls.ContentControl)System.Windows.LogicalTreeHelper.FindLogicalNode(GetLogicalRoot((ElementHandle*)((nint)obj + 4)), "Button");
             if (contentControl!=null) {
                 *(int*)((nint)obj + 4132) = (int)color;
                 *(sbyte*)((nint)obj + 15184) = 1;
                 contentControl.Background = solidColorBrush;
             } else {
-                shape = (System.Windows.Shapes.Shape)System.Windows.LogicalTreeHelper.FindLogicalNode((System.Windows.DependencyObject)GetLogicalRoot((ElementHandle*)((nint)obj + 4)), "Background");
+                shape = (System.Windows.Shapes.Shape)System.Windows.LogicalTreeHelper.FindLogicalNode(GetLogicalRoot((ElementHandle*)((nint)obj + 4)), "Background");
                 if (shape!=null) {
                     *(int*)((nint)obj + 4132) = (int)color;
                     *(sbyte*)((nint)obj + 15184) = 1;
@@ -153,7 +153,7 @@ internal partial class Module1 {
         // The stored text colour changes only when a "Button" element exists, so a missing button
         // leaves the old value in place.
         if ((*(int*)((nint)obj + 4136)!=(int)color)||bForce) {
-            contentControl = (System.Windows.Controls.ContentControl)System.Windows.LogicalTreeHelper.FindLogicalNode((System.Windows.DependencyObject)GetLogicalRoot((ElementHandle*)((nint)obj + 4)), "Button");
+            contentControl = (System.Windows.Controls.ContentControl)System.Windows.LogicalTreeHelper.FindLogicalNode(GetLogicalRoot((ElementHandle*)((nint)obj + 4)), "Button");
             if (contentControl!=null) {
                 *(int*)((nint)obj + 4136) = (int)color;
                 *(sbyte*)((nint)obj + 15184) = 1;
@@ -349,7 +349,7 @@ internal partial class Module1 {
         // The stored level and mode are updated only when a "Grid" element exists. Without one the
         // call does nothing and nothing is stored.
         if (((*(int*)((nint)obj + 4184)!=value)||(*(int*)((nint)obj + 4188)!=nFillingMode))||bForce) {
-            grid = (System.Windows.Controls.Grid)System.Windows.LogicalTreeHelper.FindLogicalNode((System.Windows.DependencyObject)GetLogicalRoot((ElementHandle*)((nint)obj + 4)), "Grid");
+            grid = (System.Windows.Controls.Grid)System.Windows.LogicalTreeHelper.FindLogicalNode(GetLogicalRoot((ElementHandle*)((nint)obj + 4)), "Grid");
             if (grid!=null) {
                 *(int*)((nint)obj + 4184) = value;
                 *(int*)((nint)obj + 4188) = nFillingMode;
@@ -360,7 +360,7 @@ internal partial class Module1 {
                 g = string.Format("{0}*", value);
                 string c;
                 c = string.Format("{0}*", 100.0-value);
-                System.Windows.Controls.Border border = (System.Windows.Controls.Border)System.Windows.LogicalTreeHelper.FindLogicalNode((System.Windows.DependencyObject)GetLogicalRoot((ElementHandle*)((nint)obj + 4)), "Fill");
+                System.Windows.Controls.Border border = (System.Windows.Controls.Border)System.Windows.LogicalTreeHelper.FindLogicalNode(GetLogicalRoot((ElementHandle*)((nint)obj + 4)), "Fill");
                 gridLengthConverter = new System.Windows.GridLengthConverter();
                 // Mode 1 fills from the left (column 0) and mode 2 from the right (column 1). Mode
                 // 3 fills from the bottom (row 1) and mode 4 from the top (row 0). Every mode
@@ -431,7 +431,7 @@ internal partial class Module1 {
         if ((*(int*)((nint)obj + 4148)!=(int)color)||bForce) {
             // Border colour and thickness both act on the element named "Thickness". The stored
             // value changes only if that element exists.
-            border = (System.Windows.Controls.Border)System.Windows.LogicalTreeHelper.FindLogicalNode((System.Windows.DependencyObject)GetLogicalRoot((ElementHandle*)((nint)obj + 4)), "Thickness");
+            border = (System.Windows.Controls.Border)System.Windows.LogicalTreeHelper.FindLogicalNode(GetLogicalRoot((ElementHandle*)((nint)obj + 4)), "Thickness");
             if (border!=null) {
                 *(int*)((nint)obj + 4148) = (int)color;
                 *(sbyte*)((nint)obj + 15184) = 1;
@@ -446,7 +446,7 @@ internal partial class Module1 {
         System.Windows.Controls.Border border;
         border = null;
         if (((*(int*)((nint)obj + 4192)!=iThickness)||bForce)) {
-            border = (System.Windows.Controls.Border)System.Windows.LogicalTreeHelper.FindLogicalNode((System.Windows.DependencyObject)GetLogicalRoot((ElementHandle*)((nint)obj + 4)), "Thickness");
+            border = (System.Windows.Controls.Border)System.Windows.LogicalTreeHelper.FindLogicalNode(GetLogicalRoot((ElementHandle*)((nint)obj + 4)), "Thickness");
             if (border!=null) {
                 *(int*)((nint)obj + 4192) = iThickness;
                 *(sbyte*)((nint)obj + 15184) = 1;
@@ -465,13 +465,13 @@ internal partial class Module1 {
             // The "Grid" element has to exist for the fill colour to be stored, but the brush is
             // applied to the "Fill" border. If "Fill" is absent, the value is still stored and the
             // change flag set with nothing painted.
-            System.Windows.Controls.Grid grid = (System.Windows.Controls.Grid)System.Windows.LogicalTreeHelper.FindLogicalNode((System.Windows.DependencyObject)GetLogicalRoot((ElementHandle*)((nint)obj + 4)), "Grid");
+            System.Windows.Controls.Grid grid = (System.Windows.Controls.Grid)System.Windows.LogicalTreeHelper.FindLogicalNode(GetLogicalRoot((ElementHandle*)((nint)obj + 4)), "Grid");
             if (grid!=null) {
                 *(int*)((nint)obj + 4144) = (int)color;
                 *(sbyte*)((nint)obj + 15184) = 1;
                 System.Windows.Media.Color mediaColor = System.Windows.Media.Color.FromArgb((byte)(*(int*)((nint)obj + 4144) >> 24), (byte)(*(int*)((nint)obj + 4144)), (byte)(*(int*)((nint)obj + 4144) >> 8), (byte)(*(int*)((nint)obj + 4144) >> 16));
                 solidColorBrush = new System.Windows.Media.SolidColorBrush(mediaColor);
-                border = (System.Windows.Controls.Border)System.Windows.LogicalTreeHelper.FindLogicalNode((System.Windows.DependencyObject)GetLogicalRoot((ElementHandle*)((nint)obj + 4)), "Fill");
+                border = (System.Windows.Controls.Border)System.Windows.LogicalTreeHelper.FindLogicalNode(GetLogicalRoot((ElementHandle*)((nint)obj + 4)), "Fill");
                 if (border!=null) {
                     border.Background = solidColorBrush;
                 }
@@ -504,21 +504,21 @@ internal partial class Module1 {
             *(sbyte*)((nint)obj + 15184) = 1;
             System.Windows.Media.Color mediaColor = System.Windows.Media.Color.FromArgb((byte)(color >> 24), (byte)color, (byte)(color >> 8), (byte)(color >> 16));
             solidColorBrush = new System.Windows.Media.SolidColorBrush(mediaColor);
-            contentControl = (System.Windows.Controls.ContentControl)System.Windows.LogicalTreeHelper.FindLogicalNode((System.Windows.DependencyObject)GetLogicalRoot((ElementHandle*)((nint)obj + 4)), "Button");
+            contentControl = (System.Windows.Controls.ContentControl)System.Windows.LogicalTreeHelper.FindLogicalNode(GetLogicalRoot((ElementHandle*)((nint)obj + 4)), "Button");
             // The targets are checked in order: "Button", then "Container". Only if both are
             // missing are "Grid" and "Background" both painted.
             if (contentControl!=null) {
                 contentControl.Background = solidColorBrush;
             } else {
-                System.Windows.Controls.Border border = (System.Windows.Controls.Border)System.Windows.LogicalTreeHelper.FindLogicalNode((System.Windows.DependencyObject)GetLogicalRoot((ElementHandle*)((nint)obj + 4)), "Container");
+                System.Windows.Controls.Border border = (System.Windows.Controls.Border)System.Windows.LogicalTreeHelper.FindLogicalNode(GetLogicalRoot((ElementHandle*)((nint)obj + 4)), "Container");
                 if (border!=null) {
                     border.Background = solidColorBrush;
                 } else {
-                    panel = (System.Windows.Controls.Panel)System.Windows.LogicalTreeHelper.FindLogicalNode((System.Windows.DependencyObject)GetLogicalRoot((ElementHandle*)((nint)obj + 4)), "Grid");
+                    panel = (System.Windows.Controls.Panel)System.Windows.LogicalTreeHelper.FindLogicalNode(GetLogicalRoot((ElementHandle*)((nint)obj + 4)), "Grid");
                     if (panel!=null) {
                         panel.Background = solidColorBrush;
                     }
-                    shape = (System.Windows.Shapes.Shape)System.Windows.LogicalTreeHelper.FindLogicalNode((System.Windows.DependencyObject)GetLogicalRoot((ElementHandle*)((nint)obj + 4)), "Background");
+                    shape = (System.Windows.Shapes.Shape)System.Windows.LogicalTreeHelper.FindLogicalNode(GetLogicalRoot((ElementHandle*)((nint)obj + 4)), "Background");
                     if (shape!=null) {
                         shape.Fill = solidColorBrush;
                     }
@@ -544,17 +544,17 @@ internal partial class Module1 {
             // The first element found wins, in the order "Button", "Text", "Label", "FixedLabel".
             // Each lookup is a direct cast, so a node with a matching name but the wrong type
             // throws InvalidCastException.
-            contentControl = (System.Windows.Controls.ContentControl)System.Windows.LogicalTreeHelper.FindLogicalNode((System.Windows.DependencyObject)GetLogicalRoot((ElementHandle*)((nint)obj + 4)), "Button");
+            contentControl = (System.Windows.Controls.ContentControl)System.Windows.LogicalTreeHelper.FindLogicalNode(GetLogicalRoot((ElementHandle*)((nint)obj + 4)), "Button");
             if (contentControl==null) {
-                textBlock = (System.Windows.Controls.TextBlock)System.Windows.LogicalTreeHelper.FindLogicalNode((System.Windows.DependencyObject)GetLogicalRoot((ElementHandle*)((nint)obj + 4)), "Text");
+                textBlock = (System.Windows.Controls.TextBlock)System.Windows.LogicalTreeHelper.FindLogicalNode(GetLogicalRoot((ElementHandle*)((nint)obj + 4)), "Text");
                 if (textBlock!=null) {
                     textBlock.Foreground = solidColorBrush;
                 } else {
-                    label = (System.Windows.Controls.Label)System.Windows.LogicalTreeHelper.FindLogicalNode((System.Windows.DependencyObject)GetLogicalRoot((ElementHandle*)((nint)obj + 4)), "Label");
+                    label = (System.Windows.Controls.Label)System.Windows.LogicalTreeHelper.FindLogicalNode(GetLogicalRoot((ElementHandle*)((nint)obj + 4)), "Label");
                     if (label!=null) {
                         label.Foreground = solidColorBrush;
                     } else {
-                        textBox = (System.Windows.Controls.TextBox)System.Windows.LogicalTreeHelper.FindLogicalNode((System.Windows.DependencyObject)GetLogicalRoot((ElementHandle*)((nint)obj + 4)), "FixedLabel");
+                        textBox = (System.Windows.Controls.TextBox)System.Windows.LogicalTreeHelper.FindLogicalNode(GetLogicalRoot((ElementHandle*)((nint)obj + 4)), "FixedLabel");
                         if (textBox!=null) {
                             textBox.Foreground = solidColorBrush;
                         }

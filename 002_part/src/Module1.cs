@@ -1,7 +1,6 @@
 using Microsoft.VisualC;
 using System.Drawing;
 using System;
-using System.Collections;
 using System.Diagnostics;
 using System.IO;
 using System.Windows.Forms;
@@ -180,7 +179,7 @@ internal partial class Module1
 			gaugeContainer = GetGauge((GaugeHandle*)a);
 			if (gaugeContainer != null)
 			{
-				IntPtr handle = ((Control)gaugeContainer).Handle;
+				IntPtr handle = gaugeContainer.Handle;
 				// Reparents the gauge's native window under hParent. Reading Handle forces the
 				// window to be created.
 				SetParent((HWND__*)handle.ToPointer(), hParent);
@@ -200,8 +199,8 @@ internal partial class Module1
 				// deserialized from it as text.
 				text = new string(GetString((ATL.CSimpleStringT*)str));
 				stringReader = new StringReader(text);
-				gaugeContainer.Serializer.Load((TextReader)stringReader);
-				((Control)gaugeContainer).BackColor = Color.Transparent;
+				gaugeContainer.Serializer.Load(stringReader);
+				gaugeContainer.BackColor = Color.Transparent;
 				gaugeContainer.BackFrame.BackColor = Color.Transparent;
 				gaugeContainer.BackFrame.FrameColor = Color.Transparent;
 				result = true;
@@ -226,12 +225,12 @@ internal partial class Module1
 				// again. The return value is true only when the dialog ends with OK.
 				dundasGaugeWizardForm = new DundasGaugeWizardForm();
 				dundasGaugeWizardForm.SetGaugeControl(gaugeContainer, false);
-				((Control)gaugeContainer).Visible = true;
+				gaugeContainer.Visible = true;
 				// The native parent is wrapped so the dialog is modal and owned by the MFC window.
 				cWin32Window = new Microsoft.VisualC.MFC.CWin32Window(hParent);
-				((Form)dundasGaugeWizardForm).ShowDialog(cWin32Window);
-				((Control)gaugeContainer).Visible = false;
-				if (((Form)dundasGaugeWizardForm).DialogResult == DialogResult.OK)
+				dundasGaugeWizardForm.ShowDialog(cWin32Window);
+				gaugeContainer.Visible = false;
+				if (dundasGaugeWizardForm.DialogResult == DialogResult.OK)
 				{
 					result = true;
 				}
@@ -239,7 +238,7 @@ internal partial class Module1
 				{
 					result = false;
 				}
-				((Form)dundasGaugeWizardForm).Dispose();
+				dundasGaugeWizardForm.Dispose();
 			}
 			else
 			{
@@ -261,10 +260,10 @@ internal partial class Module1
 				// true only on OK.
 				propertyWindow = new global::propertyWnd.propertyWnd();
 				propertyWindow.SelectObject(gaugeContainer);
-				((Control)gaugeContainer).Visible = true;
+				gaugeContainer.Visible = true;
 				cWin32Window = new Microsoft.VisualC.MFC.CWin32Window(hParent);
 				propertyWindow.ShowDialog(cWin32Window);
-				((Control)gaugeContainer).Visible = false;
+				gaugeContainer.Visible = false;
 				if (propertyWindow.DialogResult == DialogResult.OK)
 				{
 					result = true;
@@ -302,30 +301,30 @@ internal partial class Module1
 			gaugeContainer = GetGauge((GaugeHandle*)a);
 			if (gaugeContainer != null)
 			{
-				if (((CollectionBase)gaugeContainer.CircularGauges).Count > 0)
+				if (gaugeContainer.CircularGauges.Count > 0)
 				{
 					circularGauge = (CircularGauge)gaugeContainer.CircularGauges.GetByIndex(0);
-					if (((CollectionBase)circularGauge.Pointers).Count > 0)
+					if (circularGauge.Pointers.Count > 0)
 					{
 						circularPointer = (CircularPointer)circularGauge.Pointers.GetByIndex(0);
-						((PointerBase)circularPointer).Value = dValue;
+						circularPointer.Value = dValue;
 					}
 				}
-				if (((CollectionBase)gaugeContainer.LinearGauges).Count > 0)
+				if (gaugeContainer.LinearGauges.Count > 0)
 				{
 					linearGauge = (LinearGauge)gaugeContainer.LinearGauges.GetByIndex(0);
-					if (((CollectionBase)linearGauge.Pointers).Count > 0)
+					if (linearGauge.Pointers.Count > 0)
 					{
 						linearPointer = (LinearPointer)linearGauge.Pointers.GetByIndex(0);
-						((PointerBase)linearPointer).Value = dValue;
+						linearPointer.Value = dValue;
 					}
 				}
-				if (((CollectionBase)gaugeContainer.NumericIndicators).Count > 0)
+				if (gaugeContainer.NumericIndicators.Count > 0)
 				{
 					numericIndicator = (NumericIndicator)gaugeContainer.NumericIndicators.GetByIndex(0);
 					numericIndicator.Value = dValue;
 				}
-				if (((CollectionBase)gaugeContainer.StateIndicators).Count > 0)
+				if (gaugeContainer.StateIndicators.Count > 0)
 				{
 					stateIndicator = (StateIndicator)gaugeContainer.StateIndicators.GetByIndex(0);
 					stateIndicator.Value = dValue;
@@ -349,31 +348,31 @@ internal partial class Module1
 			gaugeContainer = GetGauge((GaugeHandle*)a);
 			if (gaugeContainer != null)
 			{
-				if (((CollectionBase)gaugeContainer.CircularGauges).Count > 0)
+				if (gaugeContainer.CircularGauges.Count > 0)
 				{
 					circularGauge = (CircularGauge)gaugeContainer.CircularGauges.GetByIndex(0);
-					if (((CollectionBase)circularGauge.Scales).Count > 0)
+					if (circularGauge.Scales.Count > 0)
 					{
 						circularScale = (CircularScale)circularGauge.Scales.GetByIndex(0);
 						// The range is ignored unless dMin < dMax, so equal or reversed bounds
 						// leave the scale unchanged.
 						if (dMin < dMax)
 						{
-							((ScaleBase)circularScale).Minimum = dMin;
-							((ScaleBase)circularScale).Maximum = dMax;
+							circularScale.Minimum = dMin;
+							circularScale.Maximum = dMax;
 						}
 					}
 				}
-				if (((CollectionBase)gaugeContainer.LinearGauges).Count > 0)
+				if (gaugeContainer.LinearGauges.Count > 0)
 				{
 					linearGauge = (LinearGauge)gaugeContainer.LinearGauges.GetByIndex(0);
-					if (((CollectionBase)linearGauge.Scales).Count > 0)
+					if (linearGauge.Scales.Count > 0)
 					{
 						linearScale = (LinearScale)linearGauge.Scales.GetByIndex(0);
 						if (dMin < dMax)
 						{
-							((ScaleBase)linearScale).Minimum = dMin;
-							((ScaleBase)linearScale).Maximum = dMax;
+							linearScale.Minimum = dMin;
+							linearScale.Maximum = dMax;
 						}
 					}
 				}
