@@ -133,11 +133,11 @@ public unsafe class EditBoxTests
         ATL.CStringT* title = Host.CString("old");
         ATL.CStringT* category = Host.CString("old");
         box->m_bShowAA = true;
-        Assert.Equal(163, Module1.dmg(box, title, category, 0));
+        Assert.Equal(163, Module1.GetTitleAndCategory(box, title, category, 0));
         Assert.Equal("#55078", Host.Text(category));
         Assert.Equal("", Host.Text(title));
         box->m_bShowAA = false;
-        Module1.dmg(box, title, category, 1);
+        Module1.GetTitleAndCategory(box, title, category, 1);
         Assert.Equal("#55080", Host.Text(category));
     }
 
@@ -145,11 +145,11 @@ public unsafe class EditBoxTests
     public void NamesListGetsTheGaugeDataOnceAndNoEmptyName()
     {
         ATL.CStringList* list = Host.New<ATL.CStringList>();
-        Module1.dmj(box, list);
+        Module1.CollectNames(box, list);
         Assert.Equal(0, list->m_nElements);
         ATL.CStringT.Assign(&box->m_pGaugeData, "G1");
-        Module1.dmj(box, list);
-        Module1.dmj(box, list);
+        Module1.CollectNames(box, list);
+        Module1.CollectNames(box, list);
         Assert.Equal(1, list->m_nElements);
         Assert.Equal("G1", Host.Text(&list->m_pHead->m_data));
     }
@@ -164,10 +164,10 @@ public unsafe class EditBoxTests
         props[2] = new CBCGPProp { m_dwData = 13119, m_bEnabled = 1 };
         list->m_pProps = props;
         list->m_nCount = 3;
-        Module1.dml(box, (CPropertyList*)list);
+        Module1.UpdatePropertyList(box, (CPropertyList*)list);
         Assert.Equal(new[] { 0, 1, 0 }, new[] { props[0].m_bEnabled, props[1].m_bEnabled, props[2].m_bEnabled });
         box->m_bShowAA = true;
-        Module1.dml(box, (CPropertyList*)list);
+        Module1.UpdatePropertyList(box, (CPropertyList*)list);
         Assert.Equal(new[] { 1, 1, 1 }, new[] { props[0].m_bEnabled, props[1].m_bEnabled, props[2].m_bEnabled });
     }
 

@@ -4,6 +4,17 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Shapes;
 
+// The first part's edit box and bar gauge functions, which read their objects by raw offsets.
+// Where the second part holds the same function with the same parameters, the readable name is
+// taken there and this part keeps its own name, by which its host calls it:
+// dlj Serialize, dlt SetTransparentColor, dlu HitTest, dlv CheckChangeOfPropertyValues,
+// dlz OnLButtonDown, dmd GetObjectType, dmp WantInput, dmu GetXAMLObject, dmv SetTransparentThumb,
+// dmw SetPresentationValueFont, dmx SetPPVTransparency, dmy and dne ShowNeedle, dmz ShowShadowNeedle,
+// dna SetNeedleColor, dnb and dnd SetNeedleRotation, dnc SetShadowNeedleColor,
+// dnl GetBarBackgroundRectangle, dnz GetColoredBarBackgroundRectangle, dno and doc SetWarningZone,
+// dnp ShowBar, doe ShowVerticalGaugeBar, dnq and dob SetPercentageCompleted, dnr and dod ShowSlider,
+// dnt SetBarBackColor, dnu SetBarColor, dom ShowGaugeBar, don SetGaugeBarColor,
+// doo SetGaugeBarBackColor.
 internal unsafe partial class Module1
 {
     internal static void dlj(CXAMLEditBox* a, CArchive* ar)
@@ -35,49 +46,49 @@ internal unsafe partial class Module1
 
     internal static int dlu(CXAMLEditBox* a, tagPOINT pt)
     {
-        int b;
+        int hit;
         // When the flag at offset 1161 is set, hit testing is switched off and the box never
         // reports a hit.
         if (*(byte*)((nint)a + 1161) == 0) {
-            b = HitTest((CDrawObj*)a, pt, (CRect*)((nint)a + 1096));
+            hit = HitTest((CDrawObj*)a, pt, (CRect*)((nint)a + 1096));
         } else {
-            b = 0;
+            hit = 0;
         }
-        return b;
+        return hit;
     }
 
     internal static int dlv(CXAMLEditBox* a, int bSavePos)
     {
-        int b = 0;
-        b = b | CheckChangeOfPropertyValues((CDrawObj*)a, bSavePos);
+        int changed = 0;
+        changed = changed | CheckChangeOfPropertyValues((CDrawObj*)a, bSavePos);
         *(double*)((nint)a + 1144) = *(double*)((nint)a + 784);
         *(double*)((nint)a + 1152) = *(double*)((nint)a + 776);
         RefreshSize((CXAMLDrawNumeric*)a);
-        byte c;
-        ATL.CAtlList* d, e;
+        byte changedBit;
+        ATL.CAtlList* created, updateBits;
         // The list at offset 52 is created with capacity 10 when it is missing, then emptied. The
         // object is marked as changed, and bit 7 of the byte at offset 247 is set.
-        if (b == 0 && *(int*)((nint)a + 732) != 0) {
+        if (changed == 0 && *(int*)((nint)a + 732) != 0) {
             if (AutoPtrValue((ATL.CAutoPtr*)((nint)a + 52)) == null) {
-                e = (ATL.CAtlList*)@new(24u);
-                if (e != null) {
-                    d = ConstructList(e, 10u);
+                updateBits = (ATL.CAtlList*)@new(24u);
+                if (updateBits != null) {
+                    created = ConstructList(updateBits, 10u);
                 } else {
-                    d = null;
+                    created = null;
                 }
-                AutoPtrAttach((ATL.CAutoPtr*)((nint)a + 52), d);
+                AutoPtrAttach((ATL.CAutoPtr*)((nint)a + 52), created);
             }
             ListRemoveAll(AutoPtrDereference((ATL.CAutoPtr*)((nint)a + 52)));
-            b = 1;
-            if (b != 0) {
-                c = 1;
+            changed = 1;
+            if (changed != 0) {
+                changedBit = 1;
             } else {
-                c = 0;
+                changedBit = 0;
             }
-            *(sbyte*)((nint)a + 247) = (sbyte)(*(byte*)((nint)a + 247) & 127 | (c & 1) << 7);
+            *(sbyte*)((nint)a + 247) = (sbyte)(*(byte*)((nint)a + 247) & 127 | (changedBit & 1) << 7);
         }
         UpdateVariableBit((CDBVariablePlusBit*)((nint)a + 728), (CPropertyBaseUpdater*)a, 0);
-        return b;
+        return changed;
     }
 
     internal static void dlz(CXAMLEditBox* a, int nButton, int nShift,
@@ -86,7 +97,7 @@ internal unsafe partial class Module1
 
     internal static int dmd(CXAMLEditBox* a) => 163;
 
-    internal static int dmg(CXAMLEditBox* a, ATL.CStringT* strTitle,
+    internal static int GetTitleAndCategory(CXAMLEditBox* a, ATL.CStringT* strTitle,
         ATL.CStringT* strCategory, int bIsEditing)
     {
         GetTitleAndCategory((CDrawObj*)a, strTitle, strCategory, bIsEditing);
@@ -99,7 +110,7 @@ internal unsafe partial class Module1
         return 163;
     }
 
-    internal static void dmj(CXAMLEditBox* a, ATL.CStringList* list)
+    internal static void CollectNames(CXAMLEditBox* a, ATL.CStringList* list)
     {
         CollectNames((CDrawObj*)a, list);
         // A non-empty name is added to the list only if it is not already there, so the list holds
@@ -111,34 +122,34 @@ internal unsafe partial class Module1
         }
     }
 
-    internal static void dml(CXAMLEditBox* a, CPropertyList* PropertyList)
+    internal static void UpdatePropertyList(CXAMLEditBox* a, CPropertyList* PropertyList)
     {
-        CBCGPProp* b;
-        int c = 0;
+        CBCGPProp* prop;
+        int enable = 0;
         // Both properties are turned on or off together, following the flag at offset 1160.
         if (*(byte*)((nint)a + 1160) != 0) {
-            c = 1;
+            enable = 1;
         }
-        b = FindItemByData((CBCGPPropList*)PropertyList, 13067u, 1);
-        if (b != null) {
-            Enable(b, c);
+        prop = FindItemByData((CBCGPPropList*)PropertyList, 13067u, 1);
+        if (prop != null) {
+            Enable(prop, enable);
         }
-        b = FindItemByData((CBCGPPropList*)PropertyList, 13119u, 1);
-        if (b != null) {
-            Enable(b, c);
+        prop = FindItemByData((CBCGPPropList*)PropertyList, 13119u, 1);
+        if (prop != null) {
+            Enable(prop, enable);
         }
     }
 
     internal static int dmp(CXAMLEditBox* a) {
-        int c;
+        int wanted;
         // This returns 1 only when the flag at offset 1161 is clear. It is the same flag that
         // turns off hit testing.
         if (*(byte*)((nint)a + 1161) == 0) {
-            c = 1;
+            wanted = 1;
         } else {
-            c = 0;
+            wanted = 0;
         }
-        return c;
+        return wanted;
     }
 
     internal static SXAMLObjInfo* dmu(CXAMLObject* a)
@@ -492,18 +503,18 @@ internal unsafe partial class Module1
             part = dv / dm * 100.0;
             height1 = string.Format("{0}*", 100.0 - part);
             height2 = string.Format("{0}*", part);
-            int columnIndex1 = 1, columnIndex2 = 0;
+            int rowIndex1 = 1, rowIndex2 = 0;
             if (*(byte*)((nint)a + 15105) != 0) {
                 *(sbyte*)((nint)a + 15184) = 1;
 
                 bar = (Grid)LogicalTreeHelper.FindLogicalNode(GetLogicalRoot(
                     (ElementHandle*)((nint)a + 4)), "Bar");
-                row = bar.RowDefinitions[columnIndex1];
+                row = bar.RowDefinitions[rowIndex1];
                 converter = new GridLengthConverter();
                 size = (GridLength)converter.ConvertFromString(height2);
                 row.Height = size;
 
-                row = bar.RowDefinitions[columnIndex2];
+                row = bar.RowDefinitions[rowIndex2];
                 size = (GridLength)converter.ConvertFromString(height1);
                 row.Height = size;
             }

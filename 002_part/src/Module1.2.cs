@@ -137,24 +137,24 @@ internal partial class Module1
 
     #region CXAMLEditBox
 
-    internal static unsafe int GetEditSpeed(CXAMLEditBox* value)
+    internal static unsafe int GetEditSpeed(CXAMLEditBox* editBox)
     {
         return 1;
     }
 
-    internal static unsafe int GetEditSpeedNoArgs(CXAMLEditBox* value)
+    internal static unsafe int GetEditSpeedNoArgs(CXAMLEditBox* editBox)
     {
         return 0;
     }
 
-    internal static unsafe int GetEditSpeedNoArgs2(CXAMLEditBox* value)
+    internal static unsafe int GetEditSpeedNoArgs2(CXAMLEditBox* editBox)
     {
         return 1;
     }
 
-    internal static unsafe int GetGradientControlLayer(CXAMLEditBox* value)
+    internal static unsafe int GetGradientControlLayer(CXAMLEditBox* editBox)
     {
-        return value->m_bGradientControlLayer ? 1 : 0;
+        return editBox->m_bGradientControlLayer ? 1 : 0;
     }
 
     internal static unsafe CRuntimeClass* GetThisClass()
@@ -164,31 +164,29 @@ internal partial class Module1
 
     internal static unsafe void Serialize(CXAMLEditBox* editBox, CArchive* ar)
     {
-        CXAMLEditBox* self = editBox;
-
         Serialize((CXAMLDrawNumeric*)editBox, ar);
         // One branch passes field values and the other passes field addresses. Both must list the
         // same fields in the same order and with the same widths, or existing archives will
         // misalign on load.
         if (IsStoring(ar) != 0)
         {
-            Store(ar, self->m_dValue);
+            Store(ar, editBox->m_dValue);
             // The shape type goes through the archive as a uint in both directions. Changing its
             // width on only one side shifts every field that follows.
-            Store(ar, (uint)self->m_nGaugeShapeType);
-            Store(ar, self->m_bShowAA);
-            Store(ar, self->m_bIsEditbox);
-            Store(ar, self->m_bGradientControlLayer);
-            Store(ar, &self->m_pGaugeData);
+            Store(ar, (uint)editBox->m_nGaugeShapeType);
+            Store(ar, editBox->m_bShowAA);
+            Store(ar, editBox->m_bIsEditbox);
+            Store(ar, editBox->m_bGradientControlLayer);
+            Store(ar, &editBox->m_pGaugeData);
         }
         else
         {
-            Load(ar, &self->m_dValue);
-            Load(ar, (uint*)&self->m_nGaugeShapeType);
-            Load(ar, &self->m_bShowAA);
-            Load(ar, &self->m_bIsEditbox);
-            Load(ar, &self->m_bGradientControlLayer);
-            Load(ar, &self->m_pGaugeData);
+            Load(ar, &editBox->m_dValue);
+            Load(ar, (uint*)&editBox->m_nGaugeShapeType);
+            Load(ar, &editBox->m_bShowAA);
+            Load(ar, &editBox->m_bIsEditbox);
+            Load(ar, &editBox->m_bGradientControlLayer);
+            Load(ar, &editBox->m_pGaugeData);
         }
     }
 
@@ -210,17 +208,17 @@ internal partial class Module1
 
     internal static unsafe int CheckChangeOfPropertyValues(CXAMLEditBox* a, int bSavePos)
     {
-        int args = 0;
-        args = args | CheckChangeOfPropertyValues((CDrawObj*)a, bSavePos);
+        int changed = 0;
+        changed = changed | CheckChangeOfPropertyValues((CDrawObj*)a, bSavePos);
         // The old sizes are captured after the base check, so the next call compares against the
         // current size.
         a->m_dOldfSizeY = a->m_fSizeY;
         a->m_dOldfSizeX = a->m_fSizeX;
         RefreshSize((CXAMLDrawNumeric*)a);
-        byte ret;
+        byte changedBit;
         // The update-bit block is only entered when the base check reported no change and at least
         // one related bit is set. Otherwise the result of that check is returned as it was.
-        if ((args == 0) && (a->m_UpdateBit.m_uRelated != 0))
+        if ((changed == 0) && (a->m_UpdateBit.m_uRelated != 0))
         {
             // The updater object is created lazily, once, and reused on later calls.
             if (AutoPtrValue(&a->m_pUpdateBit) == null)
@@ -240,23 +238,23 @@ internal partial class Module1
 
             // Once this block is entered, the method always reports a change and sets the top
             // state bit.
-            args = 1;
-            if (args != 0)
+            changed = 1;
+            if (changed != 0)
             {
-                ret = 1;
+                changedBit = 1;
             }
             else
             {
-                ret = 0;
+                changedBit = 0;
             }
             // Only bit 7 of the state flags is rewritten, and the low seven bits are kept. For
             // example, flags 0x05 become 0x85.
-            a->m_nStateFlags = (byte)((a->m_nStateFlags & 0x7F) | ((ret & 1) << 7));
+            a->m_nStateFlags = (byte)((a->m_nStateFlags & 0x7F) | ((changedBit & 1) << 7));
         }
         // This runs on every path, whether or not a change was reported.
         UpdateVariableBit(&a->m_UpdateBit, (CPropertyBaseUpdater*)a, 0);
 
-        return args;
+        return changed;
     }
 
     internal static unsafe void OnLButtonDown(CXAMLEditBox* pThis, int nButton, int nShift, int x, int y)
@@ -355,17 +353,17 @@ internal partial class Module1
         ret.HorizontalAlignment = HorizontalAlignment.Left;
         ret.VerticalAlignment = VerticalAlignment.Bottom;
 
-        int tmp = pThis->m_dwBackColor;
-        const int mask64 = 1 << 8;
-        const int mask65 = mask64 - 1;
+        int packed = pThis->m_dwBackColor;
+        const int byteRange = 1 << 8;
+        const int byteMask = byteRange - 1;
 
         // The packed colour holds red in the low byte, then green, then blue, with alpha in the
         // top byte. For example, 0x80FF0000 gives alpha 0x80, blue 0xFF, red 0 and green 0. The
         // shift is arithmetic, but the byte cast keeps only the low eight bits.
-        byte alpha = (byte)(tmp >> 24);
-        byte red = (byte)((tmp) & mask65);
-        byte green = (byte)((tmp >> 8) & mask65);
-        byte blue = (byte)((tmp >> 16) & mask65);
+        byte alpha = (byte)(packed >> 24);
+        byte red = (byte)((packed) & byteMask);
+        byte green = (byte)((packed >> 8) & byteMask);
+        byte blue = (byte)((packed >> 16) & byteMask);
         var clr = Color.FromArgb(alpha, red, green, blue);
 
         brush = new SolidColorBrush(clr);
@@ -385,15 +383,15 @@ internal partial class Module1
 
         ColumnDefinition coldef = null;
         GridLengthConverter glcl = null;
-        Grid grid_b = null;
+        Grid controlGrid = null;
         int j;
 
         // The template must contain grids named "Warnings" and "Control". The linear gauge uses
         // Control row 0 for warnings, row 1 for the slider and row 2 for the bar.
         grid = (Grid)LogicalTreeHelper.FindLogicalNode(GetLogicalRoot(&a->m_element), "Warnings");
-        grid_b = (Grid)LogicalTreeHelper.FindLogicalNode(GetLogicalRoot(&a->m_element), "Control");
+        controlGrid = (Grid)LogicalTreeHelper.FindLogicalNode(GetLogicalRoot(&a->m_element), "Control");
 
-        rowdef = grid_b.RowDefinitions[0];
+        rowdef = controlGrid.RowDefinitions[0];
         glc = new GridLengthConverter();
 
         bool warningZone = false;
@@ -466,11 +464,11 @@ internal partial class Module1
             a->m_bIgnoreRules = true;
 
             grid = (Grid)LogicalTreeHelper.FindLogicalNode(GetLogicalRoot(&a->m_element), "Bar");
-            Grid grid_b = (Grid)LogicalTreeHelper.FindLogicalNode(GetLogicalRoot(&a->m_element), "Control");
+            Grid controlGrid = (Grid)LogicalTreeHelper.FindLogicalNode(GetLogicalRoot(&a->m_element), "Control");
 
             // Control row 2 holds the bar. Showing the bar gives it a 50* share, and hiding it
             // sets the share to 0* and makes the "Bar" grid Hidden rather than Collapsed.
-            rowdef = grid_b.RowDefinitions[2];
+            rowdef = controlGrid.RowDefinitions[2];
             glc = new GridLengthConverter();
 
             if (bShowBar)
@@ -579,11 +577,11 @@ internal partial class Module1
             a->m_bIgnoreRules = true;
 
             grid = (Grid)LogicalTreeHelper.FindLogicalNode(GetLogicalRoot(&a->m_element), "Knob");
-            Grid grid_b = (Grid)LogicalTreeHelper.FindLogicalNode(GetLogicalRoot(&a->m_element), "Control");
+            Grid controlGrid = (Grid)LogicalTreeHelper.FindLogicalNode(GetLogicalRoot(&a->m_element), "Control");
 
             // Control row 1 holds the slider. The "Knob" grid is shown or hidden together with
             // that row's share.
-            rowdef = grid_b.RowDefinitions[1];
+            rowdef = controlGrid.RowDefinitions[1];
             glc = new GridLengthConverter();
 
             if (bShowSlider)
@@ -618,16 +616,16 @@ internal partial class Module1
             // otherwise the cast or the Fill assignment fails.
             shape = (Shape)LogicalTreeHelper.FindLogicalNode(GetLogicalRoot(&a->m_element), "BarBackColor");
 
-            uint tmp = color;
-            const uint mask64 = 1 << 8;
-            const uint mask65 = mask64 - 1;
+            uint packed = color;
+            const uint byteRange = 1 << 8;
+            const uint byteMask = byteRange - 1;
 
             // The byte layout is the same as in GetBarBackgroundRectangle, with red in the low
             // byte and alpha in the high byte.
-            int alpha = (int)(tmp >> 24);
-            int red = (int)((tmp) & mask65);
-            int green = (int)((tmp >> 8) & mask65);
-            int blue = (int)((tmp >> 16) & mask65);
+            int alpha = (int)(packed >> 24);
+            int red = (int)((packed) & byteMask);
+            int green = (int)((packed >> 8) & byteMask);
+            int blue = (int)((packed >> 16) & byteMask);
             var clr = Color.FromArgb((byte)alpha, (byte)red, (byte)green, (byte)blue);
 
             brush = new SolidColorBrush(clr);
@@ -653,14 +651,14 @@ internal partial class Module1
             // The template must provide a Shape named "BarFillColor".
             shape = (Shape)LogicalTreeHelper.FindLogicalNode(GetLogicalRoot(&a->m_element), "BarFillColor");
 
-            uint tmp = color;
-            const uint mask64 = 1 << 8;
-            const uint mask65 = mask64 - 1;
+            uint packed = color;
+            const uint byteRange = 1 << 8;
+            const uint byteMask = byteRange - 1;
 
-            int alpha = (int)(tmp >> 24);
-            int red = (int)((tmp) & mask65);
-            int green = (int)((tmp >> 8) & mask65);
-            int blue = (int)((tmp >> 16) & mask65);
+            int alpha = (int)(packed >> 24);
+            int red = (int)((packed) & byteMask);
+            int green = (int)((packed >> 8) & byteMask);
+            int blue = (int)((packed >> 16) & byteMask);
             var clr = Color.FromArgb((byte)alpha, (byte)red, (byte)green, (byte)blue);
 
             brush = new SolidColorBrush(clr);
@@ -686,14 +684,14 @@ internal partial class Module1
         ret.HorizontalAlignment = HorizontalAlignment.Right;
         ret.VerticalAlignment = VerticalAlignment.Bottom;
 
-        int tmp = pThis->m_dwBackColor;
-        const int mask64 = 1 << 8;
-        const int mask65 = mask64 - 1;
+        int packed = pThis->m_dwBackColor;
+        const int byteRange = 1 << 8;
+        const int byteMask = byteRange - 1;
 
-        byte alpha = (byte)(tmp >> 24);
-        byte red = (byte)((tmp) & mask65);
-        byte green = (byte)((tmp >> 8) & mask65);
-        byte blue = (byte)((tmp >> 16) & mask65);
+        byte alpha = (byte)(packed >> 24);
+        byte red = (byte)((packed) & byteMask);
+        byte green = (byte)((packed >> 8) & byteMask);
+        byte blue = (byte)((packed >> 16) & byteMask);
         var clr = Color.FromArgb(alpha, red, green, blue);
 
         brush = new SolidColorBrush(clr);
@@ -777,15 +775,15 @@ internal partial class Module1
 
         RowDefinition rowdef = null;
         GridLengthConverter glcl = null;
-        Grid grid_b = null;
+        Grid controlGrid = null;
         int j;
 
         grid = (Grid)LogicalTreeHelper.FindLogicalNode(GetLogicalRoot(&pThis->m_element), "Warnings");
-        grid_b = (Grid)LogicalTreeHelper.FindLogicalNode(GetLogicalRoot(&pThis->m_element), "Control");
+        controlGrid = (Grid)LogicalTreeHelper.FindLogicalNode(GetLogicalRoot(&pThis->m_element), "Control");
 
         // The vertical gauge mirrors the linear layout with columns in place of rows. Control
         // column 0 holds the warnings and column 1 the slider.
-        coldef = grid_b.ColumnDefinitions[0];
+        coldef = controlGrid.ColumnDefinitions[0];
         glc = new GridLengthConverter();
 
         bool warningZone = false;
@@ -848,10 +846,10 @@ internal partial class Module1
             pThis->m_bIgnoreRules = true;
 
             grid = (Grid)LogicalTreeHelper.FindLogicalNode(GetLogicalRoot(&pThis->m_element), "Knob");
-            Grid grid_b = (Grid)LogicalTreeHelper.FindLogicalNode(GetLogicalRoot(&pThis->m_element), "Control");
+            Grid controlGrid = (Grid)LogicalTreeHelper.FindLogicalNode(GetLogicalRoot(&pThis->m_element), "Control");
 
             // In the vertical gauge, the slider occupies Control column 1.
-            coldef = grid_b.ColumnDefinitions[1];
+            coldef = controlGrid.ColumnDefinitions[1];
             glc = new GridLengthConverter();
 
             if (bShowSlider)

@@ -138,7 +138,7 @@ internal partial class Module1
             angle = 0.0;
             // If the range (max at 0x1AA8, min at 0x1AA0) is narrower than 1e-6, no division is
             // done and the needle stays at angle 0.
-            if (fabs(*(double*)((byte*)a + 0x1AA8) - *(double*)((byte*)a + 0x1AA0)) > 9.9999999999999995E-7)
+            if (fabs(*(double*)((byte*)a + 0x1AA8) - *(double*)((byte*)a + 0x1AA0)) > 1.0E-06)
             {
                 // When the byte at 0x3AFD is set, the needle counts back from the end angle
                 // instead of forward from the start.
@@ -167,7 +167,7 @@ internal partial class Module1
     /// Unlike SetGaugeValue, this has no change guard and does not store the angle. Every call
     /// rotates the needle.
     /// </summary>
-    internal unsafe static void SetGaugeNeedleAngle(CXAMLGaugeObject* a, Double angle)
+    internal unsafe static void SetGaugeNeedleAngle(CXAMLGaugeObject* a, double angle)
     {
         RotateTransform rt = null;
 
@@ -175,7 +175,7 @@ internal partial class Module1
 
         // The input is in radians, and RotateTransform wants degrees. For example, pi/2 becomes
         // 90.
-        angle = (angle * 180.0) / 3.1415926535897931;
+        angle = (angle * 180.0) / Math.PI;
         rt = (RotateTransform)(GetNamedRoot((ElementHandle*)((byte*)a + 4)).FindName("ArrowRotation"));
         rt.SetValue(RotateTransform.AngleProperty, angle);
         rt = (RotateTransform)(GetNamedRoot((ElementHandle*)((byte*)a + 4)).FindName("ArrowShadowRotation"));

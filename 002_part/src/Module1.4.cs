@@ -95,13 +95,13 @@ internal partial class Module1 {
                 *(int*)((nint)obj + 15212) = SelectObject(*(int*)((nint)obj + 15216), *(int*)((nint)obj + 15208));
                 scaleTransform = (System.Windows.Media.ScaleTransform)GetNamedRoot((ElementHandle*)((nint)obj + 4)).FindName("ScaleTransform");
                 if (scaleTransform!=null) {
-                    double hey;
+                    double scaleX;
                     // The scale is the new size divided by the size at +28 and +32. For example,
                     // width 200 over 100 gives ScaleX 2.0, and height 30 over 60 gives ScaleY 0.5.
-                    hey = (double)width/(double)(*(int*)((nint)obj + 28));
-                    double hey2 = (double)height/(double)(*(int*)((nint)obj + 32));
-                    scaleTransform.ScaleX = hey;
-                    scaleTransform.ScaleY = hey2;
+                    scaleX = (double)width/(double)(*(int*)((nint)obj + 28));
+                    double scaleY = (double)height/(double)(*(int*)((nint)obj + 32));
+                    scaleTransform.ScaleX = scaleX;
+                    scaleTransform.ScaleY = scaleY;
                 }
                 // The element size is set to the same values as the DIB, so the DC returned by
                 // NumericGetDC and the on-screen element stay in step.
@@ -165,23 +165,23 @@ internal partial class Module1 {
     }
 
     [System.Diagnostics.DebuggerStepThrough]
-    internal unsafe static ElementHandle* AllocArgListHandle(ElementHandle* argList) {
+    internal unsafe static ElementHandle* AllocElementHandle(ElementHandle* element) {
         System.IntPtr intPtr;
-        // The handle is allocated for a null target and stored in the first four bytes of argList
-        // as a 32-bit value. Each call must be paired with FreeArgListHandle, or the handle leaks.
+        // The handle is allocated for a null target and stored in the first four bytes of element
+        // as a 32-bit value. Each call must be paired with FreeElementHandle, or the handle leaks.
         intPtr = (System.IntPtr)System.Runtime.InteropServices.GCHandle.Alloc(null);
-        *(int*)argList = (int)intPtr;
-        return argList;
+        *(int*)element = (int)intPtr;
+        return element;
     }
 
     [System.Diagnostics.DebuggerStepThrough]
-    internal unsafe static void FreeArgListHandle(ElementHandle* argList) {
-        // The 32-bit value stored by AllocArgListHandle is rebuilt into the handle. The field is
+    internal unsafe static void FreeElementHandle(ElementHandle* element) {
+        // The 32-bit value stored by AllocElementHandle is rebuilt into the handle. The field is
         // set to 0 after Free, so a later call finds a zeroed slot.
-        System.IntPtr intPtr = new System.IntPtr(*(int*)argList);
+        System.IntPtr intPtr = new System.IntPtr(*(int*)element);
         System.Runtime.InteropServices.GCHandle handle = (System.Runtime.InteropServices.GCHandle)intPtr;
         handle.Free();
-        *(int*)argList = 0;
+        *(int*)element = 0;
     }
 
     /// <summary>

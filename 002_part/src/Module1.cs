@@ -26,10 +26,9 @@ internal partial class Module1
 		/// </summary>
 		internal static unsafe void FreeNode(ATL.CAtlMap* a, ATL.CAtlMap.CNode* pNode)
 		{
-			int num = pNode != null ? 1 : 0;
 			// A null node is reported through AtlThrow with the HRESULT value -2147467259 (0x80004005,
 			// E_FAIL) before the node is used.
-			if (num == 0)
+			if (pNode == null)
 			{
 				AtlThrow(-2147467259);
 			}
@@ -922,21 +921,21 @@ internal partial class Module1
 		/// </summary>
 		internal static unsafe std._Tree_nod._Node* TreeLowerBoundNode(std._Tree* a, int* _Keyval)
 		{
-			std._Tree_nod._Node* ptr = *TreeRoot(a);
-			std._Tree_nod._Node* ptr2 = *(std._Tree_nod._Node**)((byte*)a + 24);
-			while (*TreeIsNil(ptr) == 0)
+			std._Tree_nod._Node* node = *TreeRoot(a);
+			std._Tree_nod._Node* bound = *(std._Tree_nod._Node**)((byte*)a + 24);
+			while (*TreeIsNil(node) == 0)
 			{
-				if (TreeKeyLess((std.less*)((byte*)a + 8), TreeKey(ptr), _Keyval))
+				if (TreeKeyLess((std.less*)((byte*)a + 8), TreeKey(node), _Keyval))
 				{
-					ptr = *TreeRight(ptr);
+					node = *TreeRight(node);
 				}
 				else
 				{
-					ptr2 = ptr;
-					ptr = *TreeLeft(ptr);
+					bound = node;
+					node = *TreeLeft(node);
 				}
 			}
-			return ptr2;
+			return bound;
 		}
 		internal static unsafe std._Tree_nod._Node** TreeLeftmost(std._Tree* a)
 		{
@@ -949,27 +948,27 @@ internal partial class Module1
 		/// </summary>
 		internal static unsafe void TreeRotateLeft(std._Tree* a, std._Tree_nod._Node* _Wherenode)
 		{
-			std._Tree_nod._Node* num = *TreeRight(_Wherenode);
-			*TreeRight(_Wherenode) = *TreeLeft(num);
-			if (*TreeIsNil(*TreeLeft(num)) == 0)
+			std._Tree_nod._Node* pivot = *TreeRight(_Wherenode);
+			*TreeRight(_Wherenode) = *TreeLeft(pivot);
+			if (*TreeIsNil(*TreeLeft(pivot)) == 0)
 			{
-				*TreeParent(*TreeLeft(num)) = _Wherenode;
+				*TreeParent(*TreeLeft(pivot)) = _Wherenode;
 			}
-			*TreeParent(num) = *TreeParent(_Wherenode);
+			*TreeParent(pivot) = *TreeParent(_Wherenode);
 			if (_Wherenode == *TreeRoot(a))
 			{
-				*TreeRoot(a) = num;
+				*TreeRoot(a) = pivot;
 			}
 			else if (_Wherenode == *TreeLeft(*TreeParent(_Wherenode)))
 			{
-				*TreeLeft(*TreeParent(_Wherenode)) = num;
+				*TreeLeft(*TreeParent(_Wherenode)) = pivot;
 			}
 			else
 			{
-				*TreeRight(*TreeParent(_Wherenode)) = num;
+				*TreeRight(*TreeParent(_Wherenode)) = pivot;
 			}
-			*TreeLeft(num) = _Wherenode;
-			*TreeParent(_Wherenode) = num;
+			*TreeLeft(pivot) = _Wherenode;
+			*TreeParent(_Wherenode) = pivot;
 		}
 		internal static unsafe std._Tree_nod._Node** TreeRightmost(std._Tree* a)
 		{
