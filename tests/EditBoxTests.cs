@@ -7,10 +7,10 @@ public unsafe class EditBoxTests
 
     private static tagPOINT Point(int x, int y) => new tagPOINT { x = x, y = y };
 
-    private static void Serialize(CXAMLEditBox* box, Stream stream, bool storing, bool with001) =>
+    private static void Serialize(CXAMLEditBox* box, Stream stream, bool storing, bool withFirstPart) =>
         Host.Archive(stream, storing, ar =>
         {
-            if (with001)
+            if (withFirstPart)
             {
                 Module1.dlj(box, (CArchive*)ar);
             }
@@ -23,7 +23,7 @@ public unsafe class EditBoxTests
     [Theory]
     [InlineData(true)]
     [InlineData(false)]
-    public void ArchiveRoundTripThroughBothPartsKeepsTheFields(bool storeWith001)
+    public void ArchiveRoundTripThroughBothPartsKeepsTheFields(bool storeWithFirstPart)
     {
         box->m_fSizeX = 120;
         box->m_fSizeY = 24;
@@ -35,11 +35,11 @@ public unsafe class EditBoxTests
         ATL.CStringT.Assign(&box->m_pGaugeData, "G1");
         box->m_rcHitArea = new CRect { left = 1, top = 2, right = 3, bottom = 4 };
         MemoryStream stream = new MemoryStream();
-        Serialize(box, stream, true, storeWith001);
+        Serialize(box, stream, true, storeWithFirstPart);
 
         CXAMLEditBox* copy = Host.New<CXAMLEditBox>();
         stream.Position = 0;
-        Serialize(copy, stream, false, !storeWith001);
+        Serialize(copy, stream, false, !storeWithFirstPart);
         Assert.Equal(stream.Length, stream.Position);
         Assert.Equal(new[] { 120, 24, 3.25 }, new[] { copy->m_fSizeX, copy->m_fSizeY, copy->m_dValue });
         Assert.Equal(2, copy->m_nGaugeShapeType);
@@ -80,18 +80,18 @@ public unsafe class EditBoxTests
         Assert.Equal(new[] { 2, 0, 7, 8 }, new[] { drawObj->m_nButton, drawObj->m_nShift, drawObj->m_ptClick.x, drawObj->m_ptClick.y });
     }
 
-    private int Check(bool with001) => with001 ? Module1.dlv(box, 1) : Module1.CheckChangeOfPropertyValues(box, 1);
+    private int Check(bool withFirstPart) => withFirstPart ? Module1.dlv(box, 1) : Module1.CheckChangeOfPropertyValues(box, 1);
 
     [Theory]
     [InlineData(true)]
     [InlineData(false)]
-    public void ChangeCheckWithRelatedBitsEmptiesOneListAndMarksTheBox(bool with001)
+    public void ChangeCheckWithRelatedBitsEmptiesOneListAndMarksTheBox(bool withFirstPart)
     {
         box->m_fSizeX = 120;
         box->m_fSizeY = 24;
         box->m_nStateFlags = 0x05;
         box->m_UpdateBit.m_uRelated = 1;
-        Assert.Equal(1, Check(with001));
+        Assert.Equal(1, Check(withFirstPart));
         Assert.Equal(0x85, box->m_nStateFlags);
         Assert.Equal(new[] { 120.0, 24 }, new[] { box->m_dOldfSizeX, box->m_dOldfSizeY });
         Assert.True(box->m_UpdateBit.m_pUpdater == (CPropertyBaseUpdater*)box);
@@ -101,7 +101,7 @@ public unsafe class EditBoxTests
         list->m_nElements = 3;
         list->m_pBlocks = Host.New<ATL.CAtlList>();
         box->m_fSizeX = 60;
-        Assert.Equal(1, Check(with001));
+        Assert.Equal(1, Check(withFirstPart));
         Assert.True(list == box->m_pUpdateBit.m_p);
         Assert.Equal(0u, list->m_nElements);
         Assert.True(list->m_pBlocks == null);
@@ -111,16 +111,16 @@ public unsafe class EditBoxTests
     [Theory]
     [InlineData(true)]
     [InlineData(false)]
-    public void ChangeCheckWithoutRelatedBitsOrWithABaseChangeReturnsTheBaseAnswer(bool with001)
+    public void ChangeCheckWithoutRelatedBitsOrWithABaseChangeReturnsTheBaseAnswer(bool withFirstPart)
     {
         box->m_nStateFlags = 0x05;
-        Assert.Equal(0, Check(with001));
+        Assert.Equal(0, Check(withFirstPart));
         ((CDrawObj*)box)->m_bChanged = 1;
-        Assert.Equal(1, Check(with001));
+        Assert.Equal(1, Check(withFirstPart));
 
         ((CDrawObj*)box)->m_bChanged = 1;
         box->m_UpdateBit.m_uRelated = 1;
-        Assert.Equal(1, Check(with001));
+        Assert.Equal(1, Check(withFirstPart));
         Assert.Equal(0x05, box->m_nStateFlags);
         Assert.True(box->m_pUpdateBit.m_p == null);
     }

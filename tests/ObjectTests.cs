@@ -191,8 +191,8 @@ public unsafe class ObjectTests
     }
 
     /// <summary>
-    /// The WPF jobs can't run here; this shows that the named fields of 002_part and the raw offsets
-    /// of 001_part, Module1.3 and Module1.4 are the same bytes, so both versions change one state.
+    /// The WPF jobs can't run here; this shows that the named fields and the raw offsets that the
+    /// gauge, slider and XAML object functions use are the same bytes, so both versions change one state.
     /// </summary>
     [Fact]
     public void NamedFieldsAndRawOffsetsOfTheGaugeObjectsAreTheSameBytes()

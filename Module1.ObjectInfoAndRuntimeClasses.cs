@@ -1,7 +1,7 @@
 using System;
 
-// The module's own functions that the other files call and none defined: the object info and
-// runtime classes, and the numeric object's serialization.
+// The module's own helpers under the XAML objects: the gauge info constructor, the object info
+// setter, the runtime classes, the reference-counted object and the numeric object's serialization.
 internal partial class Module1
 {
     private static unsafe CRuntimeClass* editBoxClass;
