@@ -217,13 +217,6 @@ internal unsafe partial class Module1
         RowDefinition row = null;
         GridLengthConverter gridConverter = null;
         string asteriks = null;
-        column = null;
-        ColumnConv = null;
-        asteriks = null;
-        warnings = null;
-        grid = null;
-        row = null;
-        gridConverter = null;
         warnings = (Grid)LogicalTreeHelper.FindLogicalNode(GetLogicalRoot(
             (ElementHandle*)((nint)a + 4)), "Warnings");
         grid = (Grid)LogicalTreeHelper.FindLogicalNode(GetLogicalRoot(
@@ -276,9 +269,6 @@ internal unsafe partial class Module1
         Grid grid = null;
         RowDefinition row = null;
         GridLengthConverter converter = null;
-        row = null;
-        converter = null;
-        asteriks = null;
         // Work is done only when the shown state really changes or the caller forces it. Every
         // change sets the redraw flag at offset 15184.
         if ((*(byte*)((nint)a + 15105) != (bShowBar ? 1 : 0)) ||
@@ -322,10 +312,6 @@ internal unsafe partial class Module1
         double part, dm;
         string width1 = null;
         string width2 = null;
-        width2 = null;
-        bar = null;
-        column = null;
-        converter = null;
 
         // The stored value is updated before the range check, so a zero-width range still records
         // the new value but leaves the bar columns untouched.
@@ -380,9 +366,6 @@ internal unsafe partial class Module1
         Grid grid = null;
         RowDefinition row = null;
         GridLengthConverter converter = null;
-        row = null;
-        converter = null;
-        asteriks = null;
         if ((*(byte*)((nint)a + 15104) != (bShowSlider ? 1 : 0)) ||
             bForce)
         {
@@ -417,7 +400,6 @@ internal unsafe partial class Module1
     {
         SolidColorBrush brush = null;
         Shape shape = null;
-        brush = null;
         if ((*(int*)((nint)a + 15092) != (int)color) || bForce) {
             *(int*)((nint)a + 15092) = (int)(color);
             *(sbyte*)((nint)a + 15184) = 1;
@@ -438,7 +420,6 @@ internal unsafe partial class Module1
     {
         SolidColorBrush brush = null;
         Shape shape = null;
-        brush = null;
         if ((*(int*)((nint)a + 15096) != (int)color) || bForce) {
             *(int*)((nint)a + 15096) = (int)(color);
             *(sbyte*)((nint)a + 15184) = 1;
@@ -481,7 +462,6 @@ internal unsafe partial class Module1
         double part, dm;
         string height1 = null;
         string height2 = null;
-    height2=null;bar=null;row=null;converter=null;
         // Same clamping and early return as the horizontal bar, except that here the split goes to
         // rows instead of columns.
         if ((*(double*)((nint)a + 6808) != value) || force) {
@@ -531,9 +511,6 @@ internal unsafe partial class Module1
         RowDefinition row = null;
         GridLengthConverter gridConverter = null;
         string asteriks = null;
-        column = null;
-        ColumnConv = null;
-        asteriks = null;
         warnings = (Grid)LogicalTreeHelper.FindLogicalNode(GetLogicalRoot(
             (ElementHandle*)((nint)a + 4)), "Warnings");
         grid = (Grid)LogicalTreeHelper.FindLogicalNode(GetLogicalRoot(
@@ -581,9 +558,6 @@ internal unsafe partial class Module1
         Grid grid = null;
         ColumnDefinition column = null;
         GridLengthConverter converter = null;
-        column = null;
-        converter = null;
-        asteriks = null;
         if ((*(byte*)((nint)a + 15104) != (bShowSlider ? 1 : 0)) ||
             bForce)
         {
@@ -622,9 +596,6 @@ internal unsafe partial class Module1
         Grid grid = null;
         ColumnDefinition column = null;
         GridLengthConverter converter = null;
-        column = null;
-        converter = null;
-        asteriks = null;
         if ((*(byte*)((nint)a + 15105) != (bShowBar ? 1 : 0)) ||
             bForce)
         {
