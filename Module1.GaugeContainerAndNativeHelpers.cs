@@ -507,7 +507,7 @@ internal partial class Module1
 		{
 			return MakeXAMLReferenceCountedObject(d);
 		}
-		internal static unsafe void DestroyTreeContainer(std.dy* a)
+		internal static unsafe void DestroyTreeContainer(std.map* a)
 		{
 			DestructTree((std._Tree*)a);
 		}
@@ -784,17 +784,17 @@ internal partial class Module1
 		}
 		internal static unsafe void DestructTree(std.ef* a)
 		{
-			DestructTreeVal((std.eg*)a);
+			DestructTreeVal((std._Tree_val*)a);
 		}
-		internal static unsafe void DestructTreeVal(std.eg* a)
+		internal static unsafe void DestructTreeVal(std._Tree_val* a)
 		{
 			DestructTreeNodes((std._Tree_nod*)a);
 		}
 		internal static unsafe void DestructTreeNodes(std._Tree_nod* a)
 		{
-			DestructTreePtr((std.ei*)a);
+			DestructTreePtr((std._Tree_ptr*)a);
 		}
-		internal static unsafe void DestructTreePtr(std.ei* a)
+		internal static unsafe void DestructTreePtr(std._Tree_ptr* a)
 		{
 			FreeContainerAux((std.ek*)a);
 		}

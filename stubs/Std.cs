@@ -64,16 +64,16 @@ namespace std
     internal struct allocator { }
 
     [StructLayout(LayoutKind.Explicit, Size = 32)]
-    internal struct dy { }
+    internal struct map { }
 
     [StructLayout(LayoutKind.Explicit, Size = 32)]
     internal struct ef { }
 
     [StructLayout(LayoutKind.Explicit, Size = 32)]
-    internal struct eg { }
+    internal struct _Tree_val { }
 
     [StructLayout(LayoutKind.Explicit, Size = 32)]
-    internal struct ei { }
+    internal struct _Tree_ptr { }
 
     [StructLayout(LayoutKind.Explicit, Size = 32)]
     internal struct ek { }

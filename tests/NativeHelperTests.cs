@@ -172,7 +172,7 @@ public unsafe class NativeHelperTests
         Assert.Throws<ArgumentException>(() => Module1.IteratorEquals((std._Tree.const_iterator*)it, (std._Tree.const_iterator*)otherEnd));
 
         Assert.True(Module1.GetContainerAux((std._Aux_cont*)tree) == tree->m_pAux);
-        Module1.DestroyTreeContainer((std.dy*)tree);
+        Module1.DestroyTreeContainer((std.map*)tree);
         Assert.True(tree->m_pHead == null && tree->m_pAux == null);
         Module1.DestructTree((std.ef*)other);
         Assert.True(other->m_pAux == null);

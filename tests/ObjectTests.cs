@@ -191,7 +191,7 @@ public unsafe class ObjectTests
     }
 
     /// <summary>
-    /// The WPF jobs can't run here; this shows that the named fields and the raw offsets that the
+    /// The WPF functions can't run here; this shows that the named fields and the raw offsets that the
     /// gauge, slider and XAML object functions use are the same bytes, so both versions change one state.
     /// </summary>
     [Fact]
