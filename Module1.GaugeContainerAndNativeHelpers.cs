@@ -509,7 +509,7 @@ internal partial class Module1
 		}
 		internal static unsafe void DestroyTreeContainer(std.map* a)
 		{
-			DestructTree((std._Tree*)a);
+			FreeTree((std._Tree*)a);
 		}
 		internal static unsafe void SerializeButton(CXAMLDrawButton* a, CArchive* ar)
 		{

@@ -143,7 +143,7 @@ internal partial class Module1
     internal static unsafe bool IteratorSameContainer(std._Iterator_base_aux* a, std._Iterator_base_aux* b) => a->m_pAux == b->m_pAux;
 
     /// <summary>The tree's destructor: frees every node and the head, then the container aux.</summary>
-    internal static unsafe void DestructTree(std._Tree* a)
+    internal static unsafe void FreeTree(std._Tree* a)
     {
         FreeSubtree(a->m_pHead->m_pParent);
         delete(a->m_pHead);
